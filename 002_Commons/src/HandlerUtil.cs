@@ -1,0 +1,117 @@
+using System;
+using BriveVel.Commons;
+using Autofac;
+
+namespace Commons
+{
+    public class HandlerUtil
+    {
+
+        /// <summary>
+        /// Maps a protocol name and device model to a keyed handler from the container.
+        /// Combinations with no handler write a console message and fall through to the default
+        /// handler.
+        /// </summary>
+        public static IDNCHandler GetHandler(string protocolType, string DeviceType)
+        {
+            try
+            {
+                // Enum.TryParse accepts enum names and numeric strings. A null, empty or unknown
+                // name fails here and throws.
+                if (ProtocolType.TryParse(protocolType, out ProtocolType protocolEnum))
+                {
+                    // The scope is disposed when the method returns, including on every return
+                    // inside the switch.
+                    using var scope = ServiceLocator.Container.BeginLifetimeScope();
+                    switch (protocolEnum)
+                    {
+                        case ProtocolType.Fanuc0i:
+                            return scope.ResolveKeyed<IDNCHandler>(g.ce.aao());
+                        case ProtocolType.FanucFocas:
+                            return scope.ResolveKeyed<IDNCHandler>(g.ce.aap());
+                        case ProtocolType.Fanuc30i:
+
+                            // This is an exact string comparison with "3", so a null or padded
+                            // DeviceType takes the else branch.
+                            if (DeviceType == 3.ToString())
+                            {
+                                return scope.ResolveKeyed<IDNCHandler>(g.ce.aaq());
+                            }
+
+
+                            else
+                                System.Console.WriteLine(g.ce.aar());
+                            break;
+
+                        case ProtocolType.FanucFRCF:
+                            return scope.ResolveKeyed<IDNCHandler>(g.ce.aas());
+
+                        case ProtocolType.None:
+                            System.Console.WriteLine(g.ce.aat());
+                            break;
+                        case ProtocolType.Brother:
+                            if (DeviceType == 4.ToString())
+                            {
+                                return scope.ResolveKeyed<IDNCHandler>(g.ce.aau());
+                            }
+                            else if (DeviceType == 5.ToString())
+                            {
+                                return scope.ResolveKeyed<IDNCHandler>(g.ce.aav());
+                            }
+                            else
+
+                                System.Console.WriteLine(g.ce.aaw());
+
+                            break;
+                        case ProtocolType.Siemens:
+                            System.Console.WriteLine(g.ce.aax());
+                            break;
+                        case ProtocolType.Mitsubishi:
+                            System.Console.WriteLine(g.ce.aay());
+                            break;
+                        case ProtocolType.Okuma:
+                            System.Console.WriteLine(g.ce.aaz());
+                            break;
+                        default:
+                            System.Console.WriteLine(g.ce.aba());
+                            break;
+                    }
+                }
+                else
+                {
+                    throw new Exception(protocolType + g.ce.abb());
+                }
+            }
+            catch (Exception e)
+            {
+
+                // Callers receive a plain Exception that carries only the message. This also
+                // applies to the unparsed-protocol exception.
+                throw new Exception(e.Message);
+
+            }
+
+
+            // Reached by every case that breaks, including None and unsupported models.
+            return new Focas.FocasHandler();
+        }
+
+
+    }
+
+    public static class ServiceLocator
+    {
+        private static IContainer _container;
+
+        /// <summary>
+        /// Must run before GetHandler. Until then Container is null and resolution fails.
+        /// </summary>
+        public static void Initialize(IContainer container)
+        {
+            _container = container;
+        }
+
+        public static IContainer Container => _container;
+
+    }
+}

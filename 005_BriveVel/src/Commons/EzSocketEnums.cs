@@ -1,0 +1,9 @@
+namespace BriveVel.Commons
+{
+    /// <summary>
+    /// Holds no members yet.
+    /// </summary>
+    public class EzSocketEnums
+    {
+    }
+}

@@ -1,0 +1,14 @@
+namespace BriveVel.Commons
+{
+    /// <summary>
+    /// 系统类型:别名(查询时进行连接),设备类型(0 车床 1 铣床/加工中心)
+    /// </summary>
+    public enum OKUMAModels
+    {
+        P200 = 1,
+        /// <summary>
+        /// Numbered implicitly from 1, so P300 is 2.
+        /// </summary>
+        P300,
+    }
+}
