@@ -1,4 +1,3 @@
-using JQCodeHelper;
 using System.Text.Json.Serialization;
 
 namespace BriveVel.Authorization

@@ -1,4 +1,3 @@
-using JQCodeHelper;
 using System;
 using System.Text.Json.Serialization;
 

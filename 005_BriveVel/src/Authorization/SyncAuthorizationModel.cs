@@ -1,4 +1,3 @@
-using JQCodeHelper;
 using System.Collections.Generic;
 using System.Text.Json.Serialization;
 
