@@ -1,9 +1,6 @@
 using Microsoft.Extensions.Logging;
 using SqlSugar;
 using BriveVel.Entities;
-using Commons;
-using BriveVel.ViewModels.FirmwareAuth;
-using BriveVel.ViewModels.OfflineSoft;
 
 namespace MiteRa.Authorization;
 
@@ -78,11 +75,11 @@ public class TP_DevInfoData
             if (authSettingUpdateDic.Count > 0)
             {
                 // The dictionary must hold an "Id" entry, because that column picks the row to
-                // update. The other keys are column names of the NCSetting table, which is named
+                // update. The other keys are column names of the AuthSetting table, which is named
                 // after the class.
                 db.Updateable<Dictionary<string, object>>(authSettingUpdateDic)
-                    .AS(nameof(NCSetting))
-                    .WhereColumns(new List<string> { nameof(NCSetting.Id) })
+                    .AS(nameof(AuthSetting))
+                    .WhereColumns(new List<string> { nameof(AuthSetting.Id) })
                     .ExecuteCommand();
             }
 
@@ -134,19 +131,19 @@ public class TP_DevInfoData
             // 机床设备信息
             if (tP_DevInfoUpdateDic.Count > 0)
             {
-                // Same rule as for NCSetting: "Id" selects the TP_DevInfo row, and every other key
+                // Same rule as for AuthSetting: "DeviceId" selects the TP_DevInfo row, and every other key
                 // names a column to set.
                 db.Updateable<Dictionary<string, object>>(tP_DevInfoUpdateDic)
                     .AS(nameof(TP_DevInfo))
-                    .WhereColumns(new List<string> { nameof(TP_DevInfo.Id) })
+                    .WhereColumns(new List<string> { nameof(TP_DevInfo.DeviceId) })
                     .ExecuteCommand();
             }
 
             if (authSettingUpdateDic.Count > 0)
             {
                 db.Updateable<Dictionary<string, object>>(authSettingUpdateDic)
-                    .AS(nameof(NCSetting))
-                    .WhereColumns(new List<string> { nameof(NCSetting.Id) })
+                    .AS(nameof(AuthSetting))
+                    .WhereColumns(new List<string> { nameof(AuthSetting.Id) })
                     .ExecuteCommand();
             }
 
@@ -194,15 +191,15 @@ public class TP_DevInfoData
             {
                 db.Updateable<Dictionary<string, object>>(tP_DevInfoUpdateDic)
                     .AS(nameof(TP_DevInfo))
-                    .WhereColumns(new List<string> { nameof(TP_DevInfo.Id) })
+                    .WhereColumns(new List<string> { nameof(TP_DevInfo.DeviceId) })
                     .ExecuteCommand();
             }
 
             if (authSettingUpdateDic.Count > 0)
             {
                 db.Updateable<Dictionary<string, object>>(authSettingUpdateDic)
-                    .AS(nameof(NCSetting))
-                    .WhereColumns(new List<string> { nameof(NCSetting.Id) })
+                    .AS(nameof(AuthSetting))
+                    .WhereColumns(new List<string> { nameof(AuthSetting.Id) })
                     .ExecuteCommand();
             }
 
@@ -373,7 +370,7 @@ public class TP_DevInfoData
             {
                 db.Updateable<Dictionary<string, object>>(tP_DevInfoUpdateDic)
                     .AS(nameof(TP_DevInfo))
-                    .WhereColumns(new List<string> { nameof(TP_DevInfo.Id) })
+                    .WhereColumns(new List<string> { nameof(TP_DevInfo.DeviceId) })
                     .ExecuteCommand();
             }
 

@@ -106,9 +106,9 @@ namespace MiteRa.Device
 
                 if (deviceStatusRealTimeListForUpdate.Count > 0)
                 {
-                    // On live rows, only status, status start time, product count and update time
+                    // On live rows, only status, acquisition time, product count and update time
                     // are written. Any other values on these objects are ignored.
-                    var columns = new string[] { nameof(DeviceStatus_RealTime.Status), nameof(DeviceStatus_RealTime.StatusStartTime), nameof(DeviceStatus_RealTime.ProductCount), nameof(DeviceStatus_RealTime.UpdateTime) };
+                    var columns = new string[] { nameof(DeviceStatus_RealTime.Status), nameof(DeviceStatus_RealTime.Ac_Time), nameof(DeviceStatus_RealTime.ProductCount), nameof(DeviceStatus_RealTime.UpdateTime) };
                     await db.Updateable(deviceStatusRealTimeListForUpdate).UpdateColumns(columns).ExecuteCommandAsync();
                 }
 

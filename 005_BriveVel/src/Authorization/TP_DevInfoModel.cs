@@ -89,5 +89,11 @@ namespace BriveVel.Authorization
         /// </summary>
         [JsonPropertyName("channelNo")]
         public string ChannelNo { get; set; }
+
+        /// <summary>
+        /// 授权的数据采集设备数
+        /// </summary>
+        [JsonPropertyName("ncCount")]
+        public int? NCCount { get; set; }
     }
 }

@@ -5,7 +5,7 @@ using Microsoft.Extensions.DependencyInjection;
 using NLog;
 using Sunny.UI;
 using EVVEZO.Common;
-using TPDNC_Interface.NC;
+using EVVEZO_Interface.NC;
 using BriveVel.Entities;
 
 namespace TelraRen.QRManage;

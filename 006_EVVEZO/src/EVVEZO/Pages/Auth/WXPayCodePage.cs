@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Sunny.UI;
 using EVVEZO.Common;
-using TPDNC_Interface.Authorization;
+using EVVEZO_Interface.Authorization;
 using BriveVel.Authorization;
 using BriveVel.Commons;
 using BriveVel.Entities;
