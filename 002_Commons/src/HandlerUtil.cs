@@ -25,11 +25,11 @@ namespace Commons
                     using var scope = ServiceLocator.Container.BeginLifetimeScope();
                     switch (protocolEnum)
                     {
-                        case ProtocolType.Fanuc0i:
+                        case ProtocolType.FOCAS:
                             return scope.ResolveKeyed<IDNCHandler>(g.ce.aao());
-                        case ProtocolType.FanucFocas:
+                        case ProtocolType.EZSOCEKT:
                             return scope.ResolveKeyed<IDNCHandler>(g.ce.aap());
-                        case ProtocolType.Fanuc30i:
+                        case ProtocolType.HTTP:
 
                             // This is an exact string comparison with "3", so a null or padded
                             // DeviceType takes the else branch.
@@ -43,13 +43,13 @@ namespace Commons
                                 System.Console.WriteLine(g.ce.aar());
                             break;
 
-                        case ProtocolType.FanucFRCF:
+                        case ProtocolType.LSV2:
                             return scope.ResolveKeyed<IDNCHandler>(g.ce.aas());
 
-                        case ProtocolType.None:
+                        case ProtocolType.FTP:
                             System.Console.WriteLine(g.ce.aat());
                             break;
-                        case ProtocolType.Brother:
+                        case ProtocolType.SharedFolder:
                             if (DeviceType == 4.ToString())
                             {
                                 return scope.ResolveKeyed<IDNCHandler>(g.ce.aau());
@@ -63,13 +63,13 @@ namespace Commons
                                 System.Console.WriteLine(g.ce.aaw());
 
                             break;
-                        case ProtocolType.Siemens:
+                        case ProtocolType.SCP:
                             System.Console.WriteLine(g.ce.aax());
                             break;
-                        case ProtocolType.Mitsubishi:
+                        case ProtocolType.SSH:
                             System.Console.WriteLine(g.ce.aay());
                             break;
-                        case ProtocolType.Okuma:
+                        case ProtocolType.SFTP:
                             System.Console.WriteLine(g.ce.aaz());
                             break;
                         default:

@@ -2,13 +2,10 @@ using Autofac;
 using Autofac.Core;
 using Commons.Utils;
 using Dm.util;
-using DM.DmProvider;
-using LicenseHandler;
 using NLog;
 using NLog.LayoutRenderers;
 using System;
 using System.Collections.Generic;
-using System.Collections.Immutable;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -20,12 +17,6 @@ using BriveVel;
 using BriveVel.Commons;
 using BriveVel.DNC;
 using BriveVel.Entities;
-using BriveVel.Modules.BtnFunctionLibrary;
-using BriveVel.Modules.DataCollection;
-using BriveVel.Modules.Notification;
-using BriveVel.Utils;
-using BriveVel.Vo;
-using NCFilesInformation = BriveVel.Entities.NCFilesInformation;
 
 namespace Commons.Focas
 {
@@ -112,22 +103,22 @@ namespace Commons.Focas
                 {
                     if (statinfo.run == 3)
                     {
-                        status = DeviceStatusEnum.Run;
+                        status = DeviceStatusEnum.Producting;
                     }
                     else
                     {
-                        status = DeviceStatusEnum.Stop;
+                        status = DeviceStatusEnum.Pause;
                     }
 
                     if (statinfo.alarm != 0)
                     {
-                        if (status == DeviceStatusEnum.Run)
+                        if (status == DeviceStatusEnum.Producting)
                         {
-                            status = DeviceStatusEnum.AlarmAndRun;
+                            status = DeviceStatusEnum.ProductingFault;
                         }
                         else
                         {
-                            status = DeviceStatusEnum.AlarmAndStop;
+                            status = DeviceStatusEnum.Fault;
                         }
                     }
                 }
@@ -857,7 +848,7 @@ namespace Commons.Focas
                 int bufferSize = 1024;
                 char[] buffer = new char[bufferSize];
                 var funType = FocasEnum.GetFuncType(controllerType);
-                if (funType == FuncType.EW_FUNC_4)
+                if (funType == FuncType.Func4)
                 {
                     // The ...4 interface reads by full path. Otherwise the program number is taken
                     // from the last path segment and passed to cnc_upstart3 as both the start and
@@ -885,7 +876,7 @@ namespace Commons.Focas
                 // The upload session is closed before throwing, so the handle is left usable.
                 if (ret != (int)Focas1.focas_ret.EW_OK)
                 {
-                    if (funType == FuncType.EW_FUNC_4)
+                    if (funType == FuncType.Func4)
                     {
                         Focas1.cnc_upend4(handle);
                     }
@@ -902,7 +893,7 @@ namespace Commons.Focas
                     length = bufferSize;
                     do
                     {
-                        if (funType == FuncType.EW_FUNC_4)
+                        if (funType == FuncType.Func4)
                         {
                             ret = Focas1.cnc_upload4(handle, ref length, buffer);
                         }
@@ -918,7 +909,7 @@ namespace Commons.Focas
                     }
                 } while (buffer[length - 1] != '%' && ret == (int)Focas1.focas_ret.EW_OK);
 
-                if (funType == FuncType.EW_FUNC_4)
+                if (funType == FuncType.Func4)
                 {
                     ret = Focas1.cnc_upend4(handle);
                 }
@@ -1217,7 +1208,7 @@ namespace Commons.Focas
 
             return response;
         }
-        public async Task<(bool success, string msg)> UpLoadFileNewAsync(string ip, string port, string content, string filePath, string fileName, bool overwrite, string overwriteFileName = "", string controllerType = "")
+        public async Task<(bool state, string msg)> UpLoadFileNewAsync(string ip, string port, string content, string filePath, string fileName, bool overwrite, string overwriteFileName = "", string controllerType = "")
         {
             bool success = false;
             string msg = string.Empty;
@@ -1247,7 +1238,7 @@ namespace Commons.Focas
                         int ret = Focas1.cnc_pdf_del(handle, delFileName);
                     }
                     var funType = FocasEnum.GetFuncType(controllerType);
-                    if (funType == FuncType.EW_FUNC_4)
+                    if (funType == FuncType.Func4)
                     {
                         //缓存上载缓冲区名，定义通过cnc_pdf_del删除的文件名
                         int ret = Focas1.cnc_dwnstart4(handle, 0, filePath);
@@ -1279,7 +1270,7 @@ namespace Commons.Focas
                     while (num > 0)
                     {
                         msgTemp = num;
-                        if (funType == FuncType.EW_FUNC_4)
+                        if (funType == FuncType.Func4)
                         {
                             int ret = Focas1.cnc_download4(handle, ref msgTemp, content);
 
@@ -1330,7 +1321,7 @@ namespace Commons.Focas
 
                     //  第五步：FOCAS通信结束
                     int endRet;
-                    if (funType == FuncType.EW_FUNC_4)
+                    if (funType == FuncType.Func4)
                     {
                         endRet = Focas1.cnc_dwnend4(handle);
                     }
@@ -1389,7 +1380,7 @@ namespace Commons.Focas
         /// failure on one file does not stop the others. If the connection fails, a single failed
         /// entry with an empty name is returned.
         /// </summary>
-        public async Task<List<(bool success, string name, string msg)>> UpLoadFileMoreNewAsync(string ip, string port, string filePath, Dictionary<string, (string name, string content)> fileNameAndContent, bool overwrite, string controllerType = "")
+        public async Task<List<(bool state, string fileName, string msg)>> UpLoadFileMoreNewAsync(string ip, string port, string filePath, Dictionary<string, (string extension, string content)> fileNameAndContent, bool overwrite, string controllerType = "")
         {
 
             #region 上载
@@ -1445,7 +1436,7 @@ namespace Commons.Focas
                                 }
                             }
                             var funType = FocasEnum.GetFuncType(controllerType);
-                            if (funType == FuncType.EW_FUNC_4)
+                            if (funType == FuncType.Func4)
                             {
                                 ret = Focas1.cnc_dwnstart4(handle, 0, filePath);
                             }
@@ -1471,7 +1462,7 @@ namespace Commons.Focas
                             {
                                 msgTemp = num2;
 
-                                if (funType == FuncType.EW_FUNC_4)
+                                if (funType == FuncType.Func4)
                                 {
                                     ret = Focas1.cnc_download4(handle, ref msgTemp, content);
                                 }
@@ -1490,7 +1481,7 @@ namespace Commons.Focas
                                     if (ret != (int)Focas1.focas_ret.EW_OK)
                                     {
                                         msg = $"{g.ce.air()}{FocasErrorMessages.GetErrorMessage((Focas1.focas_ret)ret)}{g.ce.aij()}{ret}{g.ce.aiq()}{handle}";
-                                        if (funType == FuncType.EW_FUNC_4)
+                                        if (funType == FuncType.Func4)
                                         {
                                             ret = Focas1.cnc_dwnend4(handle);
                                         }
@@ -1503,7 +1494,7 @@ namespace Commons.Focas
                                 }
                             }
 
-                            if (funType == FuncType.EW_FUNC_4)
+                            if (funType == FuncType.Func4)
                             {
                                 ret = Focas1.cnc_dwnend4(handle);
                             }
@@ -1532,12 +1523,12 @@ namespace Commons.Focas
                             }
                             // When the display name differs from the key, the key is appended to
                             // the reported name so results can be matched to the dictionary entry.
-                            responseDetails.Add((true, item.Value.name + (item.Value.name == item.Key ? g.ce.acd() : g.ce.ahn() + item.Key + g.ce.aho()), g.ce.acd()));
+                            responseDetails.Add((true, item.Value.extension + (item.Value.extension == item.Key ? g.ce.acd() : g.ce.ahn() + item.Key + g.ce.aho()), g.ce.acd()));
                         }
                         catch (Exception ex)
                         {
-                            responseDetails.Add((false, item.Value.name + (item.Value.name == item.Key ? g.ce.acd() : g.ce.ahn() + item.Key + g.ce.aho()), ex.Message));
-                            logger.Error(ex, $"{g.ce.ahp()}{ip}{g.ce.akf()}{port}{g.ce.ahq()}{item.Value.name}{g.ce.alf()}{ex.Message}");
+                            responseDetails.Add((false, item.Value.extension + (item.Value.extension == item.Key ? g.ce.acd() : g.ce.ahn() + item.Key + g.ce.aho()), ex.Message));
+                            logger.Error(ex, $"{g.ce.ahp()}{ip}{g.ce.akf()}{port}{g.ce.ahq()}{item.Value.extension}{g.ce.alf()}{ex.Message}");
                             // A failure is recorded for this file only, and the loop moves on to
                             // the next item on the same handle.
                             continue;

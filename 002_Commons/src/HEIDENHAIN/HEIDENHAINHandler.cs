@@ -198,7 +198,7 @@ namespace Commons.HEIDENHAIN
                                     if (fileName.StartsWith(suffix))
                                     {
                                         isdir = true;
-                                        fileName = fileName[1..];
+                                        fileName = fileName.Substring(1);
                                         filepath = parent.FilePath + fileName + System.IO.Path.DirectorySeparatorChar;
                                     }
                                     else
@@ -405,7 +405,7 @@ namespace Commons.HEIDENHAIN
             throw new NotImplementedException();
         }
 
-        public async Task<List<(bool, string virtualFilePath, string Message)>> UpLoadFileMoreNewAsync(string ip, string port, string filePath, Dictionary<string, (string virtualFilePath, string content)> fileNameAndContent, bool overwrite, string controllerType = "")
+        public async Task<List<(bool state, string fileName, string msg)>> UpLoadFileMoreNewAsync(string ip, string port, string filePath, Dictionary<string, (string extension, string content)> fileNameAndContent, bool overwrite, string controllerType = "")
         {
             await _semaphoreSlim.WaitAsync();
 
@@ -466,7 +466,7 @@ namespace Commons.HEIDENHAIN
                             // loop ends.
                             if (iRealData + ByteSegment >= realContent.Length)
                             {
-                                strTemp = realContent[iRealData..];
+                                strTemp = realContent.Substring(iRealData);
                                 iRealData = realContent.Length;
                             }
                             else
@@ -480,7 +480,7 @@ namespace Commons.HEIDENHAIN
                                 // sent as the last chunk, whatever its length.
                                 if (i < 0)
                                 {
-                                    strTemp = realContent[iRealData..];
+                                    strTemp = realContent.Substring(iRealData);
                                     iRealData = realContent.Length;
                                 }
                                 else
@@ -511,12 +511,12 @@ namespace Commons.HEIDENHAIN
 
                         // When the key differs from the virtual path, the key and an ignore reason
                         // are added to the reported path, on an indented second line.
-                        result.Add(new(true, item.Value.virtualFilePath + (item.Value.virtualFilePath == item.Key ? string.Empty : "\r\n\t" + item.Key + Resources.Strings.HEIDENHAINHandler_UpLoadFileMoreNewAsync_Fileignorereason), string.Empty));
+                        result.Add(new(true, item.Value.extension + (item.Value.extension == item.Key ? string.Empty : "\r\n\t" + item.Key + Resources.Strings.HEIDENHAINHandler_UpLoadFileMoreNewAsync_Fileignorereason), string.Empty));
                     }
                     catch (Exception e)
                     {
-                        logger.Error(e, $"Client({ip}:{port}) upload file failure, path: {filePath + item.Value.virtualFilePath}, message: {e.Message}");
-                        result.Add(new(false, item.Value.virtualFilePath + (item.Value.virtualFilePath == item.Key ? string.Empty : "\r\n\t" + item.Key + Resources.Strings.HEIDENHAINHandler_UpLoadFileMoreNewAsync_Fileignorereason), e.Message));
+                        logger.Error(e, $"Client({ip}:{port}) upload file failure, path: {filePath + item.Value.extension}, message: {e.Message}");
+                        result.Add(new(false, item.Value.extension + (item.Value.extension == item.Key ? string.Empty : "\r\n\t" + item.Key + Resources.Strings.HEIDENHAINHandler_UpLoadFileMoreNewAsync_Fileignorereason), e.Message));
                     }
                 }
             }
@@ -589,7 +589,7 @@ namespace Commons.HEIDENHAIN
                 {
                     if (iRealData + ByteSegment >= realContent.Length)
                     {
-                        strTemp = realContent[iRealData..];
+                        strTemp = realContent.Substring(iRealData);
                         iRealData = realContent.Length;
                     }
                     else
@@ -598,7 +598,7 @@ namespace Commons.HEIDENHAIN
 
                         if (i < 0)
                         {
-                            strTemp = realContent[iRealData..];
+                            strTemp = realContent.Substring(iRealData);
                             iRealData = realContent.Length;
                         }
                         else

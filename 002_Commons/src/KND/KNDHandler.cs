@@ -231,7 +231,7 @@ namespace Commons.KND
         /// <param name="overwrite"></param>
         /// <param name="overwriteFileName"></param>
         /// <returns></returns>
-        public async Task<(bool Success, string MessageInfo)> UpLoadFileNewAsync(string ip, string port, string content, string filePath, string fileName, bool overwrite, string overwriteFileName = "", string controllerType = "")
+        public async Task<(bool state, string msg)> UpLoadFileNewAsync(string ip, string port, string content, string filePath, string fileName, bool overwrite, string overwriteFileName = "", string controllerType = "")
         {
             #region KND模式
             bool success = false;
@@ -278,7 +278,7 @@ namespace Commons.KND
         /// <param name="overwrite"></param>
         /// <param name="controllerType"></param>
         /// <returns></returns>
-        public async Task<List<(bool Success, string FileName, string MessageInfo)>> UpLoadFileMoreNewAsync(string ip, string port, string filePath, Dictionary<string, (string FileName, string Content)> fileNameAndContent, bool overwrite, string controllerType = "")
+        public async Task<List<(bool state, string fileName, string msg)>> UpLoadFileMoreNewAsync(string ip, string port, string filePath, Dictionary<string, (string extension, string content)> fileNameAndContent, bool overwrite, string controllerType = "")
         {
             #region KND模式
             List<(bool Success, string FileName, string MessageInfo)> result = new List<(bool Success, string FileName, string MessageInfo)>();
@@ -294,7 +294,7 @@ namespace Commons.KND
                 try
                 {
                     var temp = await Task.Run(async () => {
-                        return await Commons.Utils.ApiUtil.KNDApi(_httpClientFactory, apiAddress, content: CommonUtil.GetKNDFormatContent(fileItem.Value.Content), httpMethod: HttpMethod.Put);
+                        return await Commons.Utils.ApiUtil.KNDApi(_httpClientFactory, apiAddress, content: CommonUtil.GetKNDFormatContent(fileItem.Value.content), httpMethod: HttpMethod.Put);
                     });
                     responseMsg = temp;
 
@@ -305,13 +305,13 @@ namespace Commons.KND
                         throw new Exception(error.ErrorMessage + CommonUtil.KNDResponseErrorCodeDesc + error.Error);
                     }
 
-                    result.Add((Success: true, FileName: $"{fileItem.Value.FileName}{(fileItem.Value.FileName == fileItem.Key ? CommonUtil.EmptyString : $"{CommonUtil.RenameAfterFileNameHint}{fileItem.Key}{CommonUtil.RenameAfterFileNameHintSuffix}")}", MessageInfo: CommonUtil.EmptyString));
+                    result.Add((Success: true, FileName: $"{fileItem.Value.extension}{(fileItem.Value.extension == fileItem.Key ? CommonUtil.EmptyString : $"{CommonUtil.RenameAfterFileNameHint}{fileItem.Key}{CommonUtil.RenameAfterFileNameHintSuffix}")}", MessageInfo: CommonUtil.EmptyString));
                 }
                 catch (Exception ex)
                 {
                     var error = ex.InnerException ?? ex;
-                    _logger.Error(error, $"KND站点，控制器IP：{ip}，端口：{port}，请求上传文件‘{fileItem.Value.FileName}’失败。信息：{responseMsg}");
-                    result.Add((Success: false, FileName: $"{fileItem.Value.FileName}{(fileItem.Value.FileName == fileItem.Key ? CommonUtil.EmptyString : $"{CommonUtil.RenameAfterFileNameHint}{fileItem.Key}{CommonUtil.RenameAfterFileNameHintSuffix}")}", MessageInfo: error.Message));
+                    _logger.Error(error, $"KND站点，控制器IP：{ip}，端口：{port}，请求上传文件‘{fileItem.Value.extension}’失败。信息：{responseMsg}");
+                    result.Add((Success: false, FileName: $"{fileItem.Value.extension}{(fileItem.Value.extension == fileItem.Key ? CommonUtil.EmptyString : $"{CommonUtil.RenameAfterFileNameHint}{fileItem.Key}{CommonUtil.RenameAfterFileNameHintSuffix}")}", MessageInfo: error.Message));
                 }
             }
 
@@ -628,24 +628,24 @@ namespace Commons.KND
                     {
                         if (statusInfo.RunStatus == (short)BriveVel.DNC.KNDRunStatus.COMPLETED_NO_ALARM)
                         {
-                            status = BriveVel.Commons.DeviceStatusEnum.IDLE;
+                            status = BriveVel.Commons.DeviceStatusEnum.Pause;
                         }
                         else
                         {
-                            status = BriveVel.Commons.DeviceStatusEnum.RUNNING;
+                            status = BriveVel.Commons.DeviceStatusEnum.Producting;
                         }
 
                         //报警信息数量大于0
                         if (statusInfo.Alarms.Count > 0)
                         {
                             //说明本来是空闲，但是有报警信息
-                            if (status == BriveVel.Commons.DeviceStatusEnum.IDLE)
+                            if (status == BriveVel.Commons.DeviceStatusEnum.Pause)
                             {
-                                status = BriveVel.Commons.DeviceStatusEnum.WARNING;
+                                status = BriveVel.Commons.DeviceStatusEnum.Fault;
                             }
                             else
                             {
-                                status = BriveVel.Commons.DeviceStatusEnum.RUNNING_WARNING;
+                                status = BriveVel.Commons.DeviceStatusEnum.ProductingFault;
                             }
                         }
                     }
@@ -704,7 +704,7 @@ namespace Commons.KND
                 result = new BriveVel.Entities.DeviceStatus_RealTime()
                 {
                     DeviceId = deviceId,
-                    Status = (short)BriveVel.Commons.DeviceStatusEnum.DISCONNECTION,
+                    Status = (short)BriveVel.Commons.DeviceStatusEnum.Offline,
                     Ac_Time = DateTime.Now,
                     ProductCount = -1
                 };
@@ -922,7 +922,7 @@ namespace Commons.KND
                 _logger.Error(exception, $"KND站点，获取机床实时数据，控制器IP：{ip}，请求超时。");
                 result = new BriveVel.Entities.DeviceStatus_RealTime()
                 {
-                    Status = (short)BriveVel.Commons.DeviceStatusEnum.DISCONNECTION
+                    Status = (short)BriveVel.Commons.DeviceStatusEnum.Offline
                 };
             }
             catch (Exception ex)
@@ -935,5 +935,9 @@ namespace Commons.KND
             #endregion
         }
 
+        public List<string> ReadDrive(string ip, string port)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

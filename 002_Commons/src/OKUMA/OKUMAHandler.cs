@@ -1,6 +1,4 @@
 using Commons.Utils;
-using DM.DmProvider;
-using EZNCAUTLib;
 using NLog;
 using System;
 using System.Collections.Generic;
@@ -220,7 +218,7 @@ namespace Commons.OKUMA
         }
 
         /// <inheritdoc />
-        public Task<List<(bool isSuccess, string IPAddress_FilePath_FileName, string exceptionMsg)>> UpLoadFileMoreNewAsync(string ip, string port, string filePath, Dictionary<string, (string, string)> fileNameAndContent, bool overwrite, string controllerType = "")
+        public Task<List<(bool state, string fileName, string msg)>> UpLoadFileMoreNewAsync(string ip, string port, string filePath, Dictionary<string, (string extension, string content)> fileNameAndContent, bool overwrite, string controllerType = "")
         {
             List<(bool isSuccess, string IPAddress_FilePath_FileName, string exceptionMsg)> result =
                 new List<(bool isSuccess, string IPAddress_FilePath_FileName, string exceptionMsg)>();
@@ -279,7 +277,7 @@ namespace Commons.OKUMA
         }
 
         /// <inheritdoc />
-        public Task<(bool isSuccess, string exceptionMsg)> UpLoadFileNewAsync(string ip, string port, string content, string filePath, string fileName, bool overwrite, string overwriteFileName = "", string controllerType = "")
+        public Task<(bool state, string msg)> UpLoadFileNewAsync(string ip, string port, string content, string filePath, string fileName, bool overwrite, string overwriteFileName = "", string controllerType = "")
         {
             bool isSuccess = false;
             string exceptionMsg = string.Empty;

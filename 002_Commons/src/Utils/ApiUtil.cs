@@ -11,8 +11,9 @@ namespace Commons.Utils
         /// Returns the response body decoded as UTF-8, whatever charset the server declares; accept
         /// and contentType apply to this call only.
         /// </summary>
-        public static async Task<string> KNDApi(IHttpClientFactory httpClientFactory, string url, string methed, string jsonContent, string accept = "application/json;charset=UTF-8", string contentType = "application/json")
+        public static async Task<string> KNDApi(IHttpClientFactory httpClientFactory, string url, string content = "", HttpMethod httpMethod = null, string accept = "application/json;charset=UTF-8", string contentType = "application/json")
         {
+            string methed = (httpMethod ?? HttpMethod.Get).Method, jsonContent = content;
             var result = "";
             using (var client = httpClientFactory.CreateClient())
             {
@@ -23,10 +24,9 @@ namespace Commons.Utils
                 // The body is built before the method is known, so GET and DELETE also create it,
                 // though only POST and PUT send it; a null jsonContent is passed straight to
                 // StringContent.
-                using (StringContent contentHttp = new StringContent(jsonContent, Encoding.GetEncoding(ce.agm()), new MediaTypeHeaderValue(contentType)))
+                using (StringContent contentHttp = new StringContent(jsonContent, Encoding.GetEncoding(ce.agm()), contentType))
                 {
-                    // The method name is compared after ToUpper, so "get" and "Get" both match; a
-                    // null methed throws before any request is sent.
+                    // The method name is compared after ToUpper, so "get" and "Get" both match.
                     if (ce.agn().Equals(methed.ToUpper()))
                     {
                         using (var response = await client.GetAsync(url))
@@ -163,7 +163,7 @@ namespace Commons.Utils
                 client.DefaultRequestHeaders.AcceptEncoding.Add(new StringWithQualityHeaderValue(ce.agp()));
                 // Unlike KNDApi, the body is always encoded as UTF-8 and the media type is fixed
                 // by ce.agu().
-                using (StringContent httpContent = new StringContent(jsonContent, Encoding.UTF8, new MediaTypeHeaderValue(ce.agu())))
+                using (StringContent httpContent = new StringContent(jsonContent, Encoding.UTF8, ce.agu()))
                 {
                     try
                     {

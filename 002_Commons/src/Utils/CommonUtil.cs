@@ -16,6 +16,41 @@ namespace Commons.Utils
     /// </summary>
     public class CommonUtil
     {
+        #region KND
+
+        public const string KNDRequestSchema = "http://";
+        public const string RequestColon = ":";
+        public const string KNDRequestCombineMethod_GetFiles = "/api/v1.3/progs/";
+        public const string KNDRequestCombineMethod_StatusInfo = "/api/v1.3";
+        public const string KNDInfoRequestCombineMethod = "/api/v1.3";
+        public const string KNDRequestGetRunStatusMethodSuffix = "/status";
+        public const string KNDRequestGetCuttingTimeMethodSuffix = "/workcounts/total";
+        public const string KNDRequestCurFileMethodSuffix = "/cur-prog";
+        public const string KNDRequestCoorsMethodSuffix = "/coors";
+        public const string KNDRequestTimingMethodSuffix = "/timing";
+        public const string KNDRequestLoadMethodSuffix = "/spindle/load";
+        public const string KNDRequestSpeedMethodSuffix = "/spindle/speed";
+        public const string KNDRequestAxisLoadMethodSuffix = "/axis/load";
+        public const string KNDRequestFeedOVMethodSuffix = "/overrides/feed";
+        public const string KNDRequestRapidFeedOVMethodSuffix = "/overrides/rapid";
+        public const string KNDRequestSpindleOVMethodSuffix = "/overrides/spindle";
+        /// <summary>
+        /// 尚未收到KND响应时记录的内容
+        /// </summary>
+        public const string KNDErrorCode = "-1";
+        /// <summary>
+        /// KND错误响应（{"error":..,"error-message":..}）的标记
+        /// </summary>
+        public const string KNDResponseError = "error-message";
+        public const string KNDResponseErrorCodeDesc = "，错误代码：";
+        public const string EmptyString = "";
+        public const string NCFileTimeFormatString = "yyyy-MM-dd HH:mm:ss";
+        public const string RenameAfterFileNameHint = "(原 ";
+        public const string RenameAfterFileNameHintSuffix = ")";
+        public const string DNC_Content_File_Saved = "文件已保存至：";
+
+        #endregion KND
+
         #region DateTime
 
         public static string GetTimestamp()

@@ -381,7 +381,7 @@ namespace Commons.EZSocket.EZSocketdef
         /// <summary>
         /// 数据缓冲区大小
         /// </summary>
-        private const long DataBufferSize = 16384;
+        internal const long DataBufferSize = 16384;
         #region 不需转换
         /// <summary>
         /// 定义：进度速度效果"Block处理数"

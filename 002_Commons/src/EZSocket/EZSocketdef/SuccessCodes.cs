@@ -1,5 +1,3 @@
-using Commons.EZSocket.Entities;
-
 namespace Commons.EZSocket.EZSocketdef
 {
     /// <summary>

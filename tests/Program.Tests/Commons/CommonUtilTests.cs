@@ -1,0 +1,39 @@
+using Commons.Utils;
+using Xunit;
+
+namespace Program.Tests.Commons
+{
+    public class CommonUtilTests
+    {
+        [Fact]
+        public void Filters_files_by_suffix_and_count()
+        {
+            var dir = Directory.CreateTempSubdirectory("cu");
+            foreach (var name in new[] { "a.nc", "b.NC", "c.txt", "d", "e.mpf" }) File.WriteAllText(Path.Combine(dir.FullName, name), "");
+            var files = dir.GetFiles().OrderBy(f => f.Name).ToArray();
+            Assert.Equal(new[] { "a.nc", "b.NC", "e.mpf" }, CommonUtil.GetFilteredFiles(files, ".nc;.mpf").Select(f => f.Name));
+            Assert.Equal(new[] { "a.nc", "b.NC" }, CommonUtil.GetFilteredFilesByCount(files, ".nc;.mpf", 2).Select(f => f.Name));
+        }
+
+        [Fact]
+        public void Groups_names_of_the_same_program_number()
+        {
+            var groups = CommonUtil.GetFileNameList(new List<string> { "O0012.NC", "12.txt", "O12", "A.nc", "OX1" });
+            Assert.Equal(new[] { "12", "A", "OX1" }, groups.Keys);
+            Assert.Equal(new[] { "O0012.NC", "12.txt", "O12" }, groups["12"]);
+        }
+
+        [Fact]
+        public void KND_content_loses_percent_signs_and_program_header()
+        {
+            Assert.Equal("G00 X0\nM30\n", CommonUtil.GetKNDFormatContent("%\nO1234\nG00 X0\nM30\n%\n"));
+            Assert.Equal("G00 X0", CommonUtil.GetKNDFormatContent("G00 X0"));
+        }
+
+        [Fact]
+        public void Formats_file_sizes()
+        {
+            Assert.Equal(new[] { "500Bytes", "1.5KB", "1.0MB" }, new long[] { 500, 1536, 1048576 }.Select(CommonUtil.FormatFileSize));
+        }
+    }
+}
