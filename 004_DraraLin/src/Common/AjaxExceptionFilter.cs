@@ -2,7 +2,7 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Filters;
 using Microsoft.Extensions.Logging;
 using NLog;
-using BriveVel.Common;
+using BriveVel.Authorization;
 using NLog.Extensions.Logging;
 
 namespace DraraLin.Common
@@ -23,7 +23,7 @@ namespace DraraLin.Common
                 var logger = LogManager.GetCurrentClassLogger();
                 logger.Error(context.Exception, "拦截ajax请求错误."); 
 
-                context.Result = new JsonResult(new ResultResponse<string>(context.Exception.Message))
+                context.Result = new JsonResult(new ApiResult<string>(false, context.Exception.Message))
                 {
                     StatusCode= StatusCodes.Status500InternalServerError
                 };

@@ -65,7 +65,7 @@ namespace DraraLin.Controllers
             foreach (var deviceInfo in deviceInfoList)
             {
                 if (deviceInfo.ControllerBrand == ((int)ControlInterfaceType.FOCAS).ToString() &&
-                    FocasEnum.GetFuncType(deviceInfo.ControllerType) == FuncType.f30iManualGuide1)
+                    FocasEnum.GetFuncType(deviceInfo.ControllerType) == FuncType.Func4)
                 {
                     connectId = deviceInfo.Id;
                     controllerBrand = deviceInfo.ControllerBrand;
@@ -572,7 +572,7 @@ namespace DraraLin.Controllers
                 contentType = "application/octet-stream"; // 默认内容类型
             }
 
-            Response.Headers["Content-Disposition"] = "inline; filename=" + Path.GetFileName(pahtDecode);
+            Response.Headers["Content-Disposition"] = "inline; filename*=UTF-8''" + Uri.EscapeDataString(Path.GetFileName(pahtDecode));
             return new FileStreamResult(new FileStream(pahtDecode, FileMode.Open, FileAccess.Read, FileShare.ReadWrite), contentType);
 
         }
@@ -655,7 +655,7 @@ namespace DraraLin.Controllers
                                 if (controllerBrandForUpLoadPath == ((int)ControlInterfaceType.FOCAS).ToString())
                                 {
                                     //fanus的代表驱动器
-                                    if (FocasEnum.GetFuncType(dev.ControllerType) == FuncType.f30iManualGuide1)
+                                    if (FocasEnum.GetFuncType(dev.ControllerType) == FuncType.Func4)
                                     {
                                         currentFilePath = upLoadPath;
                                     }
@@ -728,7 +728,7 @@ namespace DraraLin.Controllers
                             if (controllerBrandForUpLoadPath == ((int)ControlInterfaceType.FOCAS).ToString())
                             {
                                 //fanus的代表驱动器
-                                if (FocasEnum.GetFuncType(dev.ControllerType) == FuncType.f30iManualGuide1)
+                                if (FocasEnum.GetFuncType(dev.ControllerType) == FuncType.Func4)
                                 {
                                     currentFilePath = upLoadPath;
                                 }
@@ -745,8 +745,8 @@ namespace DraraLin.Controllers
 
                         foreach (var uploadResult in uploadResultList)
                         {
-                            var funcTypeTip = uploadResult.dirName == "" ? "" : "-" + uploadResult.dirName;
-                            odr.Add(new OperateDataResult<string>(uploadResult.isSuccess, uploadResult.message, dev.MachineNumber + "-" + dev.DeviceName + funcTypeTip));
+                            var funcTypeTip = uploadResult.fileName == "" ? "" : "-" + uploadResult.fileName;
+                            odr.Add(new OperateDataResult<string>(uploadResult.state, uploadResult.msg, dev.MachineNumber + "-" + dev.DeviceName + funcTypeTip));
                         }
                     }
                     finally
@@ -794,7 +794,7 @@ namespace DraraLin.Controllers
                     var funcTypeTmp = FocasEnum.GetFuncType(device.ControllerType);
 
 
-                    if (funcTypeTmp == FuncType.f30iManualGuide1)
+                    if (funcTypeTmp == FuncType.Func4)
                     {
                         var readRootList = await Task.Run(() => handler.ReadDrive(device.IP, device.Port));
                         var driveArr = readRootList;
@@ -969,7 +969,7 @@ namespace DraraLin.Controllers
                     //fanus的代表驱动器
                     var funcTypeTmp = FocasEnum.GetFuncType(device.ControllerType);
 
-                    if (funcTypeTmp == FuncType.f31iiManualGuide)
+                    if (funcTypeTmp == FuncType.Func3)
                     {
                         rootNodeDataList.Add(new FileNodeData(currentFilePath, currentFilePath, null, true));
                         await Task.Run(() => GetFileAsync(rootNodeDataList, currentFilePath, handler, device.IP, device.Port));
