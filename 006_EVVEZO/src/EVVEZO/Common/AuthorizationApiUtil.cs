@@ -243,7 +243,7 @@ namespace EVVEZO.Common
 
             try
             {
-                var md5 = System.Linq.Enumerable.Last(url.Split('/', StringSplitOptions.RemoveEmptyEntries));
+                var md5 = System.Linq.Enumerable.Last(url.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries));
                 var token = ToTokenMd5(authorizationNumber, md5);
                 url = url + "?AuthorizationNumber=" + authorizationNumber + "&token=" + token;
 
@@ -464,7 +464,7 @@ namespace EVVEZO.Common
 
             try
             {
-                var md5 = System.Linq.Enumerable.Last(url.Split('/', StringSplitOptions.RemoveEmptyEntries));
+                var md5 = System.Linq.Enumerable.Last(url.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries));
                 var token = ToTokenMd5(authorizationNumber, md5);
                 url = url + "?AuthorizationNumber=" + authorizationNumber + "&token=" + token;
 
@@ -510,7 +510,7 @@ namespace EVVEZO.Common
 
             try
             {
-                var md5 = System.Linq.Enumerable.Last(url.Split('/', StringSplitOptions.RemoveEmptyEntries));
+                var md5 = System.Linq.Enumerable.Last(url.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries));
                 var token = ToMd5(productNo, md5);
                 url = url + "?ProductNo=" + productNo + "&token=" + token;
 

@@ -1,4 +1,4 @@
-using Common;
+using BriveVel.Commons;
 using NLog;
 using Microsoft.Extensions.DependencyInjection;
 using BriveVel.Authorization;
@@ -57,7 +57,7 @@ public class AuthorizationUtil
             {
                 return new()
                 {
-                    new TipModel(TipCodeEnum.资源占用,EVVEZO.Language.TipInfo.失败_校验同步锁)
+                    new TipModel(TipCodeEnum.AlreadyExec,EVVEZO.Language.TipInfo.失败_校验同步锁)
                 };
             }
             else
@@ -241,7 +241,7 @@ public class AuthorizationUtil
                     {
                         return new()
                         {
-                            new TipModel(TipCodeEnum.授权信息不合法,EVVEZO.Language.TipInfo.失败_面板机必须重新授权)
+                            new TipModel(TipCodeEnum.FailedGenerateSerialNumber,EVVEZO.Language.TipInfo.失败_面板机必须重新授权)
                         };
                     }
                 }
@@ -290,7 +290,7 @@ public class AuthorizationUtil
                         logger.Warn(msg);
                         return new List<TipModel>()
                         {
-                            new TipModel(TipCodeEnum.授权过期,msg)
+                            new TipModel(TipCodeEnum.ExceedRemindDeadline,msg)
                         };
                     }
                     else if (devInfo.ExtOfflineTotalDays > 7)
@@ -298,7 +298,7 @@ public class AuthorizationUtil
                         logger.Warn(Language.ModelMsg.脱机授权校验结果2);
                         return new List<TipModel>()
                         {
-                            new TipModel(TipCodeEnum.授权接近过期,string.Format(Language.ModelMsg.脱机授权校验结果3, days - (int)devInfo.ExtOfflineTotalDays))
+                            new TipModel(TipCodeEnum.ReachRemindDate,string.Format(Language.ModelMsg.脱机授权校验结果3, days - (int)devInfo.ExtOfflineTotalDays))
                         };
                     }
                     return new();//在允许的时间内，正常登录
@@ -528,7 +528,7 @@ public class AuthorizationUtil
                         string msg = allStop ? Language.ModelMsg.脱机授权校验结果1.Replace("{count}", $"{days}") : Language.ModelMsg.脱机授权校验结果4.Replace("{count}", $"{days}");
 
                         logger.Warn(msg);
-                        tipModelList.Add(new TipModel(TipCodeEnum.授权过期, msg));
+                        tipModelList.Add(new TipModel(TipCodeEnum.ExceedRemindDeadline, msg));
                         if (!allStop)
                         {
                             // Otherwise the device drops to the free version. The acquisition list
@@ -542,7 +542,7 @@ public class AuthorizationUtil
                     {
                         string msg = string.Format(Language.ModelMsg.脱机授权校验结果3, days - (int)devInfo.ExtOfflineTotalDays);
                         logger.Warn(msg);
-                        tipModelList.Add(new TipModel(TipCodeEnum.授权接近过期,msg));
+                        tipModelList.Add(new TipModel(TipCodeEnum.ReachRemindDate,msg));
                     }
                     return tipModelList;
                 }
@@ -752,7 +752,7 @@ public class AuthorizationUtil
             logger.Error(e, Language.日志.授权校验出现错误);
             return new List<TipModel>()
             {
-                new TipModel(TipCodeEnum.授权程序异常, EVVEZO.Language.TipInfo.失败_授权异常 + e.Message)
+                new TipModel(TipCodeEnum.ExceptionSync, EVVEZO.Language.TipInfo.失败_授权异常 + e.Message)
             };
         }
         finally
@@ -778,14 +778,14 @@ public class AuthorizationUtil
         int usedPoints = 0;
         // Point consumption is charged only when no 刀具_刀具号 product covers dateTime. A product
         // still counts if its end time is within one day before dateTime.
-        if (tP_DevAuthorizationList.Count(e => e.ProductType == ProductTypeEnum.刀具_刀具号 && e.AuthorizationValidityBeginTime <= dateTime && e.AuthorizationValidityEndTime > dateTime.AddDays(-1)) <= 0)
+        if (tP_DevAuthorizationList.Count(e => e.ProductType == (int)ProductTypeEnum.DurationSale && e.AuthorizationValidityBeginTime <= dateTime && e.AuthorizationValidityEndTime > dateTime.AddDays(-1)) <= 0)
         {
             var se = await nCSettingService.IsOpenESOPAsync();
             if (se)
             {
                 // ESOP is charged only when it is open and there is no enabled 主机_产品序列号 licence
                 // for the panel number.
-                if (tP_DevAuthorizationList.Count(e => e.ProductType == ProductTypeEnum.主机_产品序列号 && e.ProductNo == GlobalParams.PANEL_NUMBER && e.IsEnabled == CommonData.成功) <= 0)
+                if (tP_DevAuthorizationList.Count(e => e.ProductType == (int)ProductTypeEnum.FeatureSale && e.ProductNo == GlobalParams.PANEL_NUMBER && e.IsEnabled == CommonData.成功) <= 0)
                 {
                     usedPoints += authSetting.ESOPActivationPoints;
                 }
@@ -832,7 +832,7 @@ public class AuthorizationUtil
                 }
                 string msg = Language.ModelMsg.授权强制关闭;
                 logger.Warn(msg);
-                tipList.Add(new TipModel(TipCodeEnum.点数即将用完, msg));
+                tipList.Add(new TipModel(TipCodeEnum.AuthPointsExceeded, msg));
             }
             else
             {
@@ -1036,9 +1036,9 @@ public class AuthorizationUtil
             {
                 // If the reconciliation shut functions down, that warning replaces the plain
                 // success message.
-                if (tipList.Count(e => e.TipCode == TipCodeEnum.点数即将用完) > 0)
+                if (tipList.Count(e => e.TipCode == TipCodeEnum.AuthPointsExceeded) > 0)
                 {
-                    return (true, tipList.First(e => e.TipCode == TipCodeEnum.点数即将用完).TipInfo);
+                    return (true, tipList.First(e => e.TipCode == TipCodeEnum.AuthPointsExceeded).TipInfo);
                 }
                 return (true, EVVEZO.Language.TipInfo.成功_data);
             }

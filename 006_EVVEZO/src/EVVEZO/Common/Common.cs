@@ -31,7 +31,7 @@ public class Common
             string filePath = imagePath;
             // A path starting with a directory separator is resolved against the current working
             // directory, not the drive root.
-            if (imagePath.StartsWith(Path.DirectorySeparatorChar))
+            if (imagePath.StartsWith(Path.DirectorySeparatorChar.ToString()))
             {
                 filePath = Path.Combine(Environment.CurrentDirectory, imagePath.TrimStart(Path.DirectorySeparatorChar));
             }
@@ -141,8 +141,8 @@ public class Common
     {
         // Both numbers must have exactly three dash-separated parts, with empty parts dropped.
         // Otherwise the result is false.
-        string[] parts_1 = authorizationNumber_1.Split('-', StringSplitOptions.RemoveEmptyEntries);
-        string[] parts_2 = authorizationNumber_2.Split('-', StringSplitOptions.RemoveEmptyEntries);
+        string[] parts_1 = authorizationNumber_1.Split(new[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
+        string[] parts_2 = authorizationNumber_2.Split(new[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
         if (parts_1.Length != 3 || parts_2.Length != 3)
         {
             return false;

@@ -1,7 +1,6 @@
 using AppSetup;
 using Commons.Utils;
 using Sunny.UI;
-using TPDNC.ComFun;
 using EVVEZO.Common;
 
 #region 自定义进度条

@@ -1,6 +1,5 @@
 using Commons.Utils;
 using Sunny.UI;
-using TPDNC.ComFun;
 
 namespace EVVEZO.Common;
 

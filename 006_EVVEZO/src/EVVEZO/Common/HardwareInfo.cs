@@ -35,7 +35,7 @@ public class HardwareInfo
                 {
                     // Each line starts with a two-character tag: CN for CPU, BN for board, SN for
                     // disk. Shorter lines and other tags are ignored.
-                    string[] all = result.Split("\r\n");
+                    string[] all = result.Split(new[] { "\r\n" }, StringSplitOptions.None);
                     for (int i = 0; i < all.Length; i++)
                     {
 

@@ -83,7 +83,7 @@ namespace TelraRen.DeviceList
                 { ContextMenuItemType.Read, "手动读取" },
                 { ContextMenuItemType.Detail, "详情" }
             };
-            foreach ((string key, string value) in dic)
+            foreach ((string key, string value) in dic.Select(p => (p.Key, p.Value)))
             {
                 // The Tag holds the ContextMenuItemType key that the click handler switches on;
                 // the visible text is free to change.
@@ -145,12 +145,12 @@ namespace TelraRen.DeviceList
                             var model = models.FirstOrDefault(i => i.Id == device.DeviceId);
                             if (model != null)
                             {
-                                device.FreshAcData(model.CurrentProductCount, model.CurrentNCFile, model.CurrentOEE, model.Status, isIPTimeOut: false);
+                                device.FreshAcData(model.CurrentProductCount, model.CurrentNCFile, model.CurrentOEE, model.Status, isUnKnown: false);
                             }
                             else
                             {
                                 //无数据回传，说明设备数据库中数据源配置错误，请核对设备数据源的配置
-                                device.FreshAcData(0, string.Empty, 0, -1, isIPTimeOut: true);
+                                device.FreshAcData(0, string.Empty, 0, -1, isUnKnown: true);
                             }
                         }
                     }

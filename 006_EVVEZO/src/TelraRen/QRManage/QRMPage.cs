@@ -79,13 +79,13 @@ public partial class QRMPage : UIPage
         // Nothing is deleted unless the user confirms the prompt.
         if (this.ShowAskDialog2("是否要清空缓存文件？", true, UIMessageDialogButtons.Cancel))
         {
-            this.ShowMask(action: DeleteACTION, tipsText: "正在清除文件.... \n请稍后。。。");
+            this.ShowMask(action: DeleteACTION, text: "正在清除文件.... \n请稍后。。。");
         }
     }
 
     private void appCompatButton2_Click(object sender, EventArgs e)
     {
-        this.ShowMask(action: () => { }, tipsText: "正在生成文件.... \n请稍后。。。");
+        this.ShowMask(action: () => { }, text: "正在生成文件.... \n请稍后。。。");
     }
 
     private void DeleteACTION()

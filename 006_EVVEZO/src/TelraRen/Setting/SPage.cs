@@ -454,7 +454,7 @@ public class SPage : Sunny.UI.UIPage
         uicbPrinterName.ValueMember = "Value";
 
         //添加查重设置
-        uicbNCFileNameDupli.DataSource = EnumExtension.GetEnumNameTextcbItemList(NCFileNameDupliEnum.None, true);
+        uicbNCFileNameDupli.DataSource = EnumExtension.GetEnumNameTextcbItemList(NCFileNameDupliEnum.COVER, true);
         uicbNCFileNameDupli.DisplayMember = "Name";
         uicbNCFileNameDupli.ValueMember = "Value";
 
@@ -658,7 +658,7 @@ public class SPage : Sunny.UI.UIPage
             bool flag = false;
             if (device.AuthorizationValidityBeginTime != null && device.AuthorizationValidityEndTime != null)
             {
-                var tp_DevAuthorizations = await tP_DevAuthorizationService.GetDataByProductTypeAsync((byte)ProductTypeEnum.Devices);
+                var tp_DevAuthorizations = await tP_DevAuthorizationService.GetDataByProductTypeAsync((byte)ProductTypeEnum.DurationSale);
                 flag = EVVEZO.Common.Common.CheckIsValidity(device, tp_DevAuthorizations);
             }
             // A device whose authorization window is set and passes CheckIsValidity skips the
@@ -673,9 +673,9 @@ public class SPage : Sunny.UI.UIPage
                 // the per-file and per-data points.
                 if (uiSwitch2.Active)
                 {
-                    var esopAuthorizations = await tP_DevAuthorizationService.GetDataByProductTypeAsync((byte)ProductTypeEnum.ESOP);
+                    var esopAuthorizations = await tP_DevAuthorizationService.GetDataByProductTypeAsync((byte)ProductTypeEnum.FeatureSale);
                     HavaAuth = esopAuthorizations
-                                     .Where(p => p.ProductType == (byte)ProductTypeEnum.ESOP && p.ProductNo == nameof(ProductNoEnum.ESOP_NCFile)
+                                     .Where(p => p.ProductType == (byte)ProductTypeEnum.FeatureSale && p.ProductNo == nameof(ProductNoEnum.ESOP_NCFile)
                                           && p.IsEnabled.GetValueOrDefault() == 1).Count() > 0;
                     if (!HavaAuth)
                         ESOP_CampPoints += authSetting.ESOPActivationPoints;

@@ -27,7 +27,7 @@ public class AuthJob : IJob
             {
                 // Expired or missing authorizations are shown as warnings. Every other tip code is
                 // shown as an error.
-                if (item.TipCode == BriveVel.Authorization.TipCodeEnum.AuthExpired || item.TipCode == BriveVel.Authorization.TipCodeEnum.NotFoundAuth)
+                if (item.TipCode == BriveVel.Authorization.TipCodeEnum.ExceedRemindDeadline || item.TipCode == BriveVel.Authorization.TipCodeEnum.FailedGenerateSerialNumber)
                 {
                     Form.ActiveForm.ShowWarningDialog2(item.TipInfo);
                 }

@@ -75,7 +75,7 @@ namespace EVVEZO.Pages.Auth
                 // TpDevAuth constant on one side only leaves that column empty.
                 uiDataGridView1.DataSource = data;
                 uiDataGridView1.AutoGenerateColumns = false;
-                if (pt == ProductTypeEnum.SMTRobot)
+                if (pt == ProductTypeEnum.CountSale)
                 {
                     this.Text = $"{OperInterface.AuthSMTRobotText}";
                     // Columns are looked up by Name, which the designer sets to the same TpDevAuth
@@ -84,7 +84,7 @@ namespace EVVEZO.Pages.Auth
                     uiDataGridView1.Columns[TpDevAuth.AUTHORIZATIONVALIDITYENDTIME].Visible = false;
                     uiDataGridView1.Columns[TpDevAuth.ISENABLED].Visible = false;
                 }
-                else if (pt == ProductTypeEnum.Engrave)
+                else if (pt == ProductTypeEnum.DurationSale)
                 {
                     this.Text = $"{OperInterface.AuthLaserText}";
                     uiDataGridView1.Columns[TpDevAuth.PURCHASEPOINTS].Visible = false;
@@ -92,7 +92,7 @@ namespace EVVEZO.Pages.Auth
                     uiDataGridView1.Columns[TpDevAuth.AUTHPOINTS].Visible = false;
                     uiDataGridView1.Columns[TpDevAuth.ISENABLED].Visible = false;
                 }
-                else if (pt == ProductTypeEnum.Robot)
+                else if (pt == ProductTypeEnum.FeatureSale)
                 {
                     uiDataGridView1.Columns[TpDevAuth.PURCHASEPOINTS].Visible = false;
                     uiDataGridView1.Columns[TpDevAuth.ADJUSTPOINTS].Visible = false;

@@ -2,7 +2,6 @@ using System.Data;
 using Autofac;
 using NLog;
 using Sunny.UI;
-using SunnyUI.Common;
 using App;
 using EVVEZO.Pages;
 using EVVEZO.Common;
@@ -162,7 +161,7 @@ namespace EVVEZO.Pages.Auth
 
             foreach (var item in list)
             {
-                if(item.TipCode == TipCodeEnum.NotActivated || item.TipCode == TipCodeEnum.SerialNumberNotMatching)
+                if(item.TipCode == TipCodeEnum.FailedGenerateSerialNumber)
                 {
                     FormEx.ShowWarningDialog2(this, item.TipInfo);
                 }
@@ -252,8 +251,8 @@ namespace EVVEZO.Pages.Auth
             // First() assumes the selected number exists in productSettingList. This handler is
             // only reachable after a selection, because the button is hidden otherwise.
             int type = productModel.productSettingList.Where(x => x.ProductNo == SelectedProductNo).Select(x => x.ProductType).First();
-            if (type == 1) { productType = ProductTypeEnum.按点数; }
-            else if (type == 2) { productType = ProductTypeEnum.按时长; }
+            if (type == 1) { productType = ProductTypeEnum.CountSale; }
+            else if (type == 2) { productType = ProductTypeEnum.DurationSale; }
 
             // Only point (1) and time (2) products have tier tables. One-time products, or
             // products with no tiers, get a warning instead.
@@ -718,8 +717,8 @@ namespace EVVEZO.Pages.Auth
                 {
                     // One-time products reach this point too. Their buy-number box is empty and
                     // hidden.
-                    int authNo = Convert.ToInt32(this.txtBuyNumber.Text);
-                    if (authNo < selProductModel.MinPurchaseCount.Value || authNo > selProductModel.MaxPurchaseCount.Value)
+                    int buyNo = Convert.ToInt32(this.txtBuyNumber.Text);
+                    if (buyNo < selProductModel.MinPurchaseCount.Value || buyNo > selProductModel.MaxPurchaseCount.Value)
                     {
                         FormEx.ShowErrorDialog2(this, $"{TextConst.PRODUCT_BUY_RANGE}{selProductModel.MinPurchaseCount}{TextConst.TO_END}{selProductModel.MaxPurchaseCount}{TextConst.NUMBER}");
                         this.txtBuyNumber.Focus();

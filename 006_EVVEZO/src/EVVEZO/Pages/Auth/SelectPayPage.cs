@@ -120,10 +120,10 @@ namespace EVVEZO.Pages.Auth
                 // new gateway call.
                 switch (PayStatus)
                 {
-                    case PayStatusEnum.Payed:
+                    case PayStatusEnum.Paid:
                         this.ShowInfoDialog2(Strings.SelectPayPage_Payed, true);
                         return;
-                    case PayStatusEnum.Closed:
+                    case PayStatusEnum.Cancled:
                         this.ShowInfoDialog2(Strings.SelectPayPage_Closed, true);
                         return;
                 }
@@ -132,7 +132,7 @@ namespace EVVEZO.Pages.Auth
                 // A missing record or one already not NotPay locally skips straight to closing
                 // this dialog with IsOK set.
                 if (payRecord != null &&
-                    payRecord.PayStatus == PayStatusEnum.NotPay) // 找到一个支付记录, 并且该支付记录尚未支付
+                    payRecord.PayStatus == (int)PayStatusEnum.PendingPayment) // 找到一个支付记录, 并且该支付记录尚未支付
                 {
                     // 从微信服务器查询一次支付记录
                     var arg3 =
@@ -146,10 +146,10 @@ namespace EVVEZO.Pages.Auth
                     await QueryWxOrderOrCloseAsync(arg3);
                     switch (PayStatus)
                     {
-                        case PayStatusEnum.Payed:
+                        case PayStatusEnum.Paid:
                             this.ShowInfoDialog2(Strings.SelectPayPage_Payed, true);
                             return;
-                        case PayStatusEnum.Closed:
+                        case PayStatusEnum.Cancled:
                             this.ShowInfoDialog2(Strings.SelectPayPage_Closed, true);
                             return;
                     }
@@ -207,10 +207,10 @@ namespace EVVEZO.Pages.Auth
                 IsContinuePay = true;
                 switch (PayStatus)
                 {
-                    case PayStatusEnum.Payed:
+                    case PayStatusEnum.Paid:
                         this.ShowInfoDialog2(Strings.SelectPayPage_Payed, true);
                         return;
-                    case PayStatusEnum.Closed:
+                    case PayStatusEnum.Cancled:
                         this.ShowInfoDialog2(Strings.SelectPayPage_Closed, true);
                         return;
                 }
@@ -218,7 +218,7 @@ namespace EVVEZO.Pages.Auth
                 var payRecord = await payRecordService.GetOneById(id);
                 // 如果支付记录未找到，关闭窗体继续运行
                 // 如果没有支付，关闭微信订单
-                if (payRecord != null && payRecord.PayStatus == PayStatusEnum.NotPay)
+                if (payRecord != null && payRecord.PayStatus == (int)PayStatusEnum.PendingPayment)
                 {
                     var arg3 = new QueryWXOrderOrCloseModel()
                     {
@@ -289,22 +289,22 @@ namespace EVVEZO.Pages.Auth
                     return;
                 }
 
-                if (rs.Item1.PayStatus == PayStatusEnum.Payed) // 查看了支付记录, 并且支付成功
+                if (rs.Item1.PayStatus == (int)PayStatusEnum.Paid) // 查看了支付记录, 并且支付成功
                 {
                     // The local record is updated before PayStatus is set, so a caller reading
                     // PayStatus as Payed can rely on the record already being marked paid.
                     await payRecordService.WXPaySucceed(id, rs.Item1.PayTime, rs.Item1.PayNo!);
-                    PayStatus = PayStatusEnum.Payed;
+                    PayStatus = PayStatusEnum.Paid;
                 }
-                else if (rs.Item1.PayStatus == PayStatusEnum.Closed) // 查看了支付记录, 并且支付关闭
+                else if (rs.Item1.PayStatus == (int)PayStatusEnum.Cancled) // 查看了支付记录, 并且支付关闭
                 {
                     // 更新支付记录
                     await payRecordService.WXPayClosed(id, rs.Item1.PayCloseTime);
-                    PayStatus = PayStatusEnum.Closed;
+                    PayStatus = PayStatusEnum.Cancled;
                 }
-                else if (rs.Item1.PayStatus == PayStatusEnum.NotPay)
+                else if (rs.Item1.PayStatus == (int)PayStatusEnum.PendingPayment)
                 {
-                    PayStatus = PayStatusEnum.NotPay;
+                    PayStatus = PayStatusEnum.PendingPayment;
                     // Only a NotPay reply sets the countdown; every other outcome leaves it null,
                     // and the QR page then gets 0 from GetValueOrDefault.
                     deadlineSecond = rs.Item1.PayDeadlineSecond;
@@ -342,22 +342,22 @@ namespace EVVEZO.Pages.Auth
                     return;
                 }
 
-                if (rs.Item1.PayStatus == PayStatusEnum.Payed) // 订单已经支付成功, 无法关闭
+                if (rs.Item1.PayStatus == (int)PayStatusEnum.Paid) // 订单已经支付成功, 无法关闭
                 {
                     await payRecordService.WXPaySucceed(id, rs.Item1.PayTime, rs.Item1.PayNo!);
-                    PayStatus = PayStatusEnum.Payed;
+                    PayStatus = PayStatusEnum.Paid;
                     this.ShowWarningDialog2(StringTable.LoadString768());
                 }
-                else if (rs.Item1.PayStatus == PayStatusEnum.Closed) // 订单已经关闭
+                else if (rs.Item1.PayStatus == (int)PayStatusEnum.Cancled) // 订单已经关闭
                 {
                     // 更新支付记录
                     await payRecordService.WXPayClosed(id, rs.Item1.PayCloseTime);
-                    PayStatus = PayStatusEnum.Closed;
+                    PayStatus = PayStatusEnum.Cancled;
                     this.ShowSuccessDialog2(Strings.SelectPayPage_ClosedTip);
                 }
-                else if (rs.Item1.PayStatus == PayStatusEnum.NotPay)
+                else if (rs.Item1.PayStatus == (int)PayStatusEnum.PendingPayment)
                 {
-                    PayStatus = PayStatusEnum.NotPay;
+                    PayStatus = PayStatusEnum.PendingPayment;
                     this.ShowWarningDialog2(StringTable.LoadString770());
                 }
             }

@@ -18,9 +18,9 @@ namespace EVVEZO.Pages.Auth
             {
                 string productTypeName = string.Empty;
 
-                if (productType == ProductTypeEnum.Protect)
+                if (productType == ProductTypeEnum.CountSale)
                     productTypeName = $"保护点";
-                else if (productType == ProductTypeEnum.Timeline)
+                else if (productType == ProductTypeEnum.DurationSale)
                     productTypeName = $"数控系统";
 
                 DataTable dataTable = new DataTable();
@@ -33,14 +33,14 @@ namespace EVVEZO.Pages.Auth
                 {
                     string sendDurationTypeName = string.Empty;
 
-                    if (productType == ProductTypeEnum.Protect)
+                    if (productType == ProductTypeEnum.CountSale)
                     {
                         if (item.PointType == 1)
                             sendDurationTypeName = $"{item.GiftCount}月";
                         else if (item.PointType == 2)
                             sendDurationTypeName = $"{item.GiftCount}%";
                     }
-                    else if (productType == ProductTypeEnum.Timeline)
+                    else if (productType == ProductTypeEnum.DurationSale)
                     {
                         if (item.DurationType == 1)
                             sendDurationTypeName = $"{item.GiftCount}月";

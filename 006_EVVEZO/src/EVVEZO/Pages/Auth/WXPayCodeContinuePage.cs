@@ -117,7 +117,7 @@ public class WXPayCodeContinuePage : UIEditForm
             {
                 var result = await _AuthorizationApiUtil.QueryWXOrderOrClose(model);
 
-                await QueryWXOrderOrCloseHandle(model.Id!, result.returnModel, result.showTip);
+                await QueryWXOrderOrCloseHandle(model.Id!, result.queryModel, result.errorMsg);
             }
         }
 
@@ -158,10 +158,10 @@ public class WXPayCodeContinuePage : UIEditForm
                         lblTip.ForeColor = (Color)this._OldColor!;
                     }
 
-                    if (returnModel.PayStatus == PayStatusEnum.WXPayed)
+                    if (returnModel.PayStatus == (int)PayStatusEnum.Paid)
                     {
                         //支付成功
-                        _PayStatus = PayStatusEnum.WXPayed;
+                        _PayStatus = PayStatusEnum.Paid;
                         // The payment is recorded before the dialog closes, so PayStatus and IsOK
                         // are only seen by the caller after the record is written.
                         await _PayRecordSer.WXPaySucceed(payRecordId, returnModel.PayTime, returnModel.PayNo);
@@ -169,18 +169,18 @@ public class WXPayCodeContinuePage : UIEditForm
                         Close();
 
                     }
-                    else if (returnModel.PayStatus == PayStatusEnum.WXClosed)
+                    else if (returnModel.PayStatus == (int)PayStatusEnum.Cancled)
                     {
                         //关闭订单成功
-                        _PayStatus = PayStatusEnum.WXClosed;
+                        _PayStatus = PayStatusEnum.Cancled;
                         await _PayRecordSer.WXPayClosed(payRecordId, returnModel.PayCloseTime);
                         IsOK = true;
                         Close();
 
                     }
-                    else if (returnModel.PayStatus == PayStatusEnum.Unpaid)
+                    else if (returnModel.PayStatus == (int)PayStatusEnum.PendingPayment)
                     {
-                        _PayStatus = PayStatusEnum.Unpaid;
+                        _PayStatus = PayStatusEnum.PendingPayment;
 
                         //展示剩余支付时间
                         int min = returnModel.PayDeadlineSecond.GetValueOrDefault() / 60;

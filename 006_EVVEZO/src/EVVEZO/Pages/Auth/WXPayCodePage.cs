@@ -258,9 +258,9 @@ namespace EVVEZO.Pages.Auth
                             uiLabel2.ForeColor = _OrderStatusColor.Value;
                         }
                         //支付成功
-                        if (returnModel.PayStatus == PayStatusEnum.支付成功)
+                        if (returnModel.PayStatus == (int)PayStatusEnum.Paid)
                         {
-                            PayStatus = PayStatusEnum.支付成功;
+                            PayStatus = PayStatusEnum.Paid;
                             // The order is written as paid locally before the form closes; if this
                             // throws, the catch below only logs it and the form stays open, so the
                             // next tick will query again.
@@ -269,19 +269,19 @@ namespace EVVEZO.Pages.Auth
                             this.Close();
                         }
                         //支付关闭
-                        else if (returnModel.PayStatus == PayStatusEnum.订单关闭)
+                        else if (returnModel.PayStatus == (int)PayStatusEnum.Cancled)
                         {
-                            PayStatus = PayStatusEnum.订单关闭;
+                            PayStatus = PayStatusEnum.Cancled;
                             await _payRecordService.WXPayClosed(id, returnModel.PayCloseTime);
                             IsOK = true;
                             this.Close();
                         }
                         //未支付
-                        else if (returnModel.PayStatus == PayStatusEnum.未支付)
+                        else if (returnModel.PayStatus == (int)PayStatusEnum.PendingPayment)
                         {
                             // Any status other than success, closed or unpaid leaves the label and
                             // PayStatus unchanged.
-                            PayStatus = PayStatusEnum.未支付;
+                            PayStatus = PayStatusEnum.PendingPayment;
 
                             //支付截止时间（1800秒）
                             int sec = returnModel.PayDeadlineSecond ?? 0;

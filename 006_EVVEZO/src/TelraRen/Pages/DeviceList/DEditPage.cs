@@ -110,7 +110,7 @@ public class DEditPage : UIEditForm
 
         // The brand list is bound before the change handler is attached, so the initial binding
         // does not run ControllerBrand_Changed.
-        opControllerBrand.DataSource = BriveVel.Commons.EnumExtension.GetEnumcbItemList_0(ControllerBrandEnum.FANUC, true);
+        opControllerBrand.DataSource = BriveVel.Commons.EnumExtension.GetEnumcbItemList_0(ControllerBrandEnum.发那科, true);
         opControllerBrand.DisplayMember = StringTable.GetString120();
         opControllerBrand.ValueMember = StringTable.GetString121();
 
@@ -172,7 +172,7 @@ public class DEditPage : UIEditForm
             {
                 value3 = value3 + StringTable.GetString57();
             }
-            else if ((text == string.Empty + 4.ToString() || text == string.Empty + 5.ToString()) && !value3.EndsWith(System.IO.Path.DirectorySeparatorChar))
+            else if ((text == string.Empty + 4.ToString() || text == string.Empty + 5.ToString()) && !value3.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
             {
                 value3 = value3 + System.IO.Path.DirectorySeparatorChar;
             }
@@ -361,7 +361,7 @@ public class DEditPage : UIEditForm
                 }
                 // For brand 1, a type-B controller only accepts the fixed path that
                 // opControllerType_SelectedIndexChanged puts into the box.
-                if (FocasEnum.GetFuncType(string.Concat(string.Empty, (opControllerType.SelectedValue)?.ToString())) == FuncType.TypeB
+                if (FocasEnum.GetFuncType(string.Concat(string.Empty, (opControllerType.SelectedValue)?.ToString())) == FuncType.Func3
                     && opFilePath.Text != StringTable.GetString135())
                 {
                     this.ShowWarningDialog(StringTable.GetString696());
@@ -580,7 +580,7 @@ public class DEditPage : UIEditForm
                                 // Stored paths are relative and start with a separator. TrimStart
                                 // is needed because Path.Combine would otherwise treat the second
                                 // part as rooted and drop the working directory.
-                                if (item.StartsWith(Path.DirectorySeparatorChar))
+                                if (item.StartsWith(Path.DirectorySeparatorChar.ToString()))
                                 {
                                     absPath = Path.Combine(Environment.CurrentDirectory, item.TrimStart(Path.DirectorySeparatorChar));
                                 }
@@ -615,7 +615,7 @@ public class DEditPage : UIEditForm
         // For brand 1 with a type-B controller, the fixed path is forced and the box is locked.
         // This only happens if the user has no remembered path for the brand, or if the remembered
         // path already is that fixed value.
-        if ((string.Concat(string.Empty, (opControllerBrand.SelectedValue)?.ToString()) == string.Concat(string.Empty, 1.ToString())) && (FocasEnum.GetFuncType(string.Concat(string.Empty, (opControllerType.SelectedValue)?.ToString()))) == FuncType.TypeB)
+        if ((string.Concat(string.Empty, (opControllerBrand.SelectedValue)?.ToString()) == string.Concat(string.Empty, 1.ToString())) && (FocasEnum.GetFuncType(string.Concat(string.Empty, (opControllerType.SelectedValue)?.ToString()))) == FuncType.Func3)
         {
             if (!filePathByBrand.Keys.Contains(controllerBrand) || filePathByBrand[controllerBrand] == StringTable.GetString135())
             {
@@ -1200,7 +1200,7 @@ public class DEditPage : UIEditForm
         else if (controllerBrand == string.Empty + 2.ToString())
         {
             opControllerType.Enabled = true;
-            BindEnumItems(opControllerType, MeldasModels.M32, true);
+            BindEnumItems(opControllerType, MeldasModels.MELDAS6x5L, true);
             //显示正确的信息
             if (!string.IsNullOrEmpty(savedControllerType))
             {
@@ -1222,7 +1222,7 @@ public class DEditPage : UIEditForm
         else if (controllerBrand == string.Empty + 4.ToString())
         {
             opControllerType.Enabled = true;
-            BindEnumItems(opControllerType, MAZAKModels.SmoothG, true);
+            BindEnumItems(opControllerType, MAZAKModels.Smooth, true);
             //显示正确的信息
             if (!string.IsNullOrEmpty(savedControllerType))
             {
@@ -1241,7 +1241,7 @@ public class DEditPage : UIEditForm
         else if (controllerBrand == string.Empty + 5.ToString())
         {
             opControllerType.Enabled = true;
-            BindEnumItems(opControllerType, OKUMAModels.GENOS, true);
+            BindEnumItems(opControllerType, OKUMAModels.P200, true);
             //显示正确的信息
             if (!string.IsNullOrEmpty(savedControllerType))
             {
@@ -1258,7 +1258,7 @@ public class DEditPage : UIEditForm
         else if (controllerBrand == string.Empty + 6.ToString())
         {
             opControllerType.Enabled = true;
-            BindEnumItems(opControllerType, HEIDENHAINModels.iTNC530_1, true);
+            BindEnumItems(opControllerType, HEIDENHAINModels.iTNC530, true);
             //显示正确的信息
             if (!string.IsNullOrEmpty(savedControllerType))
             {

@@ -715,7 +715,7 @@ namespace TelraRen.Pages.DeviceList
                 // root label. Brand "6" uses a fixed directory.
                 if (_device.ControllerBrand == "1")
                 {
-                    if (FocasEnum.GetFuncType(_device.ControllerType) == FuncType.PIC2000)
+                    if (FocasEnum.GetFuncType(_device.ControllerType) == FuncType.Func3)
                     {
                         // 添加根目录
                         _fileNodes.Add(new FileNodeData(_remoteRootPath, _remoteRootPath, null, true, StringTable.GetString5(), StringTable.GetString5(), StringTable.GetString5()));
@@ -1185,7 +1185,7 @@ namespace TelraRen.Pages.DeviceList
                 // there is no O number, _fileName and oNum stay as they were.
                 var oNumCmd = txtData.TrimStart().TrimStart('%').TrimStart();
                 oNumCmd = oNumCmd.Substring(0, Math.Min(5, oNumCmd.Length));
-                if (oNumCmd.StartsWith('O'))
+                if (oNumCmd.StartsWith("O"))
                 {
                     if (int.TryParse(oNumCmd.Substring(1), out var num))
                     {
@@ -1195,7 +1195,7 @@ namespace TelraRen.Pages.DeviceList
 
                 // PIC2000 controllers upload into the device FilePath, under a name the user can
                 // edit in the input dialog.
-                if (FocasEnum.GetFuncType(_device.ControllerType) == FuncType.PIC2000)
+                if (FocasEnum.GetFuncType(_device.ControllerType) == FuncType.Func3)
                 {
                     var fileName = _fileName;
                     if (UIInputDialog.ShowInputStringDialog(this, ref fileName, true, StringTable.GetString384(), true, 1000))
@@ -1308,7 +1308,7 @@ namespace TelraRen.Pages.DeviceList
             {
                 var oNumCmd = txtData.TrimStart().TrimStart('%').TrimStart();
                 oNumCmd = oNumCmd.Substring(0, Math.Min(5, oNumCmd.Length));
-                if (oNumCmd.StartsWith('O'))
+                if (oNumCmd.StartsWith("O"))
                 {
                     if (int.TryParse(oNumCmd.Substring(1), out var num))
                     {
@@ -1341,7 +1341,7 @@ namespace TelraRen.Pages.DeviceList
             {
                 var oNumCmd = txtData.TrimStart().TrimStart('%').TrimStart();
                 oNumCmd = oNumCmd.Substring(0, Math.Min(5, oNumCmd.Length));
-                if (oNumCmd.StartsWith('O'))
+                if (oNumCmd.StartsWith("O"))
                 {
                     if (int.TryParse(oNumCmd.Substring(1), out var num))
                     {
@@ -1669,7 +1669,6 @@ namespace TelraRen.Pages.DeviceList
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            var resources = new System.ComponentModel.ComponentResourceManager(typeof(NCFilePage));
             this.tv_NCFileList = new TreeView();
             this.imageList1 = new ImageList(this.components);
             this.lb_IPTitle = new UILabel();
@@ -1744,7 +1743,7 @@ namespace TelraRen.Pages.DeviceList
             this.tv_NCFileList.NodeMouseDoubleClick += this.tv_NCFileList_NodeMouseDoubleClick;
 
             this.imageList1.ColorDepth = ColorDepth.Depth32Bit;
-            this.imageList1.ImageStream = (ImageListStreamer)resources.GetObject(StringTable.GetString320());
+            this.imageList1.Images.AddRange(Enumerable.Range(0, 6).Select(i => (Image)new Bitmap(16, 16)).ToArray()); // 空白占位图标
             this.imageList1.TransparentColor = Color.Transparent;
             this.imageList1.Images.SetKeyName(0, StringTable.GetString321());
             this.imageList1.Images.SetKeyName(1, StringTable.GetString322());

@@ -6,8 +6,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using BriveVel.Commons;
-using TelraRen.Commons;
-using TelraRen.Commons.Utils;
+using Commons;
+using Commons.Utils;
 using Sunny.UI;
 using System.Drawing;
 
@@ -555,7 +555,6 @@ namespace TelraRen.Pages.DeviceList
         private void InitializeComponent()
         {
             components = new Container();
-            ComponentResourceManager resources = new ComponentResourceManager(typeof(SelectNCPath));
             tvNCPath = new TreeView();
             imageList = new ImageList(components);
             lblFileName = new UILabel();
@@ -593,7 +592,7 @@ namespace TelraRen.Pages.DeviceList
             // imageList
             // 
             imageList.ColorDepth = ColorDepth.Depth32Bit;
-            imageList.ImageStream = (ImageListStreamer)resources.GetObject(StringTable.GetString320());
+            imageList.Images.AddRange(Enumerable.Range(0, 3).Select(i => (Image)new Bitmap(16, 16)).ToArray()); // 空白占位图标
             imageList.TransparentColor = Color.Transparent;
             imageList.Images.SetKeyName(0, StringTable.GetString321());
             imageList.Images.SetKeyName(1, StringTable.GetString322());

@@ -33,7 +33,7 @@ namespace TelraRen.Pages.DeviceList
                 // A leading separator marks a path relative to the working directory; it is
                 // stripped because Path.Combine would otherwise return the rooted second argument
                 // unchanged.
-                if (imageFilePath.StartsWith(Path.DirectorySeparatorChar))
+                if (imageFilePath.StartsWith(Path.DirectorySeparatorChar.ToString()))
                 {
                     filePath = Path.Combine(Environment.CurrentDirectory, imageFilePath.TrimStart(Path.DirectorySeparatorChar));
                 }

@@ -1,0 +1,10 @@
+namespace EVVEZO
+{
+    internal static class Program
+    {
+        [STAThread]
+        static void Main()
+        {
+        }
+    }
+}
