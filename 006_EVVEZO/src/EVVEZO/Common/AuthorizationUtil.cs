@@ -74,10 +74,10 @@ public class AuthorizationUtil
             {
                 throw new Exception(EVVEZO.Language.TipInfo.异常_设备未登录也未曾登录成功);
             }
-            // Activation runs when there is no local record yet. It also runs when a non-panel
-            // number is passed that Common.CheckAuthorizationNumber rejects against the stored
-            // DeviceId.
-            if (devInfo == null || (deviceId != GlobalParams.PANEL_NUMBER && !Common.CheckAuthorizationNumber(devInfo.DeviceId, deviceId)))//初次激活状态、立即激活或者重新激活触发
+            // Activation runs when there is no local record yet. It also runs when a non-empty,
+            // non-panel number is passed that Common.CheckAuthorizationNumber rejects against the
+            // stored DeviceId; an empty number keeps the stored licence.
+            if (devInfo == null || (deviceId != GlobalParams.PANEL_NUMBER && !string.IsNullOrEmpty(deviceId) && !Common.CheckAuthorizationNumber(devInfo.DeviceId, deviceId)))//初次激活状态、立即激活或者重新激活触发
             {
                 if (devInfo != null && !Common.CheckAuthorizationNumber(devInfo.DeviceId, deviceId))
                 {
@@ -365,7 +365,7 @@ public class AuthorizationUtil
                 keyValuePairs1.Add(nameof(TP_DevInfo.ExtSyncStatus), CommonData.成功);
                 keyValuePairs1.Add(nameof(TP_DevInfo.ExtLastExecClientTime), createTime);
                 keyValuePairs1.Add(nameof(TP_DevInfo.ExtOfflineTotalDays), 0);
-                keyValuePairs1.Add(nameof(TP_DevInfo.LastClientTime), createTime);
+                keyValuePairs1[nameof(TP_DevInfo.LastClientTime)] = createTime;
                 // DeviceId is included with the other values in the dictionary passed to the
                 // update.
                 keyValuePairs1.Add(nameof(TP_DevInfo.DeviceId), devInfo.DeviceId);
@@ -607,7 +607,7 @@ public class AuthorizationUtil
                 }
                 keyValuePairs1.Add(nameof(TP_DevInfo.ExtLastExecClientTime), createTime);
                 keyValuePairs1.Add(nameof(TP_DevInfo.ExtOfflineTotalDays), 0);
-                keyValuePairs1.Add(nameof(TP_DevInfo.LastClientTime), createTime);
+                keyValuePairs1[nameof(TP_DevInfo.LastClientTime)] = createTime;
                 keyValuePairs1.Add(nameof(TP_DevInfo.DeviceId), devInfo.DeviceId);
 
 

@@ -14,12 +14,11 @@ public class AuthJob : IJob
         try
         {
             AuthorizationUtil service;
-            // The service is resolved inside a lifetime scope that ends before the service is
-            // used.
+            // The service is resolved inside a lifetime scope that lasts until the results are
+            // shown.
             using (var scope = ServiceLocator.Container.BeginLifetimeScope())
             {
                 service = scope.Resolve<AuthorizationUtil>();
-            }
             // Each result is shown to the user as a dialog on the currently active form.
             var list = await service.Authorization(string.Empty, false);
 
@@ -35,6 +34,7 @@ public class AuthJob : IJob
                 {
                     Form.ActiveForm.ShowErrorDialog2(item.TipInfo);
                 }
+            }
             }
 
         }
