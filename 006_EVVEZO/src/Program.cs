@@ -1,10 +1,59 @@
+using Autofac;
+using Autofac.Extensions.DependencyInjection;
+using EVVEZO.Common;
+using EVVEZO_Interface.Device;
+using EVVEZO_Interface.NC;
+using Microsoft.Extensions.DependencyInjection;
+using NLog.Extensions.Logging;
+using TelraRen.DeviceList;
+using TelraRen.NoticeBoard;
+using TelraRen.QRManage;
+using TelraRen.Setting;
+
 namespace EVVEZO
 {
-    internal static class Program
+    public static class Program
     {
+        /// <summary>日志配置在 exe 旁的 EVVEZO.exe.nlog；数据库是 exe 旁的 DNC.db</summary>
         [STAThread]
         static void Main()
         {
+            Application.EnableVisualStyles();
+            Application.AddMessageFilter(new GlobalClickListener());
+            var container = BuildContainer();
+            StartAcquisition(container).GetAwaiter().GetResult();
+            var mainForm = container.Resolve<MainForm>();
+            Application.Run(mainForm);
+            NLog.LogManager.Shutdown();
+        }
+
+        /// <summary>
+        /// Web 程序的模块（服务、数据类、SqlSugarClient、设备处理程序，建成后初始化 ServiceLocator），
+        /// 加上 IHttpClientFactory、ILogger&lt;T&gt;、授权工具和页面
+        /// </summary>
+        public static IContainer BuildContainer()
+        {
+            var services = new ServiceCollection();
+            services.AddHttpClient();
+            services.AddLogging(b => b.AddNLog());
+            var builder = new ContainerBuilder();
+            builder.Populate(services);
+            builder.RegisterModule<DraraLin.Common.MyApplicationModule>();
+            builder.RegisterType<AuthorizationUtil>();
+            builder.RegisterType<AuthorizationApiUtil>();
+            builder.RegisterTypes(typeof(DLPage), typeof(NBPage), typeof(QRMPage), typeof(SPage), typeof(MainForm));
+            return builder.Build();
+        }
+
+        /// <summary>
+        /// 采集按取值的顺序准备（未赋值的 getter 会抛异常）：刷新周期（未设置时同设置页默认 3 分钟）、定时器、采集设备列表（有设备时启动定时器）
+        /// </summary>
+        public static async Task StartAcquisition(IContainer container)
+        {
+            var setting = await container.Resolve<INCSettingService>().GetFirstAsync();
+            AcquisitionDataUtil.FreshMin = setting?.DeviceStatusFreshMin ?? 3;
+            AcquisitionDataUtil.TimerCommon = new TimerCommon(AcquisitionDataUtil.AcquisitionData);
+            AcquisitionDataUtil.DeviceDataList = await container.Resolve<IDeviceService>().GetDeviceDataForAcqList();
         }
     }
 }

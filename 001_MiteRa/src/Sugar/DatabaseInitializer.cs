@@ -26,7 +26,8 @@ namespace MiteRa.Sugar
                     db.CodeFirst.InitTables(typeof(AuthSetting), typeof(NCSetting), typeof(DeviceInfo), typeof(DeviceStatus),
                         typeof(DeviceStatus_RealTime), typeof(TP_DevInfo), typeof(TP_DevAuthorization), typeof(PayRecord));
                     if (!db.Queryable<NCSetting>().AnyAsync().Result)
-                        db.Insertable(new NCSetting()).ExecuteCommand();
+                        // 打印机与重名处理存空串（设置页选中“未选择”项；空值会使其 SelectedValue 赋值抛异常）
+                        db.Insertable(new NCSetting { DefaultPrinter = string.Empty, NCFileNameDupli = string.Empty }).ExecuteCommand();
                     if (!db.Queryable<AuthSetting>().AnyAsync().Result)
                         db.Insertable(new AuthSetting()).ExecuteCommand();
                 }

@@ -79,6 +79,11 @@ namespace AppSetup
         private FormMaskExtensions.ProcessForm processForm;
         public void ShowCover(int size = 200,bool showrect= true)
         {
+            // Under Mono the X11 driver shares one display connection between UI threads: this second
+            // message loop takes X events the first one waits for (it hangs in XIfEvent when a TreeView
+            // scrolls), so there is no spinner there; the mask still shows.
+            if (Type.GetType("Mono.Runtime") != null)
+                return;
             // The loading form runs on a separate thread with its own message loop, so it keeps
             // spinning while the UI thread is busy with the masked action.
             base.thread = new Thread(() =>

@@ -87,7 +87,7 @@ public class SPage : Sunny.UI.UIPage
         label1.TextAlign = ContentAlignment.MiddleRight;
         label2.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         label2.ForeColor = Color.FromArgb(48, 48, 48);
-        label2.Location = new Point(166, 226);
+        label2.Location = new Point(166, 317);
         label2.Name = "label2";
         label2.Size = new Size(162, 34);
         label2.TabIndex = 999;
@@ -95,7 +95,7 @@ public class SPage : Sunny.UI.UIPage
         label2.TextAlign = ContentAlignment.MiddleRight;
         label4.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         label4.ForeColor = Color.FromArgb(48, 48, 48);
-        label4.Location = new Point(144, 274);
+        label4.Location = new Point(144, 367);
         label4.Name = "label4";
         label4.Size = new Size(184, 34);
         label4.TabIndex = 999;
@@ -103,7 +103,7 @@ public class SPage : Sunny.UI.UIPage
         label4.TextAlign = ContentAlignment.MiddleRight;
         label8.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         label8.ForeColor = Color.FromArgb(48, 48, 48);
-        label8.Location = new Point(131, 373);
+        label8.Location = new Point(131, 416);
         label8.Name = "label8";
         label8.Size = new Size(197, 34);
         label8.TabIndex = 999;
@@ -111,7 +111,7 @@ public class SPage : Sunny.UI.UIPage
         label8.TextAlign = ContentAlignment.MiddleRight;
         label6.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         label6.ForeColor = Color.FromArgb(48, 48, 48);
-        label6.Location = new Point(178, 324);
+        label6.Location = new Point(178, 466);
         label6.Name = "label6";
         label6.Size = new Size(150, 34);
         label6.TabIndex = 4;
@@ -119,7 +119,7 @@ public class SPage : Sunny.UI.UIPage
         label6.TextAlign = ContentAlignment.MiddleRight;
         label7.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         label7.ForeColor = Color.FromArgb(48, 48, 48);
-        label7.Location = new Point(154, 422);
+        label7.Location = new Point(154, 517);
         label7.Name = "label7";
         label7.Size = new Size(174, 34);
         label7.TabIndex = 999;
@@ -127,7 +127,7 @@ public class SPage : Sunny.UI.UIPage
         label7.TextAlign = ContentAlignment.MiddleRight;
         label11.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         label11.ForeColor = Color.FromArgb(48, 48, 48);
-        label11.Location = new Point(154, 472);
+        label11.Location = new Point(154, 613);
         label11.Name = "label11";
         label11.Size = new Size(174, 34);
         label11.TabIndex = 999;
@@ -135,7 +135,7 @@ public class SPage : Sunny.UI.UIPage
         label11.TextAlign = ContentAlignment.MiddleRight;
         label12.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         label12.ForeColor = Color.FromArgb(48, 48, 48);
-        label12.Location = new Point(131, 524);
+        label12.Location = new Point(131, 571);
         label12.Name = "label12";
         label12.Size = new Size(197, 34);
         label12.TabIndex = 999;
@@ -143,11 +143,11 @@ public class SPage : Sunny.UI.UIPage
         label12.TextAlign = ContentAlignment.MiddleRight;
         label13.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         label13.ForeColor = Color.FromArgb(48, 48, 48);
-        label13.Location = new Point(3, 571);
+        label13.Location = new Point(3, 274);
         label13.Name = "label13";
         label13.Size = new Size(325, 34);
         label13.TabIndex = 999;
-        label13.Text = "刀补信息返回上位机或姿态传感器位置";
+        label13.Text = "状态刷新周期";
         label13.TextAlign = ContentAlignment.MiddleRight;
         uiLabel10.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         uiLabel10.ForeColor = Color.FromArgb(48, 48, 48);
@@ -422,7 +422,6 @@ public class SPage : Sunny.UI.UIPage
         Controls.Add(uiIntegerUpDown1);
         Controls.Add(pic_IPAdress);
         Controls.Add(uiSwitch1);
-        Controls.Add(uiLabel10);
         Controls.Add(label13);
         Controls.Add(label12);
         Controls.Add(label11);
@@ -436,7 +435,7 @@ public class SPage : Sunny.UI.UIPage
         Padding = new Padding(0, 35, 0, 0);
         ShowTitle = true;
         Symbol = 559577;
-        Text = "错误";
+        Text = "设置";
         ((System.ComponentModel.ISupportInitialize)pic_IPAdress).EndInit();
         ResumeLayout(false);
     }
@@ -450,12 +449,12 @@ public class SPage : Sunny.UI.UIPage
         foreach (string item in PrinterSettings.InstalledPrinters)
             comboBoxItems.Add(new ComboBoxItem(item, item));
         uicbPrinterName.DataSource = comboBoxItems;
-        uicbPrinterName.DisplayMember = "Name";
+        uicbPrinterName.DisplayMember = "Text";
         uicbPrinterName.ValueMember = "Value";
 
         //添加查重设置
         uicbNCFileNameDupli.DataSource = EnumExtension.GetEnumNameTextcbItemList(NCFileNameDupliEnum.COVER, true);
-        uicbNCFileNameDupli.DisplayMember = "Name";
+        uicbNCFileNameDupli.DisplayMember = "Text";
         uicbNCFileNameDupli.ValueMember = "Value";
 
         //读取参数

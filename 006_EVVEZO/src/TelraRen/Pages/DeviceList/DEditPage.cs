@@ -218,7 +218,6 @@ public class DEditPage : UIEditForm
                 opMachineNumber.Text = value.MachineNumber;
                 opBrand.Text = value.Brand;
                 opDeviceMode.Text = value.DeviceMode;
-                opControllerBrand.SelectedValue = value.ControllerBrand;
                 if (!string.IsNullOrEmpty(value.ControllerType))
                 {
                     savedControllerType = value.ControllerType;
@@ -227,6 +226,8 @@ public class DEditPage : UIEditForm
                 {
                     opControllerType.SelectedValue = opControllerType.Text = string.Empty;
                 }
+                // Set after savedControllerType, so ControllerBrand_Changed restores the stored type.
+                opControllerBrand.SelectedValue = value.ControllerBrand;
                 opTransProtocal.SelectedValue = value.TransProtocal;
                 opIP.Text = value.IP;
                 opNC.Active = originalOpenNC = value.IsOpenNC;
@@ -322,12 +323,14 @@ public class DEditPage : UIEditForm
     }
 
     /// <summary>
-    /// Setting DialogResult to None on each failed check keeps the dialog open for correction. The
-    /// method is async void, so exceptions must be caught here; otherwise they would reach the
-    /// message loop.
+    /// The dialog stays open (DialogResult None, IsOK false) until the save has completed, and then
+    /// closes with OK. The method is async void, so exceptions must be caught here; otherwise they
+    /// would reach the message loop.
     /// </summary>
     private async void OnOk(object sender, EventArgs e)
     {
+        DialogResult = DialogResult.None;
+        this.IsOK = false;
         try
         {
             if (!(CheckEmpty(opDeviceName, StringTable.GetString692()) && CheckEmpty(opIP, StringTable.GetString693())))
@@ -538,6 +541,7 @@ public class DEditPage : UIEditForm
 
             this.ShowSuccessTip(StringTable.GetString703(), 1000, true);
             this.IsOK = true;
+            DialogResult = DialogResult.OK;
         }
         catch (Exception ex)
         {

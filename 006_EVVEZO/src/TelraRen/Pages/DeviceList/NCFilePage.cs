@@ -733,11 +733,11 @@ namespace TelraRen.Pages.DeviceList
                         }
                         if (_driveList.Count == 1)
                         {
-                            _fileNodes.Add(new FileNodeData($"【{_driveList[0]}盘】", _driveList[0], null, true, StringTable.GetString5(), StringTable.GetString5(), StringTable.GetString5()));
+                            _fileNodes.Add(new FileNodeData(_driveList[0], $"【{_driveList[0]}盘】", null, true, StringTable.GetString5(), StringTable.GetString5(), StringTable.GetString5()));
                         }
                         else
                         {
-                            _fileNodes = _driveList.Select(d => new FileNodeData($"【{d}盘】", d, null, true, StringTable.GetString5(), StringTable.GetString5(), StringTable.GetString5())).ToList();
+                            _fileNodes = _driveList.Select(d => new FileNodeData(d, $"【{d}盘】", null, true, StringTable.GetString5(), StringTable.GetString5(), StringTable.GetString5())).ToList();
                         }
                         // Folders are only preloaded along the configured remote path. With no
                         // path, just the drive roots are shown.
@@ -1217,7 +1217,7 @@ namespace TelraRen.Pages.DeviceList
 
                             if (allFileName.ContainsKey(newFileName))
                             {
-                                if (_ncSetting.NCFileNameDupli == "覆盖同名但不同编号文件")
+                                if (_ncSetting.NCFileNameDupli == nameof(NCFileNameDupliEnum.COVER))
                                 {
                                     isOverWrite = true;
                                     var currentFileNames = allFileName[newFileName];
@@ -1230,7 +1230,7 @@ namespace TelraRen.Pages.DeviceList
                                         overWriteFileName = currentFileNames[0];
                                     }
                                 }
-                                else if (_ncSetting.NCFileNameDupli == "覆盖同名文件（编号会被覆盖）")
+                                else if (_ncSetting.NCFileNameDupli == nameof(NCFileNameDupliEnum.PROMPT))
                                 {
                                     if (FormEx.ShowAskDialog2(this, $"发现 {oNum} 相同编号文件已经存在，是否覆盖？", true, UIMessageDialogButtons.Cancel))
                                     {
@@ -1353,17 +1353,17 @@ namespace TelraRen.Pages.DeviceList
                 {
                     var fileNames = await _handler.GetFileNameListAsync(_device.IP, _device.Port, _remoteRootPath, _device.ControllerType);
                     // In this branch the upload always asks for overwrite. It is cancelled when
-                    // the name exists and the setting is "prompt for location", or when the
-                    // setting asks for confirmation and the user declines. Any other setting
-                    // uploads over the existing file.
+                    // the name exists and the setting is EXIT, or when the setting is PROMPT and
+                    // the user declines. Any other setting, such as COVER, uploads over the
+                    // existing file.
                     if (fileNames.Contains(fileName))
                     {
-                        if (_ncSetting.NCFileNameDupli == "覆盖同名文件（编号会被覆盖）"
+                        if (_ncSetting.NCFileNameDupli == nameof(NCFileNameDupliEnum.PROMPT)
                             && !FormEx.ShowAskDialog2(this, $"发现 {fileName} 相同编号文件已经存在，是否覆盖？", true, UIMessageDialogButtons.Cancel))
                         {
                             return;
                         }
-                        if (_ncSetting.NCFileNameDupli == "提示手选文件位置")
+                        if (_ncSetting.NCFileNameDupli == nameof(NCFileNameDupliEnum.EXIT))
                         {
                             return;
                         }
