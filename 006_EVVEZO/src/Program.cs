@@ -1,10 +1,14 @@
 using Autofac;
 using Autofac.Extensions.DependencyInjection;
+using BriveVel.Authorization;
 using EVVEZO.Common;
+using EVVEZO.Common.Quartz;
+using EVVEZO.Pages.Auth;
 using EVVEZO_Interface.Device;
 using EVVEZO_Interface.NC;
 using Microsoft.Extensions.DependencyInjection;
 using NLog.Extensions.Logging;
+using Sunny.UI;
 using TelraRen.DeviceList;
 using TelraRen.NoticeBoard;
 using TelraRen.QRManage;
@@ -22,6 +26,12 @@ namespace EVVEZO
             Application.AddMessageFilter(new GlobalClickListener());
             var container = BuildContainer();
             StartAcquisition(container).GetAwaiter().GetResult();
+            if (!Authorize(container.Resolve<AuthorizationUtil>()))
+            {
+                NLog.LogManager.Shutdown();
+                return;
+            }
+            new SchedulerService().InitializeScheduler().GetAwaiter().GetResult();
             var mainForm = container.Resolve<MainForm>();
             Application.Run(mainForm);
             NLog.LogManager.Shutdown();
@@ -41,7 +51,7 @@ namespace EVVEZO
             builder.RegisterModule<DraraLin.Common.MyApplicationModule>();
             builder.RegisterType<AuthorizationUtil>();
             builder.RegisterType<AuthorizationApiUtil>();
-            builder.RegisterTypes(typeof(DLPage), typeof(NBPage), typeof(QRMPage), typeof(SPage), typeof(MainForm));
+            builder.RegisterTypes(typeof(DLPage), typeof(NBPage), typeof(QRMPage), typeof(SPage), typeof(AuthMenu), typeof(MainForm));
             return builder.Build();
         }
 
@@ -54,6 +64,30 @@ namespace EVVEZO
             AcquisitionDataUtil.FreshMin = setting?.DeviceStatusFreshMin ?? 3;
             AcquisitionDataUtil.TimerCommon = new TimerCommon(AcquisitionDataUtil.AcquisitionData);
             AcquisitionDataUtil.DeviceDataList = await container.Resolve<IDeviceService>().GetDeviceDataForAcqList();
+        }
+
+        /// <summary>
+        /// 用本机授权编号校验授权（启动时；isManually 为“立即同步”），逐条显示返回的提示。
+        /// 授权接近过期、点数即将用完只是提醒；其余提示（授权过期、授权信息不合法、授权程序异常、资源占用）拒绝登录，返回 false
+        /// </summary>
+        public static bool Authorize(AuthorizationUtil authorizationUtil, bool isManually = false)
+        {
+            // 校验在线程池上运行，调用线程（启动时还没有消息循环）只等结果并显示提示
+            var tips = Task.Run(() => authorizationUtil.Authorization(new HardwareInfo().GetAuthorizationNumber, isManually)).GetAwaiter().GetResult();
+            bool allowed = true;
+            foreach (var tip in tips)
+            {
+                if (tip.TipCode == TipCodeEnum.ReachRemindDate || tip.TipCode == TipCodeEnum.AuthPointsExceeded)
+                {
+                    FormEx.ShowWarningDialog2(null, tip.TipInfo);
+                }
+                else
+                {
+                    FormEx.ShowErrorDialog2(null, tip.TipInfo);
+                    allowed = false;
+                }
+            }
+            return allowed;
         }
     }
 }

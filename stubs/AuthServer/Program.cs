@@ -1,12 +1,13 @@
 // Stand-in for the licence and pay server (not obtainable here): a small HTTP server on 127.0.0.1, port from the
-// first argument. It serves the product catalogue (from products.json beside it) and the update package, and
-// refuses every other request with success: false, so nothing is ever licensed or paid through it.
+// first argument. It serves the product catalogue (from products.json beside it, or the file named by the second
+// argument) and the update package, and refuses every other request with success: false, so nothing is ever
+// licensed or paid through it.
 using System.Text.Json;
 using BriveVel.Authorization;
 
 var app = WebApplication.Create();
 app.Urls.Add("http://127.0.0.1:" + (args.Length > 0 ? args[0] : "5090"));
-var catalogue = JsonSerializer.Deserialize<ProductModel>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "products.json")));
+var catalogue = JsonSerializer.Deserialize<ProductModel>(File.ReadAllText(args.Length > 1 ? args[1] : Path.Combine(AppContext.BaseDirectory, "products.json")));
 
 ProductModel Catalogue(Func<ProductSettingModel, bool> filter) => new ProductModel
 {

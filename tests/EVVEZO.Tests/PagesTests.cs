@@ -18,7 +18,7 @@ public class PagesTests
     {
         await app.Ui(() =>
         {
-            var buttons = app.Main.Controls.OfType<FlowLayoutPanel>().Single().Controls.Cast<Button>().ToList();
+            var buttons = app.Main.Controls.OfType<FlowLayoutPanel>().Single().Controls.Cast<Button>().Take(4).ToList();
             Assert.Equal(new[] { "设备列表", "看板", "二维码管理", "设置" }, buttons.Select(b => b.Text));
             foreach (var b in buttons.AsEnumerable().Reverse())
             {

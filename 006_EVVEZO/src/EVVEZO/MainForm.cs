@@ -1,5 +1,6 @@
 using Commons.Utils;
 using EVVEZO.Common;
+using EVVEZO.Pages.Auth;
 using Sunny.UI;
 using TelraRen.DeviceList;
 using TelraRen.NoticeBoard;
@@ -9,7 +10,7 @@ using TelraRen.Setting;
 namespace EVVEZO
 {
     /// <summary>
-    /// 主窗口：左侧一列按钮切换页面。页面第一次显示时自己调用 Init()，再次显示时由这里调用；关闭时调用各页 Final()，停止采集定时器和远程转发程序
+    /// 主窗口：左侧一列按钮切换页面，最后的“授权”按钮打开授权菜单。页面第一次显示时自己调用 Init()，再次显示时由这里调用；关闭时调用各页 Final()，停止采集定时器和远程转发程序
     /// </summary>
     public class MainForm : UIForm
     {
@@ -19,7 +20,9 @@ namespace EVVEZO
 
         public UIPage CurrentPage { get; private set; }
 
-        public MainForm(DLPage dLPage, NBPage nBPage, QRMPage qRMPage, SPage sPage)
+        private readonly AuthMenu authMenu;
+
+        public MainForm(DLPage dLPage, NBPage nBPage, QRMPage qRMPage, SPage sPage, AuthMenu authMenu)
         {
             Text = "DNC";
             ClientSize = new Size(1460, 810);
@@ -29,6 +32,8 @@ namespace EVVEZO
             AddPage(nBPage, "看板");
             AddPage(qRMPage, "二维码管理");
             AddPage(sPage, "设置");
+            this.authMenu = authMenu;
+            AddButton("授权", (s, e) => authMenu.Show((Control)s, ((Control)s).Width, 0));
             ShowPage(dLPage);
         }
 

@@ -712,11 +712,10 @@ namespace EVVEZO.Pages.Auth
                 }
 
                 // The range is enforced only when both bounds are set. The check is inclusive, so
-                // a minimum of 1 and a maximum of 12 accept 12.
-                if (selProductModel.MinPurchaseCount != null && selProductModel.MaxPurchaseCount != null)
+                // a minimum of 1 and a maximum of 12 accept 12. One-time products have no buy number
+                // (the box is hidden and empty), so they are not checked.
+                if (selProductModel.ProductType != 3 && selProductModel.MinPurchaseCount != null && selProductModel.MaxPurchaseCount != null)
                 {
-                    // One-time products reach this point too. Their buy-number box is empty and
-                    // hidden.
                     int buyNo = Convert.ToInt32(this.txtBuyNumber.Text);
                     if (buyNo < selProductModel.MinPurchaseCount.Value || buyNo > selProductModel.MaxPurchaseCount.Value)
                     {

@@ -40,8 +40,8 @@ namespace EVVEZO.Pages.Auth
             //软件更新包下载保存位置
             FilePath = Path.Combine(clientUpgradePath, "update.msp");
 
-            //调用方法下载文件
-            await DownloadFileAsync("https://download.example/client/update.msp");
+            //调用方法下载文件（地址取 App.config 的 UpdateDownLoadUrl）
+            await DownloadFileAsync(System.Configuration.ConfigurationManager.AppSettings["UpdateDownLoadUrl"] ?? "https://download.example/client/update.msp");
 
             Thread.Sleep(500);
             this.Close();
