@@ -92,7 +92,7 @@ namespace Commons
             }
 
 
-            // Reached by every case that breaks, including None and unsupported models.
+            // Reached by every case that breaks, including FTP and unsupported models.
             return new Focas.FocasHandler();
         }
 

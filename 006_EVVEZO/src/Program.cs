@@ -8,6 +8,7 @@ using EVVEZO_Interface.Device;
 using EVVEZO_Interface.NC;
 using Microsoft.Extensions.DependencyInjection;
 using NLog.Extensions.Logging;
+using Quartz.Impl;
 using Sunny.UI;
 using TelraRen.DeviceList;
 using TelraRen.NoticeBoard;
@@ -25,15 +26,18 @@ namespace EVVEZO
             Application.EnableVisualStyles();
             Application.AddMessageFilter(new GlobalClickListener());
             var container = BuildContainer();
-            StartAcquisition(container).GetAwaiter().GetResult();
+            PrepareAcquisition(container).GetAwaiter().GetResult();
             if (!Authorize(container.Resolve<AuthorizationUtil>()))
             {
                 NLog.LogManager.Shutdown();
                 return;
             }
+            StartAcquisition(container).GetAwaiter().GetResult();
             new SchedulerService().InitializeScheduler().GetAwaiter().GetResult();
             var mainForm = container.Resolve<MainForm>();
             Application.Run(mainForm);
+            // 调度器的线程会让进程在窗口关闭后继续运行
+            StdSchedulerFactory.GetDefaultScheduler().GetAwaiter().GetResult().Shutdown().GetAwaiter().GetResult();
             NLog.LogManager.Shutdown();
         }
 
@@ -56,13 +60,18 @@ namespace EVVEZO
         }
 
         /// <summary>
-        /// 采集按取值的顺序准备（未赋值的 getter 会抛异常）：刷新周期（未设置时同设置页默认 3 分钟）、定时器、采集设备列表（有设备时启动定时器）
+        /// 采集按取值的顺序准备（未赋值的 getter 会抛异常）：刷新周期（未设置时同设置页默认 3 分钟）、定时器；授权校验会重新加载采集设备列表，所以二者在校验前准备
         /// </summary>
-        public static async Task StartAcquisition(IContainer container)
+        public static async Task PrepareAcquisition(IContainer container)
         {
             var setting = await container.Resolve<INCSettingService>().GetFirstAsync();
             AcquisitionDataUtil.FreshMin = setting?.DeviceStatusFreshMin ?? 3;
             AcquisitionDataUtil.TimerCommon = new TimerCommon(AcquisitionDataUtil.AcquisitionData);
+        }
+
+        /// <summary>授权通过后设置采集设备列表（有设备时启动定时器）</summary>
+        public static async Task StartAcquisition(IContainer container)
+        {
             AcquisitionDataUtil.DeviceDataList = await container.Resolve<IDeviceService>().GetDeviceDataForAcqList();
         }
 

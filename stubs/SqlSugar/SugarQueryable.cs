@@ -129,7 +129,7 @@ namespace SqlSugar
         };
 
         /// <summary>
-        /// Turns an argument such as string.Format("{0} desc", ds.Id) into the SQL text it stands for ("Id desc"),
+        /// Turns a string.Format argument into the SQL text it stands for,
         /// then into a getter of that column; a text that names no column fails as the SQL would.
         /// </summary>
         private static (Func<object[], object> Value, bool Descending) ColumnOf(LambdaExpression expression, Expression argument)

@@ -3,15 +3,17 @@ using System.Reflection;
 using System.Threading;
 using Autofac;
 using EVVEZO;
+using EVVEZO.Common;
 using SqlSugar;
 
 [CollectionDefinition("app")]
 public class AppCollection : ICollectionFixture<App> { }
 
 /// <summary>
-/// The desktop app as Program starts it (container, acquisition, main window), on its own UI thread, on a fresh
-/// DNC.db beside the tests. Modal dialogs are answered from a timer: each one's text goes to Shown, then the test's
-/// Dialog handler, or else the dialog's accept button, answers it. Self-closing tips go to Shown too.
+/// The desktop app as Program starts it (container, acquisition, licence check, main window), on its own UI thread,
+/// on a fresh DNC.db beside the tests; a refused start fails every test. Modal dialogs are answered from a timer:
+/// each one's text goes to Shown, then the test's Dialog handler, or else the dialog's accept button, answers it.
+/// Self-closing tips go to Shown too.
 /// </summary>
 public class App : IDisposable
 {
@@ -26,14 +28,17 @@ public class App : IDisposable
     {
         File.Delete(Path.Combine(AppContext.BaseDirectory, "DNC.db"));
         var ready = new ManualResetEventSlim();
+        bool allowed = false;
         ui = new Thread(() =>
         {
             Container = Program.BuildContainer();
-            Program.StartAcquisition(Container).GetAwaiter().GetResult();
-            Main = Container.Resolve<MainForm>();
             var timer = new System.Windows.Forms.Timer { Interval = 100 };
             timer.Tick += (s, e) => Watch();
             timer.Start();
+            Program.PrepareAcquisition(Container).GetAwaiter().GetResult();
+            if (!(allowed = Program.Authorize(Container.Resolve<AuthorizationUtil>()))) { ready.Set(); return; }
+            Program.StartAcquisition(Container).GetAwaiter().GetResult();
+            Main = Container.Resolve<MainForm>();
             Main.Shown += (s, e) => ready.Set();
             Application.Run(Main);
         });
@@ -41,6 +46,7 @@ public class App : IDisposable
         ui.IsBackground = true;
         ui.Start();
         if (!ready.Wait(60000)) throw new TimeoutException("the main window did not show");
+        if (!allowed) throw new InvalidOperationException("the licence check refused the start: " + string.Join(" | ", Shown));
     }
 
     public SqlSugarClient Db => Container.Resolve<SqlSugarClient>();
@@ -60,7 +66,7 @@ public class App : IDisposable
             {
                 Shown.Enqueue(form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(form) as string ?? form.Text);
                 // answered from a posted call, so the timer keeps ticking if the answer opens another dialog
-                Main.BeginInvoke(new Action(() =>
+                form.BeginInvoke(new Action(() =>
                 {
                     if (Dialog?.Invoke(form) != true)
                         form.AcceptButton?.PerformClick();

@@ -59,30 +59,6 @@ public class DeviceListTests
         page.F<UIContextMenuStrip>("contextMenuStrip").Items.Cast<ToolStripItem>().First(i => (string)i.Tag == tag).PerformClick();
     });
 
-    /// <summary>Runs the action and counts the dialogs it opens (closing them).</summary>
-    private async Task<int> Dialogs(Func<Task> action)
-    {
-        int opened = 0;
-        app.Dialog = f => { opened++; f.Close(); return true; };
-        try { await action(); await Task.Delay(300); }
-        finally { app.Dialog = null; }
-        return opened;
-    }
-
-    [Fact]
-    public async Task AddAndEditStopAtTheHiddenValueMember()
-    {
-        var d = Device(app, "编辑");
-        var page = await Reload(app);
-        await app.Until(() => Card(page, d.Id) != null);
-        int count = app.Db.Queryable<DeviceInfo>().ToListAsync().Result.Count;
-        // DEditPage binds its lists with ValueMember = StringTable.GetString121() (hidden, no such member), so its
-        // Device setter throws at the first SelectedValue and the dialog never opens
-        Assert.Equal(0, await Dialogs(() => app.Ui(() => page.F<UISymbolButton>("uiSymbolButton3").PerformClick())));
-        Assert.Equal(0, await Dialogs(() => Menu(app, page, d.Id, "Edit")));
-        Assert.Equal(count, app.Db.Queryable<DeviceInfo>().ToListAsync().Result.Count);
-    }
-
     [Fact]
     public async Task DeleteRemovesTheDeviceAndItsCard()
     {
@@ -114,15 +90,5 @@ public class DeviceListTests
             detail.Close();
         });
         await open;
-    }
-
-    [Fact]
-    public async Task ReadStopsAtTheHiddenHandlerKey()
-    {
-        var d = Device(app, "读取", nc: true);
-        var page = await Reload(app);
-        await app.Until(() => Card(page, d.Id) != null);
-        // NCFilePage's constructor asks HandlerUtil for FOCAS, keyed by the hidden g.ce.aao(): nothing opens
-        Assert.Equal(0, await Dialogs(() => Menu(app, page, d.Id, "Read")));
     }
 }

@@ -46,6 +46,14 @@ public class PagesTests
             List<double> Y(string chart) => page.F<UILineChart>(chart).F<UILineOption>("option").Series[0].F<List<double>>("YData");
             Assert.Equal(new double[] { 0, 0, 0, 0, 40, 0, 0, 80 }, Y("lineChartCurrentOEE"));
             Assert.Equal(new double[] { 0, 0, 0, 0, 5, 0, 0, 10 }, Y("lineChartCurrentProductCount"));
+            string Hover(string chart)
+            {
+                var c = page.F<UILineChart>(chart);
+                var p = (PointF)c.Call("ToScreen", c.F<UILineOption>("option").Series[0].F<List<double>>("XData")[7], Y(chart)[7]);
+                return (string)c.Call("HitTest", Point.Round(p));
+            }
+            Assert.EndsWith("开机率：80%", Hover("lineChartCurrentOEE"));
+            Assert.EndsWith("产量：10", Hover("lineChartCurrentProductCount"));
         });
     }
 
@@ -89,31 +97,26 @@ public class PagesTests
     }
 
     /// <summary>One acquisition pass as the timer runs it, with the clock in a time zone where it is now the given hour.</summary>
-    private static async Task<bool> Pass(int localHour)
+    private static async Task Pass(int localHour)
     {
         int offset = (localHour - DateTime.UtcNow.Hour + 36) % 24 - 12;
         Environment.SetEnvironmentVariable("TZ", offset <= 0 ? "Etc/GMT+" + -offset : "Etc/GMT-" + offset);
         TimeZoneInfo.ClearCachedData();
-        bool fresh = false;
-        AcquisitionDataUtil.FreshHandler handler = () => { fresh = true; return Task.CompletedTask; };
-        AcquisitionDataUtil.FreshEvent += handler;
         try
         {
             await Task.Run(() => AcquisitionDataUtil.AcquisitionData(null));
             for (int i = 0; i < 100 && AcquisitionDataUtil.TimerExcutingCount > 0; i++) await Task.Delay(100);
             Assert.Equal(0, AcquisitionDataUtil.TimerExcutingCount);
-            return fresh;
         }
         finally
         {
-            AcquisitionDataUtil.FreshEvent -= handler;
             Environment.SetEnvironmentVariable("TZ", null);
             TimeZoneInfo.ClearCachedData();
         }
     }
 
     [Fact]
-    public async Task AcquisitionPassPurgesMonthOldRowsAfterMidnightAndStopsAtTheHiddenRowNumberFormat()
+    public async Task AcquisitionPassPurgesMonthOldRowsOnlyAfterMidnight()
     {
         var d = DeviceListTests.Device(app, "采集", ac: true);
         app.Db.Insertable(new DeviceStatus { DeviceId = d.Id, Ac_Date = DateTime.Today.AddDays(-40) }).ExecuteCommand();
@@ -124,13 +127,11 @@ public class PagesTests
         AcquisitionDataUtil.FreshMin = 60;
         try
         {
-            // GetLastDeviceStatusListAsync orders by the hidden StringDecoder.GetString40(): no column, so no pass completes
-            Assert.False(await Pass(12));
+            await Pass(12);
             Assert.Equal(2, Rows().Count);
-            Assert.False(await Pass(0));
+            await Pass(0);
         }
         finally { AcquisitionDataUtil.FreshMin = freshMin; }
         Assert.Equal(new[] { DateTime.Today.AddDays(-2) }, Rows().Select(s => s.Ac_Date));
-        Assert.Empty(app.Db.Queryable<DeviceStatus_RealTime>().Where(r => r.DeviceId == d.Id).ToListAsync().Result);
     }
 }

@@ -50,7 +50,7 @@ public class AuthorizationUtil
     {
         string deviceId = authorizationNumber;
         // An await cannot run inside a lock, so the lock only guards testing and setting lockFlag.
-        // A second caller is not queued: it gets a 资源占用 tip at once and the work is skipped.
+        // A second caller is not queued: it gets an AlreadyExec tip at once and the work is skipped.
         lock (synObj)
         {
             if (lockFlag)
@@ -69,7 +69,7 @@ public class AuthorizationUtil
         {
             TP_DevInfo? devInfo = await tP_DevInfoService.GetFirstOneAsync();
             // With no local record, the panel number cannot stand in for a real authorization
-            // number. The exception is caught below and returned as a 授权程序异常 tip.
+            // number. The exception is caught below and returned as an ExceptionSync tip.
             if(devInfo == null && deviceId == GlobalParams.PANEL_NUMBER)
             {
                 throw new Exception(EVVEZO.Language.TipInfo.异常_设备未登录也未曾登录成功);
@@ -747,7 +747,7 @@ public class AuthorizationUtil
         }
         catch (Exception e)
         {
-            // Every failure ends up here as a single 授权程序异常 tip that carries the exception
+            // Every failure ends up here as a single ExceptionSync tip that carries the exception
             // message.
             logger.Error(e, Language.日志.授权校验出现错误);
             return new List<TipModel>()
@@ -776,14 +776,14 @@ public class AuthorizationUtil
     private async Task<(TP_DevInfoModel, List<TipModel>)> SyncResidualUsedPoints(string devNumber, TP_DevInfo devInfo, TP_DevInfoModel devInfoModel, List<TP_DevAuthorizationModel> tP_DevAuthorizationList, AuthSettingModel authSetting, List<TipModel> tipList, DateTime dateTime)
     {
         int usedPoints = 0;
-        // Point consumption is charged only when no 刀具_刀具号 product covers dateTime. A product
+        // Point consumption is charged only when no DurationSale product covers dateTime. A product
         // still counts if its end time is within one day before dateTime.
         if (tP_DevAuthorizationList.Count(e => e.ProductType == (int)ProductTypeEnum.DurationSale && e.AuthorizationValidityBeginTime <= dateTime && e.AuthorizationValidityEndTime > dateTime.AddDays(-1)) <= 0)
         {
             var se = await nCSettingService.IsOpenESOPAsync();
             if (se)
             {
-                // ESOP is charged only when it is open and there is no enabled 主机_产品序列号 licence
+                // ESOP is charged only when it is open and there is no enabled FeatureSale licence
                 // for the panel number.
                 if (tP_DevAuthorizationList.Count(e => e.ProductType == (int)ProductTypeEnum.FeatureSale && e.ProductNo == GlobalParams.PANEL_NUMBER && e.IsEnabled == CommonData.成功) <= 0)
                 {
@@ -819,7 +819,7 @@ public class AuthorizationUtil
         if (synRtn.RemainingPoints < 0)
         {
             // Functions are shut off first. Zero usage is then reported so the server stops
-            // charging, and a 点数即将用完 tip is returned.
+            // charging, and an AuthPointsExceeded tip is returned.
             if (tP_DevInfoService.ShutDownFunction())
             {
                 AcquisitionDataUtil.DeviceDataList = await deviceService.GetDeviceDataForAcqList();

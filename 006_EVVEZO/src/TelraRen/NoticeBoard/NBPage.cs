@@ -365,9 +365,8 @@ namespace TelraRen.NoticeBoard
         /// <returns></returns>
         public string OnPointFormat_LineChart(object sender, UILineSelectPoint point)
         {
-            // The "0%" format multiplies by 100, so a Y value already in percent, as the OEE
-            // series is, displays 100 times larger; product counts are shown as percents too.
-            return $"{point.Series.Name}\r\n{new DateTimeInt64(point.X).ToString("yyyy/MM/dd")}\r\n{point.Series.Name}：{point.Y.ToString("0%")}";
+            // The OEE series is already in percent; product counts are plain numbers.
+            return $"{point.Series.Name}\r\n{new DateTimeInt64(point.X).ToString("yyyy/MM/dd")}\r\n{point.Series.Name}：{point.Y}{(point.Series.Name == Lang2.IDS_STR_OEE_ST ? "%" : "")}";
         }
 
 

@@ -116,7 +116,7 @@ namespace EVVEZO.Pages.Auth
                 // IsContinuePay guards both action buttons for the whole await chain, including
                 // the nested QR dialog, so a second click cannot start a parallel flow.
                 IsContinuePay = true;
-                // Status from the last query short-circuits the button; Payed or Closed needs no
+                // Status from the last query short-circuits the button; Paid or Cancled needs no
                 // new gateway call.
                 switch (PayStatus)
                 {
@@ -129,7 +129,7 @@ namespace EVVEZO.Pages.Auth
                 }
 
                 var payRecord = await payRecordService.GetOneById(id);
-                // A missing record or one already not NotPay locally skips straight to closing
+                // A missing record or one already not PendingPayment locally skips straight to closing
                 // this dialog with IsOK set.
                 if (payRecord != null &&
                     payRecord.PayStatus == (int)PayStatusEnum.PendingPayment) // 找到一个支付记录, 并且该支付记录尚未支付
@@ -156,7 +156,7 @@ namespace EVVEZO.Pages.Auth
 
                     using var form = new WXPayCodeContinuePage(payRecordService, authorizationApiUtil);
                     form.Render();
-                    // The remaining seconds from the last NotPay reply seed the QR page countdown;
+                    // The remaining seconds from the last PendingPayment reply seed the QR page countdown;
                     // null becomes 0.
                     form.ShowInfoAsync(payRecord, deadlineSecond.GetValueOrDefault());
                     form.ShowDialog();
@@ -225,7 +225,7 @@ namespace EVVEZO.Pages.Auth
                         Id = id,
                         OrderNo = payRecord.OrderNo
                     };
-                    // The reply can still be Payed if payment landed before the close; PayStatus
+                    // The reply can still be Paid if payment landed before the close; PayStatus
                     // reflects that and the dialog closes either way.
                     await CloseWxOrderAsync(arg3);
                 }
@@ -292,7 +292,7 @@ namespace EVVEZO.Pages.Auth
                 if (rs.Item1.PayStatus == (int)PayStatusEnum.Paid) // 查看了支付记录, 并且支付成功
                 {
                     // The local record is updated before PayStatus is set, so a caller reading
-                    // PayStatus as Payed can rely on the record already being marked paid.
+                    // PayStatus as Paid can rely on the record already being marked paid.
                     await payRecordService.WXPaySucceed(id, rs.Item1.PayTime, rs.Item1.PayNo!);
                     PayStatus = PayStatusEnum.Paid;
                 }
@@ -305,7 +305,7 @@ namespace EVVEZO.Pages.Auth
                 else if (rs.Item1.PayStatus == (int)PayStatusEnum.PendingPayment)
                 {
                     PayStatus = PayStatusEnum.PendingPayment;
-                    // Only a NotPay reply sets the countdown; every other outcome leaves it null,
+                    // Only a PendingPayment reply sets the countdown; every other outcome leaves it null,
                     // and the QR page then gets 0 from GetValueOrDefault.
                     deadlineSecond = rs.Item1.PayDeadlineSecond;
                 }
