@@ -526,8 +526,8 @@ namespace DraraLin.Controllers
 
             if (deviceId == 0)
             {
-                //从本地翻译
-
+                //从本地翻译(只读本机NC程序路径下的文件)
+                CheckInLocalNCPath(pahtDecode, await _ncSettingService.GetLocalNCFilePath());
                 fileText = System.IO.File.ReadAllText(pahtDecode);
             }
             else
@@ -565,6 +565,7 @@ namespace DraraLin.Controllers
         public async Task<IActionResult> ShowFileStream(string filePath)
         {
             string pahtDecode = HttpUtility.UrlDecode(filePath);
+            CheckInLocalNCPath(pahtDecode, await _ncSettingService.GetLocalNCFilePath());
 
             var provider = new Microsoft.AspNetCore.StaticFiles.FileExtensionContentTypeProvider();
             if (!provider.TryGetContentType(pahtDecode, out string contentType))
@@ -600,6 +601,7 @@ namespace DraraLin.Controllers
                 //1.确保上传的文件名不重复,2.NC文件和备份文件的文件名模式
                 var fileNameAndText = new Dictionary<string, (string orginFileName, string text)>();
                 List<string> errorMsgList = new List<string>();
+                var ncLocalPath = await _ncSettingService.GetLocalNCFilePath();
                 foreach (var filePath in filePathList)
                 {
                     if (System.IO.File.Exists(filePath) == false)
@@ -607,6 +609,7 @@ namespace DraraLin.Controllers
                         errorMsgList.Add($"待上传的文件路径{filePath}不存在!");
                         continue;
                     }
+                    CheckInLocalNCPath(filePath, ncLocalPath);
 
                     var text = System.IO.File.ReadAllText(filePath);
                     var fopFileName = Path.GetFileName(filePath);//新的文件名
@@ -748,6 +751,11 @@ namespace DraraLin.Controllers
                             var funcTypeTip = uploadResult.fileName == "" ? "" : "-" + uploadResult.fileName;
                             odr.Add(new OperateDataResult<string>(uploadResult.state, uploadResult.msg, dev.MachineNumber + "-" + dev.DeviceName + funcTypeTip));
                         }
+                    }
+                    catch (Exception e)
+                    {
+                        _logger.LogError(e, "上传出错:" + e.Message + "!");
+                        odr.Add(new OperateDataResult<string>(false, "上传出错:" + e.Message + "!", dev.MachineNumber + "-" + dev.DeviceName));
                     }
                     finally
                     {
@@ -1162,6 +1170,7 @@ namespace DraraLin.Controllers
                             fileName = Path.GetFileNameWithoutExtension(fileName) + "-" + DateTime.Now.ToString("yyMMddHHmmss") + Path.GetExtension(fileName);
                             fileFullPath = ncLocalPath + fileName;
                         }
+                        CheckInLocalNCPath(fileFullPath, ncLocalPath);
                         downLoadFileNameList.Add(fileName);
 
                         string text = await handler.ReadFileAsync(device.IP, device.Port, filePath, device.ControllerType);
@@ -1199,6 +1208,18 @@ namespace DraraLin.Controllers
 
 
             return op;
+        }
+
+        /// <summary>
+        /// 本机文件只能在本机NC程序路径下
+        /// </summary>
+        private static void CheckInLocalNCPath(string filePath, string ncLocalPath)
+        {
+            var root = string.IsNullOrEmpty(ncLocalPath) ? null : Path.GetFullPath(ncLocalPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            if (root == null || !Path.GetFullPath(filePath).StartsWith(root, OperatingSystem.IsWindows() ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal))
+            {
+                throw new Exception("文件(" + filePath + ")不在本机NC程序路径下!");
+            }
         }
 
         private string GetFileNameByFilePath(string filePath, string controllerBrand)

@@ -143,6 +143,10 @@ namespace Program.Tests.Web
             Assert.Contains(app.NcDir + "O0001.NC", html);
             Assert.Contains("O0001&#xA;M30", html);
             Assert.DoesNotContain("<html", html);
+
+            string outside = Path.GetTempFileName();
+            File.WriteAllText(outside, "O0003");
+            Assert.Equal(HttpStatusCode.InternalServerError, (await client.GetAsync("/DNC/ShowNCPage?filePath=" + Twice(outside))).StatusCode);
         }
 
         [Fact]
@@ -153,6 +157,7 @@ namespace Program.Tests.Web
             Assert.Equal("image/png", response.Content.Headers.ContentType.MediaType);
             Assert.Equal("inline; filename*=UTF-8''%E5%9B%BE%E7%BA%B8.png", string.Join("", response.Content.Headers.GetValues("Content-Disposition")));
             Assert.Equal("png", await response.Content.ReadAsStringAsync());
+            Assert.Equal(HttpStatusCode.InternalServerError, (await client.GetAsync("/DNC/ShowFileStream?filePath=" + Twice(Path.GetTempFileName()))).StatusCode);
         }
 
         // Every machine job stops in HandlerUtil: the handler keys are hidden strings (g.ce.aao() for FOCAS), no handler is registered under them.
@@ -168,8 +173,11 @@ namespace Program.Tests.Web
             var tree = await Json("/DNC/GetNCPathList", device);
             Assert.Contains("读取文件目录失败!The requested service 'aao", tree.GetProperty("message").GetString());
             var result = await Json("/DNC/UpLoadFiles", ("devIdList", app.On.ToString()), ("filePathList", app.NcDir + "O0001.NC"), ("isOverWrite", "true"), ("upLoadPath", "//CNC_MEM/USER/"), ("controllerBrandForUpLoadPath", "1"));
-            Assert.False(result.GetProperty("isSuccess").GetBoolean());
-            Assert.StartsWith("上传出错:The requested service 'aao", result.GetProperty("message").GetString());
+            var failed = Assert.Single(result.GetProperty("data").EnumerateArray());
+            Assert.Equal((false, "A-M1-M1"), (failed.GetProperty("isSuccess").GetBoolean(), failed.GetProperty("data").GetString()));
+            Assert.StartsWith("上传出错:The requested service 'aao", failed.GetProperty("message").GetString());
+            result = await Json("/DNC/UpLoadFiles", ("devIdList", app.On.ToString()), ("filePathList", Path.GetTempFileName()), ("isOverWrite", "true"), ("upLoadPath", ""), ("controllerBrandForUpLoadPath", ""));
+            Assert.Contains("不在本机NC程序路径下", result.GetProperty("message").GetString());
         }
 
         [Fact]
