@@ -907,7 +907,21 @@ namespace Commons.Focas
                     {
                         fileContent.Append(buffer, 0, length);
                     }
-                } while (buffer[length - 1] != '%' && ret == (int)Focas1.focas_ret.EW_OK);
+                } while (ret == (int)Focas1.focas_ret.EW_OK && buffer[length - 1] != '%');
+
+                if (ret != (int)Focas1.focas_ret.EW_OK)
+                {
+                    if (funType == FuncType.Func4)
+                    {
+                        Focas1.cnc_upend4(handle);
+                    }
+                    else
+                    {
+                        Focas1.cnc_upend3(handle);
+                    }
+                    string error = FocasErrorMessages.GetErrorMessage((Focas1.focas_ret)ret);
+                    throw new Exception($"{g.ce.aiw()}{error}{g.ce.aij()}{ret}");
+                }
 
                 if (funType == FuncType.Func4)
                 {
@@ -1595,6 +1609,10 @@ namespace Commons.Focas
                     {
                         try
                         {
+                            // The local file is read as UTF-8 before the download session is
+                            // opened. A missing file fails this item without touching the
+                            // controller.
+                            var content = File.ReadAllText(item.LocalPath, System.Text.Encoding.UTF8);
                             fullPath = filePath + g.ce.abn() + item.NCFileName.Replace(g.ce.abn(), g.ce.acd());
                             if (item.Overwrite)
                             {
@@ -1603,12 +1621,6 @@ namespace Commons.Focas
                                 // reported as failed.
                                 ret = Focas1.cnc_delete(handle, short.Parse(item.NCFileName.Replace(g.ce.abn(), g.ce.acd())));
                             }
-
-
-                            // The local file is read as UTF-8 before the download session is
-                            // opened. A missing file fails this item without touching the
-                            // controller.
-                            var content = File.ReadAllText(item.LocalPath, System.Text.Encoding.UTF8);
 
 
                             int num = 0;
@@ -1645,6 +1657,7 @@ namespace Commons.Focas
                                     if (ret != (int)Focas1.focas_ret.EW_OK)
                                     {
                                         string error = FocasErrorMessages.GetErrorMessage((Focas1.focas_ret)ret);
+                                        Focas1.cnc_dwnend3(handle);
                                         throw new Exception($"{g.ce.air()}{error}{g.ce.aij()}{ret}{g.ce.aiq()}{handle}");
                                     }
                                 }
@@ -1825,6 +1838,7 @@ namespace Commons.Focas
                                     if (ret != (int)Focas1.focas_ret.EW_OK)
                                     {
                                         string error = FocasErrorMessages.GetErrorMessage((Focas1.focas_ret)ret);
+                                        Focas1.cnc_dwnend4(handle);
                                         throw new Exception($"{g.ce.air()}{error}{g.ce.aij()}{ret}{g.ce.aiq()}{handle}");
                                     }
                                 }
@@ -2007,7 +2021,14 @@ namespace Commons.Focas
                             {
                                 sw.Write(msg, 0, num);
                             }
-                        } while (msg[num - 1] != 0x25 && ret == (int)Focas1.focas_ret.EW_OK);
+                        } while (ret == (int)Focas1.focas_ret.EW_OK && msg[num - 1] != 0x25);
+
+                        if (ret != (int)Focas1.focas_ret.EW_OK)
+                        {
+                            Focas1.cnc_upend3(handle);
+                            string error = FocasErrorMessages.GetErrorMessage((Focas1.focas_ret)ret);
+                            throw new Exception($"{g.ce.aiw()}{error}{g.ce.aij()}{ret}");
+                        }
 
                         ret = Focas1.cnc_upend3(handle);
                         if (ret != (int)Focas1.focas_ret.EW_OK)
@@ -2146,7 +2167,14 @@ namespace Commons.Focas
                             {
                                 sw.Write(msg, 0, num);
                             }
-                        } while (msg[num - 1] != 0x25 && ret == (int)Focas1.focas_ret.EW_OK);
+                        } while (ret == (int)Focas1.focas_ret.EW_OK && msg[num - 1] != 0x25);
+
+                        if (ret != (int)Focas1.focas_ret.EW_OK)
+                        {
+                            Focas1.cnc_upend4(handle);
+                            string error = FocasErrorMessages.GetErrorMessage((Focas1.focas_ret)ret);
+                            throw new Exception($"{g.ce.aiw()}{error}{g.ce.aij()}{ret}");
+                        }
 
                         ret = Focas1.cnc_upend4(handle);
                         if (ret != (int)Focas1.focas_ret.EW_OK)

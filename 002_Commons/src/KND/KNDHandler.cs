@@ -401,7 +401,7 @@ namespace Commons.KND
                     try
                     {
                         var temp = await Task.Run(async () => {
-                            return await Commons.Utils.ApiUtil.KNDApi(_httpClientFactory, apiAddress, content: File.ReadAllText(dataDetail.LocalPath, Encoding.UTF8), httpMethod: HttpMethod.Put);
+                            return await Commons.Utils.ApiUtil.KNDApi(_httpClientFactory, apiAddress, content: CommonUtil.GetKNDFormatContent(File.ReadAllText(dataDetail.LocalPath, Encoding.UTF8)), httpMethod: HttpMethod.Put);
                         });
                         responseMsg = temp;
 

@@ -148,12 +148,13 @@ namespace Commons.Utils
                 filename = filename.Substring(3); // Remove the "TG_" prefix
             }
             // Only the last underscore is turned back into a dot, so underscores in the stem
-            // survive. Example: "TG_PART_1_N_MPF" gives "PART_1_N.MPF". The "_N" marker is not
-            // removed, so this is not the exact reverse of SiemensRemoveFileExtension.
+            // survive, and the "_N" marker before it is dropped. Example: "TG_PART_1_N_MPF" gives
+            // "PART_1.MPF", the reverse of SiemensRemoveFileExtension.
             int lastIndex = filename.LastIndexOf('_');
             if (lastIndex >= 0)
             {
                 string part1 = filename.Substring(0, lastIndex);
+                if (part1.EndsWith("_N")) part1 = part1.Substring(0, part1.Length - 2);
                 string part2 = filename.Substring(lastIndex + 1);
                 string newfilename = part1 + "." + part2;
                 string newfilePath = Path.Combine(originalDirectory!, newfilename);
@@ -505,9 +506,8 @@ namespace Commons.Utils
 
             #region 判断IP是否本机IP
 
-            // Runs even when ip is empty, and an empty string never matches, so an empty ip always
-            // throws here.
-            if (!IsLocalIPAddress(ip))
+            // An empty ip is not checked; the exe is then started without arguments.
+            if (!string.IsNullOrEmpty(ip) && !IsLocalIPAddress(ip))
             {
                 throw new Exception($"本机IP:{ip}与台账配置的机器IP不匹配，请修改台账");
             }
@@ -528,7 +528,7 @@ namespace Commons.Utils
                 string argument = $"{ip} {localPort} {localHttpsPort}";
                 processStartInfo.Arguments = argument;
             }
-            Process.Start(processStartInfo);
+            Process.Start(processStartInfo)?.Dispose();
         }
 
         /// <summary>
@@ -548,6 +548,7 @@ namespace Commons.Utils
                     tasks.Add(process.WaitForExitAsync());
                 }
                 Task.WaitAll(tasks.ToArray());
+                foreach (var process in processes) process.Dispose();
                 return true;
             }
             return false;

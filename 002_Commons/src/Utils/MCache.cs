@@ -8,8 +8,8 @@ namespace Commons.Utils
     public class MCache
     {
         /// <summary>
-        /// Lazily created and shared. The null check is not locked, so two threads could each
-        /// create an instance on first use.
+        /// Lazily created and shared. If two threads create an instance on first use, only the
+        /// first one stored is kept.
         /// </summary>
         private static MemoryCache _cache;
 
@@ -27,7 +27,7 @@ namespace Commons.Utils
             {
                 if (_cache == null)
                 {
-                    _cache = new(new MemoryCacheOptions());
+                    Interlocked.CompareExchange(ref _cache, new MemoryCache(new MemoryCacheOptions()), null);
                 }
                 return _cache;
             }

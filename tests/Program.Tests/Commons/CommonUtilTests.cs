@@ -1,3 +1,4 @@
+using System.Net.NetworkInformation;
 using Commons.Utils;
 using Xunit;
 
@@ -34,6 +35,26 @@ namespace Program.Tests.Commons
         public void Formats_file_sizes()
         {
             Assert.Equal(new[] { "500Bytes", "1.5KB", "1.0MB" }, new long[] { 500, 1536, 1048576 }.Select(CommonUtil.FormatFileSize));
+        }
+
+        [Fact]
+        public void Siemens_name_is_restored_after_removing_its_extension()
+        {
+            var path = Path.Combine(Directory.CreateTempSubdirectory("cu").FullName, "PART_1.MPF");
+            Assert.Equal(path, CommonUtil.SiemensAddFileExtension(CommonUtil.SiemensRemoveFileExtension(path)));
+        }
+
+        [Fact]
+        public void Starts_an_exe_without_an_address()
+        {
+            var dir = Directory.CreateTempSubdirectory("cu").FullName;
+            var exe = Path.Combine(dir, "cu_start_test.exe");
+            File.WriteAllText(exe, $"#!/bin/sh\ntouch '{dir}/started'\n");
+            File.SetUnixFileMode(exe, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+            var used = IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Select(e => e.Port);
+            var ports = Enumerable.Range(20000, 100).Except(used).Select(p => (short)p).ToArray();
+            CommonUtil.StartExeProcess(dir, "cu_start_test", "", ports[0], ports[1]);
+            Assert.True(SpinWait.SpinUntil(() => File.Exists(Path.Combine(dir, "started")), 5000));
         }
     }
 }
