@@ -300,7 +300,7 @@ namespace MiteRa.Device
             }
                           ).FirstAsync();
 
-            return (device.IsOpenNC, device.IsOpenDataAc);
+            return (device?.IsOpenNC == true, device?.IsOpenDataAc == true);
         }
 
 
@@ -330,7 +330,8 @@ namespace MiteRa.Device
 
             if (IdList.Count == 1)
             {
-                deviceInfoList.Add(await ss.FirstAsync());
+                var deviceInfo = await ss.FirstAsync();
+                if (deviceInfo != null) deviceInfoList.Add(deviceInfo);
             }
             else
             {

@@ -167,9 +167,8 @@ namespace MiteRa.Device
 
         /// <summary>
         /// Returns rows dated up to seven days before today, for devices that are not deleted and
-        /// have data collection switched on. A null IsDelete counts as not deleted. If any error
-        /// occurs, an empty list comes back instead of an exception, so callers cannot tell a
-        /// failure from having no data.
+        /// have data collection switched on. A null IsDelete counts as not deleted. An error is
+        /// passed on to the caller.
         /// </summary>
         public async Task<List<DeviceStatusModel>> GetServenDayData()
         {
@@ -194,7 +193,7 @@ namespace MiteRa.Device
             }
             catch (Exception ex)
             {
-                return new List<DeviceStatusModel>();
+                throw;
             }
         }
 

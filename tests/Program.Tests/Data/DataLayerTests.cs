@@ -74,8 +74,10 @@ namespace Program.Tests.Data
             Assert.Equal((true, true), await Devices().IsOpenNCAndDataAc(id));
             Assert.Single(await Devices().GetDeviceInfoListByIdAsync(new List<int> { id, other }));
 
+            Assert.Empty(await Devices().GetDeviceInfoListByIdAsync(new List<int> { other }));
             await Devices().Delete(other, 0, "");
             Assert.Equal(1, await Devices().GetDeviceCountAsync());
+            Assert.Equal((false, false), await Devices().IsOpenNCAndDataAc(other));
             Assert.False(await Devices().IsDeviceNameExistsAsync(0, "M2"));
             Assert.Equal(new[] { "M1b" }, (await Devices().GetDeviceInfoListAsync()).Select(d => d.DeviceName));
             Assert.Single(await Devices().GetDeviceDataForAcqList());
