@@ -15,8 +15,8 @@ namespace BriveVel.Commons
             //获取类型字段
             FieldInfo fieldInfo = obj.GetType().GetField(obj.ToString());
             //获取类型为text Attribute的集合
-            TextAttribute attribute = (TextAttribute)fieldInfo.GetCustomAttribute(typeof(TextAttribute));
-            return attribute.Value;
+            TextAttribute attribute = (TextAttribute)fieldInfo?.GetCustomAttribute(typeof(TextAttribute));
+            return attribute?.Value ?? obj.ToString();
         }
         /// <summary>
         /// 获取枚举的multselect combobox的数据源
