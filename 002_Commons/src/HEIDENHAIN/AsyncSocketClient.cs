@@ -17,6 +17,7 @@ namespace Commons.HEIDENHAIN
         private string m_server;
         private int m_port;
         private SocketError? socketError = null;
+        private SocketAsyncEventArgs args;
         #endregion
 
         public bool Connected { get { return this.socket != null && this.socket.Connected; } }
@@ -154,7 +155,7 @@ namespace Commons.HEIDENHAIN
             }
 
             this.tokenSource = new();
-            var a = new SocketAsyncEventArgs();
+            var a = this.args = new SocketAsyncEventArgs();
             a.Completed += SendCompleted;
             a.SetBuffer(data, 0, data.Length);
             if (!socket.SendAsync(a))
@@ -200,7 +201,7 @@ namespace Commons.HEIDENHAIN
                 this.tokenSource = null;
             }
             this.tokenSource = new();
-            var a = new SocketAsyncEventArgs();
+            var a = this.args = new SocketAsyncEventArgs();
             a.Completed += ReceiveCompleted;
             // A reply is read with a single ReceiveAsync into a 2048-byte buffer. Anything past
             // that, or sent in a later segment, is left for the next receive.
@@ -240,13 +241,26 @@ namespace Commons.HEIDENHAIN
             => this.SendCompleted(a);
         private void SendCompleted(SocketAsyncEventArgs a)
         {
+            // An operation that already timed out completes late; it must not touch the current one.
+            if (a != this.args)
+            {
+                a.Dispose();
+                return;
+            }
             this.socketError = a.SocketError;
             this.tokenSource?.Cancel();
+            a.Dispose();
         }
         private void ReceiveCompleted(object? sender, SocketAsyncEventArgs a)
             => this.ReceiveCompleted(a);
         private void ReceiveCompleted(SocketAsyncEventArgs a)
         {
+            // A late reply to an operation that already timed out is dropped.
+            if (a != this.args)
+            {
+                a.Dispose();
+                return;
+            }
             this.socketError = a.SocketError;
             if (a.SocketError == SocketError.Success && // 是否成功!
             a.BytesTransferred > 0 && // 有沒有接收到資料!
@@ -261,6 +275,7 @@ namespace Commons.HEIDENHAIN
                 this.result = new Telegrams();
             }
             this.tokenSource?.Cancel();
+            a.Dispose();
         }
 
         #endregion

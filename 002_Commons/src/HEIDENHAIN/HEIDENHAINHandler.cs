@@ -34,11 +34,11 @@ namespace Commons.HEIDENHAIN
             {
                 var _port = Convert.ToInt32(port);
 
-                if (client != null && client.Connected)
+                if (client != null)
                 {
                     // A reused connection returns at once, but the login caller still logs in
                     // again on it.
-                    if (client.Server == ip && client.Port == _port)
+                    if (client.Connected && client.Server == ip && client.Port == _port)
                     {
                         return Task.CompletedTask;
                     }
@@ -199,7 +199,7 @@ namespace Commons.HEIDENHAIN
                                     {
                                         isdir = true;
                                         fileName = fileName.Substring(1);
-                                        filepath = parent.FilePath + fileName + System.IO.Path.DirectorySeparatorChar;
+                                        filepath = parent.FilePath + fileName + '\\';
                                     }
                                     else
                                     {
@@ -430,16 +430,16 @@ namespace Commons.HEIDENHAIN
                         // Content with no line break before index 1 cannot be split at a line end,
                         // so a single chunk longer than 2048 characters is refused; shorter
                         // content goes out as one chunk.
-                        if (content.IndexOf('\n') <= 0 || content.IndexOf('\r') <= 0)
+                        if (content.IndexOf('\n') <= 0 && content.IndexOf('\r') <= 0)
                         {
                             if (content.Length > ByteSegment)
                             {
                                 throw new Exception(Resources.Strings.HEIDENHAINHandler_UpLoadFileMoreNewAsync_Exception);
                             }
                         }
-                        // Line ends travel as NUL characters; a CRLF pair becomes two NULs, which
-                        // the chunk loop then treats as two separate breaks.
-                        var realContent = content.Replace('\n', '\0').Replace('\r', '\0');
+                        // Line ends travel as NUL characters; a CRLF pair, a lone LF and a lone CR
+                        // each become one NUL.
+                        var realContent = content.Replace("\r\n", "\0").Replace('\n', '\0').Replace('\r', '\0');
 
                         if (overwrite)
                         {
@@ -556,7 +556,7 @@ namespace Commons.HEIDENHAIN
 
                 const int ByteSegment = 2048;
 
-                if (content.IndexOf('\n') <= 0 || content.IndexOf('\r') <= 0)
+                if (content.IndexOf('\n') <= 0 && content.IndexOf('\r') <= 0)
                 {
                     if (content.Length > ByteSegment)
                     {
@@ -564,7 +564,7 @@ namespace Commons.HEIDENHAIN
                     }
                 }
 
-                var realContent = content.Replace('\n', '\0').Replace('\r', '\0');
+                var realContent = content.Replace("\r\n", "\0").Replace('\n', '\0').Replace('\r', '\0');
 
                 if (overwrite)
                 {

@@ -124,8 +124,7 @@ namespace Commons.HEIDENHAIN
 
         /// <summary>
         /// Builds the request as prefix, count, command bytes, path bytes as hex, then the trailer.
-        /// The count is the character count plus one, which differs from the byte count when
-        /// Encoding.Default produces multi-byte characters.
+        /// The count is the byte count of the path in Encoding.Default plus one.
         /// </summary>
         public static byte[] FilePath(string path)
         {
@@ -135,9 +134,9 @@ namespace Commons.HEIDENHAIN
             {
                 file = file + Bytefile[i].ToString(g.ce.adp());
             }
-            // Example: a path of 10 characters gives a count of 11, formatted with the count
+            // Example: a path of 10 bytes gives a count of 11, formatted with the count
             // format before the command bytes.
-            return HexStringToByteArray(g.ce.adq() + (path.Length + 1).ToString(g.ce.ads()) + g.ce.adt() + file + g.ce.adu());
+            return HexStringToByteArray(g.ce.adq() + (Bytefile.Length + 1).ToString(g.ce.ads()) + g.ce.adt() + file + g.ce.adu());
         }
 
         public static byte[] FileDownload(string path)
@@ -148,7 +147,7 @@ namespace Commons.HEIDENHAIN
             {
                 file = file + Bytefile[i].ToString(g.ce.adp());
             }
-            return HexStringToByteArray(g.ce.adq() + (path.Length + 1).ToString(g.ce.ads()) + g.ce.adv() + file + g.ce.adu());
+            return HexStringToByteArray(g.ce.adq() + (Bytefile.Length + 1).ToString(g.ce.ads()) + g.ce.adv() + file + g.ce.adu());
 
         }
 
@@ -160,13 +159,13 @@ namespace Commons.HEIDENHAIN
             {
                 file = file + Bytefile[i].ToString(g.ce.adp());
             }
-            return HexStringToByteArray(g.ce.adq() + (path.Length + 1).ToString(g.ce.ads()) + g.ce.adw() + file + g.ce.adu());
+            return HexStringToByteArray(g.ce.adq() + (Bytefile.Length + 1).ToString(g.ce.ads()) + g.ce.adw() + file + g.ce.adu());
 
         }
 
         /// <summary>
         /// FileUpload and FileByte use a different prefix and count format from FilePath,
-        /// FileDownload and FileDelete, but they keep the same path-plus-one count.
+        /// FileDownload and FileDelete, but they keep the same bytes-plus-one count.
         /// </summary>
         public static byte[] FileUpload(string path)
         {
@@ -176,7 +175,7 @@ namespace Commons.HEIDENHAIN
             {
                 file = file + Bytefile[i].ToString(g.ce.adp());
             }
-            return HexStringToByteArray(g.ce.adx() + (path.Length + 1).ToString(g.ce.ady()) + g.ce.adz() + file + g.ce.adu());
+            return HexStringToByteArray(g.ce.adx() + (Bytefile.Length + 1).ToString(g.ce.ady()) + g.ce.adz() + file + g.ce.adu());
         }
 
         public static byte[] FileByte(string path)
@@ -187,7 +186,7 @@ namespace Commons.HEIDENHAIN
             {
                 file = file + Bytefile[i].ToString(g.ce.adp());
             }
-            return HexStringToByteArray(g.ce.adx() + (path.Length + 1).ToString(g.ce.ady()) + g.ce.aea() + file + g.ce.adu());
+            return HexStringToByteArray(g.ce.adx() + (Bytefile.Length + 1).ToString(g.ce.ady()) + g.ce.aea() + file + g.ce.adu());
         }
 
         public static byte[] GetFileList => HexStringToByteArray(g.ce.aeb());

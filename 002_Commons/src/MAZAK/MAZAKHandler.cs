@@ -305,10 +305,10 @@ namespace Commons.MAZAK
                             sharePath = $@"{sharePath}{Path.DirectorySeparatorChar}";
                         }
 
-                        // FileMode.Create truncates an existing file, so a file is always replaced
-                        // whatever the overwrite flag says. The overwrite flag and port are not
+                        // FileMode.Create truncates an existing file; without overwrite,
+                        // FileMode.CreateNew fails on it instead, so it is kept. The port is not
                         // read here.
-                        using (FileStream fs = new FileStream(GetPathInFolder(sharePath, kv.Key), FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
+                        using (FileStream fs = new FileStream(GetPathInFolder(sharePath, kv.Key), overwrite ? FileMode.Create : FileMode.CreateNew, FileAccess.Write, FileShare.ReadWrite))
                         {
                             using (StreamWriter sw = new StreamWriter(fs))
                             {
@@ -375,9 +375,15 @@ namespace Commons.MAZAK
                     sharePath = $@"{sharePath}{Path.DirectorySeparatorChar}";
                 }
 
+                // 覆寫時先刪除被取代的檔案
+                if (overwrite && !string.IsNullOrEmpty(overwriteFileName) && overwriteFileName != fileName)
+                {
+                    File.Delete(GetPathInFolder(sharePath, overwriteFileName));
+                }
+
                 // Going through GetPathInFolder keeps a fileName containing ".." or a rooted path
                 // from writing outside the resolved folder.
-                using (FileStream fs = new FileStream(GetPathInFolder(sharePath, fileName), FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
+                using (FileStream fs = new FileStream(GetPathInFolder(sharePath, fileName), overwrite ? FileMode.Create : FileMode.CreateNew, FileAccess.Write, FileShare.ReadWrite))
                 {
                     using (StreamWriter sw = new StreamWriter(fs))
                     {

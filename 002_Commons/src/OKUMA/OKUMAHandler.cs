@@ -249,10 +249,10 @@ namespace Commons.OKUMA
                             // concatenation, so the folder path must end in a separator.
                             fullPath = fullPath + Path.DirectorySeparatorChar;
                         }
-                        // FileMode.Create always overwrites, whatever the overwrite flag says.
-                        // FileShare.ReadWrite lets the machine keep the file open during the
-                        // write.
-                        using (FileStream fs = new FileStream(GetTargetFilePath(fullPath, kv.Key), FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
+                        // FileMode.Create overwrites; without overwrite, FileMode.CreateNew fails
+                        // on an existing file. FileShare.ReadWrite lets the machine keep the file
+                        // open during the write.
+                        using (FileStream fs = new FileStream(GetTargetFilePath(fullPath, kv.Key), overwrite ? FileMode.Create : FileMode.CreateNew, FileAccess.Write, FileShare.ReadWrite))
                         {
                             using (StreamWriter sw = new StreamWriter(fs))
                                 sw.Write(kv.Value.Item2);
@@ -300,7 +300,12 @@ namespace Commons.OKUMA
                 {
                     fullPath = fullPath + Path.DirectorySeparatorChar;
                 }
-                using (FileStream fs = new FileStream(GetTargetFilePath(fullPath, fileName), FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
+                // 覆盖时先删除被替换的文件
+                if (overwrite && !string.IsNullOrEmpty(overwriteFileName) && overwriteFileName != fileName)
+                {
+                    File.Delete(GetTargetFilePath(fullPath, overwriteFileName));
+                }
+                using (FileStream fs = new FileStream(GetTargetFilePath(fullPath, fileName), overwrite ? FileMode.Create : FileMode.CreateNew, FileAccess.Write, FileShare.ReadWrite))
                 {
                     using (StreamWriter sw = new StreamWriter(fs))
                         sw.Write(content);
