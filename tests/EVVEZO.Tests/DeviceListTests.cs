@@ -50,6 +50,27 @@ public class DeviceListTests
         });
     }
 
+    [Fact]
+    public async Task APhotoThatFailsToLoadLeavesNoDisposedImageToPaint()
+    {
+        string dir = Environment.CurrentDirectory;
+        Environment.CurrentDirectory = Path.GetTempPath();
+        try
+        {
+            using (var photo = new Bitmap(8, 8)) photo.Save("photo.png");
+            File.WriteAllText("broken.png", "no image");
+            await app.Ui(() =>
+            {
+                using var box = new UIImageButton { Size = new Size(20, 20) };
+                EVVEZO.Common.Common.LoadImage(box, "photo.png");
+                Assert.ThrowsAny<Exception>(() => EVVEZO.Common.Common.LoadImage(box, "broken.png"));
+                using var shot = new Bitmap(20, 20);
+                box.DrawToBitmap(shot, new Rectangle(0, 0, 20, 20));
+            });
+        }
+        finally { Environment.CurrentDirectory = dir; }
+    }
+
     public static Task Menu(App app, DLPage page, int id, string tag) => app.Ui(() =>
     {
         // a right click on the card opens its menu with the card as SourceControl

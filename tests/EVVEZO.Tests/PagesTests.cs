@@ -96,6 +96,23 @@ public class PagesTests
         });
     }
 
+    [Fact]
+    public async Task SettingsRefuseAPortThatIsNoShortNumber()
+    {
+        var page = app.Page<SPage>();
+        await app.Ui(() => { app.Main.ShowPage(app.Page<QRMPage>()); app.Main.ShowPage(page); });
+        await app.Until(() => page.F<UITextBox>("uitxtNCDrawingSuffix").Text != "uitxtNCDrawingSuffix");
+        var before = app.Db.Queryable<NCSetting>().FirstAsync().Result.DeviceStatusFreshMin;
+        await app.Ui(() =>
+        {
+            page.F<UIIntegerUpDown>("uiIntegerUpDown1").Value = 7;
+            page.F<UITextBox>("uitxtHttpPort").Text = "40000";
+            page.F<UIButton>("uibtnCreateQRCode").PerformClick();
+        });
+        await app.Saw("端口格式不正确!");
+        Assert.Equal(before, app.Db.Queryable<NCSetting>().FirstAsync().Result.DeviceStatusFreshMin);
+    }
+
     /// <summary>One acquisition pass as the timer runs it, with the clock in a time zone where it is now the given hour.</summary>
     private static async Task Pass(int localHour)
     {

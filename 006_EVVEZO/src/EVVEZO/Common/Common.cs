@@ -40,8 +40,10 @@ public class Common
                 // 释放掉原来的图片，不然文件一直被锁住，无法删除
                 Image originalImage = pb.Image;
                 // The previous image is disposed before loading so that its file is no longer
-                // locked and can be deleted. The PictureBox owns each bitmap it is given here.
+                // locked and can be deleted. The PictureBox owns each bitmap it is given here, and
+                // lets go of it at once, so a file that fails to load leaves no disposed image to paint.
                 originalImage?.Dispose();
+                pb.Image = null;
                 using Image image = Image.FromFile(filePath);
                 if (image != null)
                 {

@@ -44,13 +44,17 @@ namespace EVVEZO.Common
         /// <param name="showrect">是否显示遮罩，颜色</param>
         public static void ShowProcessForm(this Form owner, int size = 200, string text = "",bool showrect=true)
         {
-            // Only one loading form runs at a time. Calls made while one is running change
-            // nothing.
+            // Only one loading form runs at a time. A call made while one is running only
+            // withdraws a hide request it has not yet acted on, so that form stays for this call.
             if (!formService.IsRun)
             {
                 ProcessFormText = text;
                 IsHideRequested = false;
                 formService.ShowCover(size,showrect);
+            }
+            else
+            {
+                IsHideRequested = false;
             }
         }
 

@@ -345,8 +345,8 @@ namespace TelraRen.NoticeBoard
             lineOption.YAxis.Name = Lang2.IDS_STR_OEE_ST;
             lineOption.YAxis.AxisLabel.DecimalPlaces = 0;
 
-            // PointFormat is added to on every refresh, so the same handler is attached again each
-            // time the data is refreshed.
+            // This runs on every refresh, so the handler is taken off before it is attached again.
+            lineChartCurrentOEE.PointFormat -= OnPointFormat_LineChart;
             lineChartCurrentOEE.PointFormat += new UILineChart.OnPointFormat(OnPointFormat_LineChart);
 
             lineOption.XAxis.SetRange(datetime.AddDays(-7), datetime);
@@ -410,6 +410,7 @@ namespace TelraRen.NoticeBoard
             lineOption.YAxis.Name = Lang2.IDS_STR_PRODUCT_COUNT_ST;
             lineOption.YAxis.AxisLabel.DecimalPlaces = 0;
 
+            lineChartCurrentProductCount.PointFormat -= OnPointFormat_LineChart;
             lineChartCurrentProductCount.PointFormat += new UILineChart.OnPointFormat(OnPointFormat_LineChart);
 
             lineOption.XAxis.SetRange(datetime.AddDays(-7), datetime);

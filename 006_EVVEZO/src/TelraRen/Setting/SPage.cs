@@ -638,10 +638,15 @@ public class SPage : Sunny.UI.UIPage
         }
         short? httpPort = null, httpsPort = null;
         string uitxtHttpPortTxt = uitxtHttpPort.Text.Trim();
-        // An empty box saves a null port. Any other text must convert to a short.
-        if (uitxtHttpPortTxt != string.Empty) httpPort = Convert.ToInt16(uitxtHttpPortTxt);
+        // An empty box saves a null port. Any other text must convert to a short, else nothing is saved.
+        if (uitxtHttpPortTxt != string.Empty) httpPort = short.TryParse(uitxtHttpPortTxt, out short http) ? http : null;
         string uitxtHttpsPortTxt = uitxtHttpsPort.Text.Trim();
-        if (uitxtHttpsPortTxt != string.Empty) httpsPort = Convert.ToInt16(uitxtHttpsPortTxt);
+        if (uitxtHttpsPortTxt != string.Empty) httpsPort = short.TryParse(uitxtHttpsPortTxt, out short https) ? https : null;
+        if ((uitxtHttpPortTxt != string.Empty && httpPort == null) || (uitxtHttpsPortTxt != string.Empty && httpsPort == null))
+        {
+            this.ShowWarningDialog2("端口格式不正确!");
+            return;
+        }
 
         // With no stored row, a new NCSetting is created here, so the ESOP comparison below starts
         // from its default value.

@@ -431,7 +431,7 @@ public class DEditPage : UIEditForm
 
             //检查设备名称重复性
 
-            if (await deviceService.IsDeviceNameExistsAsync(currentDevice?.Id ?? 0, opDeviceName.Text))
+            if (await deviceService.IsDeviceNameExistsAsync(currentDevice?.Id ?? 0, opDeviceName.Text.Trim()))
             {
                 this.ShowWarningDialog(StringTable.GetString701());
                 opDeviceName.Focus();

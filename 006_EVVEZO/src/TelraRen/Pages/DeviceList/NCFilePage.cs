@@ -1213,7 +1213,7 @@ namespace TelraRen.Pages.DeviceList
                         {
                             var fileNames = await _handler.GetFileNameListAsync(_device.IP, _device.Port, _remoteRootPath, StringTable.GetString5());
                             var allFileName = CommonUtil.GetFileNameList(fileNames);
-                            var newFileName = CommonUtil.GetFileName(_fileName);
+                            var newFileName = CommonUtil.GetFileName(fileName);
 
                             if (allFileName.ContainsKey(newFileName))
                             {

@@ -448,9 +448,7 @@ namespace TelraRen.Pages.DeviceList
                                 return;
                             }
                             IsOverWrite = true;
-                            // In this branch the overwrite target is the old file name, while the
-                            // rule above uses the typed name.
-                            OverWriteFileName = oldFileNmae;
+                            OverWriteFileName = fileName;
                         }
                         else
                         {
