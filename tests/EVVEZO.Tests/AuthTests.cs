@@ -43,7 +43,7 @@ public class AuthTests
     private async Task<T> Opened<T>() where T : Form
     {
         T form = null;
-        await app.Until(() => (form = Application.OpenForms.OfType<T>().FirstOrDefault()) != null && form.Visible);
+        await app.Until(() => (form = Application.OpenForms.OfType<T>().FirstOrDefault()) != null && form.Visible && form.Modal);
         return form;
     }
 
@@ -133,19 +133,25 @@ public class AuthTests
                 page.F<UISymbolButton>("btnPurchase").PerformClick();
             });
             await app.Saw("购买数量范围为：1至100个");
-            await app.Ui(() =>
+            // the warning is seen before it is answered; until then the page ignores another click
+            await app.Until(() => !page.F<bool>("isSubmitting"));
+            // not awaited before the pay page is closed: when the server answers at once, the click only returns then
+            var click = app.Ui(() =>
             {
                 page.F<UITextBox>("txtBuyNumber").Text = "10";
                 page.F<UISymbolButton>("btnPurchase").PerformClick();
             });
             var pay = await Opened<WXPayCodePage>();
             await app.Ui(() => { Assert.Equal(Agu, pay.F<UILabel>("uiLabel2").Text); pay.Close(); });
+            await click;
+            await app.Until(() => !page.F<bool>("isSubmitting"));
             // a one-time function has no count to check: it goes to the pay page too
             await app.Ui(() => page.Call("cbeMainList_ValueChanged", null, list.Rows[2]));
             await app.Until(() => page.F<UILabel>("uiLblActualPayPrice").Text.StartsWith("500"));
-            await app.Ui(() => page.F<UISymbolButton>("btnPurchase").PerformClick());
+            click = app.Ui(() => page.F<UISymbolButton>("btnPurchase").PerformClick());
             pay = await Opened<WXPayCodePage>();
             await app.Ui(() => { Assert.Equal(Agu, pay.F<UILabel>("uiLabel2").Text); pay.Close(); });
+            await click;
             await app.Ui(() => { Assert.True(page.Visible); Assert.Null(page.PayStatus); page.Close(); });
             await open;
         }
