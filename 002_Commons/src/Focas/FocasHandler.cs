@@ -909,20 +909,8 @@ namespace Commons.Focas
                     }
                 } while (ret == (int)Focas1.focas_ret.EW_OK && buffer[length - 1] != '%');
 
-                if (ret != (int)Focas1.focas_ret.EW_OK)
-                {
-                    if (funType == FuncType.Func4)
-                    {
-                        Focas1.cnc_upend4(handle);
-                    }
-                    else
-                    {
-                        Focas1.cnc_upend3(handle);
-                    }
-                    string error = FocasErrorMessages.GetErrorMessage((Focas1.focas_ret)ret);
-                    throw new Exception($"{g.ce.aiw()}{error}{g.ce.aij()}{ret}");
-                }
-
+                // A failed read still ends the session below, then is reported instead of the truncated text.
+                var readRet = ret;
                 if (funType == FuncType.Func4)
                 {
                     ret = Focas1.cnc_upend4(handle);
@@ -930,6 +918,10 @@ namespace Commons.Focas
                 else
                 {
                     ret = Focas1.cnc_upend3(handle);
+                }
+                if (readRet != (int)Focas1.focas_ret.EW_OK)
+                {
+                    throw new Exception($"{g.ce.aiw()}{FocasErrorMessages.GetErrorMessage((Focas1.focas_ret)readRet)}{g.ce.aij()}{readRet}");
                 }
                 if (ret != (int)Focas1.focas_ret.EW_OK)
                 {
