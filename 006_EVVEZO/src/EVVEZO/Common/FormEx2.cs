@@ -46,15 +46,11 @@ namespace EVVEZO.Common
         {
             // Only one loading form runs at a time. A call made while one is running only
             // withdraws a hide request it has not yet acted on, so that form stays for this call.
+            IsHideRequested = false;
             if (!formService.IsRun)
             {
                 ProcessFormText = text;
-                IsHideRequested = false;
                 formService.ShowCover(size,showrect);
-            }
-            else
-            {
-                IsHideRequested = false;
             }
         }
 
