@@ -37,7 +37,7 @@ namespace BriveVel.Commons
         /// <summary>
         /// 获取枚举的multselect combobox的数据源
         /// </summary>
-        public static List<ComboBoxItem> GetEnumcbItemList_0(this Enum obj, bool isContainEmpty = true)
+        public static List<ComboBoxItem> GetEnumValueNamecbItemList(this Enum obj, bool isContainEmpty = true)
         {
             List<ComboBoxItem> itemTypes = new List<ComboBoxItem>();
             if (isContainEmpty)

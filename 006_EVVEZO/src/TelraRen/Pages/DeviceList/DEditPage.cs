@@ -110,7 +110,7 @@ public class DEditPage : UIEditForm
 
         // The brand list is bound before the change handler is attached, so the initial binding
         // does not run ControllerBrand_Changed.
-        opControllerBrand.DataSource = BriveVel.Commons.EnumExtension.GetEnumcbItemList_0(ControllerBrandEnum.发那科, true);
+        opControllerBrand.DataSource = BriveVel.Commons.EnumExtension.GetEnumValueNamecbItemList(ControllerBrandEnum.发那科, true);
         opControllerBrand.DisplayMember = StringTable.GetString120();
         opControllerBrand.ValueMember = StringTable.GetString121();
 
