@@ -10,21 +10,21 @@ namespace BriveVel.Commons
         /// <summary>
         /// 获取描枚举的描述
         /// </summary>
-        public static string GetEnumText(this Enum obj)
+        public static string GetEnumText(this Enum enumValue)
         {
             //获取类型字段
-            FieldInfo fieldInfo = obj.GetType().GetField(obj.ToString());
+            FieldInfo fieldInfo = enumValue.GetType().GetField(enumValue.ToString());
             //获取类型为text Attribute的集合
             TextAttribute attribute = (TextAttribute)fieldInfo?.GetCustomAttribute(typeof(TextAttribute));
-            return attribute?.Value ?? obj.ToString();
+            return attribute?.Value ?? enumValue.ToString();
         }
         /// <summary>
         /// 获取枚举的multselect combobox的数据源
         /// </summary>
-        public static List<ComboBoxItem> GetEnumcbItemList(this Enum obj, bool isContainEmpty = true)
+        public static List<ComboBoxItem> GetEnumcbItemList(this Enum enumValue, bool isContainEmpty = true)
         {
             List<ComboBoxItem> itemTypes = new List<ComboBoxItem>();
-            var enumType = obj.GetType();
+            var enumType = enumValue.GetType();
 
             //获取所有枚举字段
             itemTypes.AddRange(Enum.GetNames(enumType).Select(x => new ComboBoxItem(x, x)));
@@ -37,7 +37,7 @@ namespace BriveVel.Commons
         /// <summary>
         /// 获取枚举的multselect combobox的数据源
         /// </summary>
-        public static List<ComboBoxItem> GetEnumValueNamecbItemList(this Enum obj, bool isContainEmpty = true)
+        public static List<ComboBoxItem> GetEnumValueNamecbItemList(this Enum enumValue, bool isContainEmpty = true)
         {
             List<ComboBoxItem> itemTypes = new List<ComboBoxItem>();
             if (isContainEmpty)
@@ -45,7 +45,7 @@ namespace BriveVel.Commons
                 itemTypes.Add(new ComboBoxItem(Constant.cbEmptyValue, Constant.cbEmptyText));
             }
             //获取所有枚举字段
-            FieldInfo[] enums = obj.GetType().GetFields(BindingFlags.Static | BindingFlags.Public);
+            FieldInfo[] enums = enumValue.GetType().GetFields(BindingFlags.Static | BindingFlags.Public);
 
             foreach (FieldInfo item in enums)
             {
@@ -56,7 +56,7 @@ namespace BriveVel.Commons
         /// <summary>
         /// 获取枚举的multselect combobox的数据源
         /// </summary>
-        public static List<ComboBoxItem> GetEnumNameTextcbItemList(this Enum obj, bool isContainEmpty = true)
+        public static List<ComboBoxItem> GetEnumNameTextcbItemList(this Enum enumValue, bool isContainEmpty = true)
         {
             List<ComboBoxItem> itemTypes = new List<ComboBoxItem>();
             if (isContainEmpty)
@@ -64,7 +64,7 @@ namespace BriveVel.Commons
                 itemTypes.Add(new ComboBoxItem(Constant.cbEmptyValue, Constant.cbEmptyText));
             }
             //获取所有枚举字段
-            FieldInfo[] enums = obj.GetType().GetFields(BindingFlags.Static | BindingFlags.Public);
+            FieldInfo[] enums = enumValue.GetType().GetFields(BindingFlags.Static | BindingFlags.Public);
 
             foreach (FieldInfo item in enums)
             {
@@ -86,7 +86,7 @@ namespace BriveVel.Commons
         /// Same filter as above, but value and text are both the attribute text, so two members
         /// with equal text give duplicate items.
         /// </summary>
-        public static List<ComboBoxItem> GetEnumTextcbItemList(this Enum obj, bool isContainEmpty = true)
+        public static List<ComboBoxItem> GetEnumTextcbItemList(this Enum enumValue, bool isContainEmpty = true)
         {
             List<ComboBoxItem> itemTypes = new List<ComboBoxItem>();
             if (isContainEmpty)
@@ -94,7 +94,7 @@ namespace BriveVel.Commons
                 itemTypes.Add(new ComboBoxItem(Constant.cbEmptyValue, Constant.cbEmptyText));
             }
             //获取所有枚举字段
-            FieldInfo[] enums = obj.GetType().GetFields(BindingFlags.Static | BindingFlags.Public);
+            FieldInfo[] enums = enumValue.GetType().GetFields(BindingFlags.Static | BindingFlags.Public);
 
             foreach (FieldInfo item in enums)
             {
