@@ -8,9 +8,9 @@ namespace BriveVel.Commons
     public class FocasEnum
     {
         /// <summary>
-        /// Meldas控制系统型号
+        /// FANUC控制系统型号
         /// </summary>
-        public static readonly Dictionary<string, string> MeldasModels_Dic = new Dictionary<string, string>
+        public static readonly Dictionary<string, string> FanucModels_Dic = new Dictionary<string, string>
         {
             { FOCASConst.FOCAS_METRIC, $"{0}i{(int)FuncType.Func4}"},
 
@@ -22,9 +22,9 @@ namespace BriveVel.Commons
         };
 
         /// <summary>
-        /// 获取Meldas控制系统型号
+        /// 获取FANUC控制系统型号
         /// </summary>
-        public static List<ComboBoxItem> GetFanucMeldasModelscbItemList(bool isContainEmpty = true)
+        public static List<ComboBoxItem> GetFanucModelscbItemList(bool isContainEmpty = true)
         {
             List<ComboBoxItem> itemTypes = new List<ComboBoxItem>();
             if (isContainEmpty)
@@ -32,7 +32,7 @@ namespace BriveVel.Commons
                 itemTypes.Add(new ComboBoxItem(Constant.cbEmptyValue, Constant.cbEmptyText));
             }
             // The stored value is the model string and the shown text is the FOCASConst key.
-            itemTypes.AddRange(MeldasModels_Dic.Select(x => new ComboBoxItem(x.Value, x.Key)));
+            itemTypes.AddRange(FanucModels_Dic.Select(x => new ComboBoxItem(x.Value, x.Key)));
             return itemTypes;
         }
 

@@ -1179,7 +1179,7 @@ public class DEditPage : UIEditForm
         {
             opControllerType.Enabled = true;
             //具体的数控系统型号
-            opControllerType.DataSource = FocasEnum.GetFanucMeldasModelscbItemList(true);
+            opControllerType.DataSource = FocasEnum.GetFanucModelscbItemList(true);
             opControllerType.DisplayMember = StringTable.GetString120();
             opControllerType.ValueMember = StringTable.GetString121();
             opControllerType.SelectedIndexChanged += opControllerType_SelectedIndexChanged;
