@@ -313,7 +313,7 @@ namespace MiteRa.Device
         {
             List<DeviceInfo> deviceInfoList = new List<DeviceInfo>();
 
-            var ss = db.Queryable<DeviceInfo>()
+            var query = db.Queryable<DeviceInfo>()
                             .Where(a => IdList.Contains(a.Id) && a.IsOpenNC == true)
                             .Select(a => new DeviceInfo
                             {
@@ -330,12 +330,12 @@ namespace MiteRa.Device
 
             if (IdList.Count == 1)
             {
-                var deviceInfo = await ss.FirstAsync();
+                var deviceInfo = await query.FirstAsync();
                 if (deviceInfo != null) deviceInfoList.Add(deviceInfo);
             }
             else
             {
-                deviceInfoList.AddRange(await ss.ToListAsync());
+                deviceInfoList.AddRange(await query.ToListAsync());
             }
             return deviceInfoList;
 
@@ -343,10 +343,10 @@ namespace MiteRa.Device
 
         public async Task<(bool, bool)> IsAllNotOpenNCAndIsOpenESOP()
         {
-            var is1 = await db.Queryable<DeviceInfo>().Where(a => a.IsOpenNC == true && (a.IsDelete == null || a.IsDelete != true)).CountAsync();
-            var is2 = await db.Queryable<NCSetting>().Select(a => a.IsOpenESOP).FirstAsync();
+            var openNCCount = await db.Queryable<DeviceInfo>().Where(a => a.IsOpenNC == true && (a.IsDelete == null || a.IsDelete != true)).CountAsync();
+            var isOpenESOP = await db.Queryable<NCSetting>().Select(a => a.IsOpenESOP).FirstAsync();
 
-            return (is1 == 0, is2);
+            return (openNCCount == 0, isOpenESOP);
         }
 
 
