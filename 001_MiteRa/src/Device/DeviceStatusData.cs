@@ -38,7 +38,7 @@ namespace MiteRa.Device
             // kept after MergeTable. The result is at most one row per device: the latest on or
             // before the cutoff, in the order set by the format strings. A device with no rows
             // before the cutoff does not appear.
-            var result = await db.Queryable<DeviceStatus>() //选择要查询的表
+            return await db.Queryable<DeviceStatus>() //选择要查询的表
                 .LeftJoin<DeviceStatus_RealTime>((ds, dsrt) => ds.DeviceId == dsrt.DeviceId)
                 .Where((ds, dsrt) => deviceIdList.Contains(ds.DeviceId) && ds.Ac_Date < ac_Date)
                 .Select((ds, dsrt) => new DeviceStatusContainIndexModel
@@ -76,8 +76,6 @@ namespace MiteRa.Device
                     Status = containIndex.Status
                 })
                 .ToListAsync();
-
-            return result;
         }
 
         /// <summary>
@@ -175,7 +173,7 @@ namespace MiteRa.Device
             try
             {
                 var dtNow = DateTime.Now.Date;
-                var result = await db.Queryable<DeviceStatus>() //选择要查询的表
+                return await db.Queryable<DeviceStatus>() //选择要查询的表
                     .LeftJoin<DeviceStatus_RealTime>((ds, dsrt) => ds.DeviceId == dsrt.DeviceId)
                     .LeftJoin<DeviceInfo>((ds, dsrt, di) => ds.DeviceId == di.Id)
                     .Where((ds, dsrt, di) => (dtNow - ds.Ac_Date).TotalDays <= 7 && (di.IsDelete == null || di.IsDelete != true) && di.IsOpenDataAc == true)
@@ -187,9 +185,6 @@ namespace MiteRa.Device
                         CurrentOEE = ds.CurrentOEE,
                         CurrentProductCount = ds.CurrentProductCount
                     }).ToListAsync();
-
-                return result;
-
             }
             catch (Exception ex)
             {
@@ -204,7 +199,7 @@ namespace MiteRa.Device
         public async Task<DeviceDetailModel> GetDeviceDetailAsync(int id)
         {
             var dtNow = DateTime.Now.Date;
-            var result = await db.Queryable<DeviceStatus>() //选择要查询的表
+            return await db.Queryable<DeviceStatus>() //选择要查询的表
                 .LeftJoin<DeviceStatus_RealTime>((ds, dsrt) => ds.DeviceId == dsrt.DeviceId)
                 .Where((ds, dsrt) => ds.DeviceId == id && SqlFunc.DateIsSame(ds.Ac_Date, dtNow))
                 .Select((ds, dsrt) => new DeviceDetailModel
@@ -215,17 +210,13 @@ namespace MiteRa.Device
                     ProductCount = dsrt.ProductCount,
                     Status = dsrt.Status
                 }).FirstAsync();
-
-            return result;
         }
 
         public async Task<List<DeviceStatus_RealTime>> GetDeviceStatusRealTimeDeviceIdListAsync(List<int> deviceIdList)
         {
             // Only Id and DeviceId are filled in. Every other field on the returned objects keeps
             // its default value.
-            var result = await db.Queryable<DeviceStatus_RealTime>().Where(x => deviceIdList.Contains(x.DeviceId)).Select(x => new DeviceStatus_RealTime { Id = x.Id, DeviceId = x.DeviceId }).ToListAsync();
-
-            return result;
+            return await db.Queryable<DeviceStatus_RealTime>().Where(x => deviceIdList.Contains(x.DeviceId)).Select(x => new DeviceStatus_RealTime { Id = x.Id, DeviceId = x.DeviceId }).ToListAsync();
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace MiteRa.NC
         {
             // Only the listed columns are filled. Other properties keep their defaults. If the
             // table is empty, the result is null, despite the non-null return type.
-            NCSetting? data = await db.Queryable<NCSetting>()
+            return await db.Queryable<NCSetting>()
                 .Select(x => new NCSetting
                 {
                     Id = x.Id,
@@ -40,7 +40,6 @@ namespace MiteRa.NC
                     NCDrawingFileSuffix = x.NCDrawingFileSuffix,
                     IsOpenESOP=x.IsOpenESOP,
                 }).FirstAsync();
-            return data;
         }
 
         /// <summary>
@@ -50,7 +49,7 @@ namespace MiteRa.NC
         public async Task<NCSetting> GetRemoteTrans()
         {
             // The result leaves Id at 0, so passing it to SaveAsync would insert a new row.
-            NCSetting? data = await db.Queryable<NCSetting>()
+            return await db.Queryable<NCSetting>()
                 .Select(x => new NCSetting
                 {
                     IsRemoteTrans = x.IsRemoteTrans,
@@ -59,7 +58,6 @@ namespace MiteRa.NC
                     RemoteTransHTTPSPort = x.RemoteTransHTTPSPort,
                     DeviceStatusFreshMin = x.DeviceStatusFreshMin,
                 }).FirstAsync();
-            return data;
         }
 
         /// <summary>
@@ -69,7 +67,7 @@ namespace MiteRa.NC
         public async Task<NCSetting> GetLocalNCFilePathAndSuffix()
         {
             // The result also leaves Id at 0, so passing it to SaveAsync would insert a new row.
-            NCSetting? data = await db.Queryable<NCSetting>()
+            return await db.Queryable<NCSetting>()
                 .Select(x => new NCSetting
                 {
                     NCLocalPath = x.NCLocalPath,
@@ -77,23 +75,20 @@ namespace MiteRa.NC
                     NCDrawingFileSuffix = x.NCDrawingFileSuffix,
                     IsOpenESOP = x.IsOpenESOP,
                 }).FirstAsync();
-            return data;
         }
 
         public async Task<string> GetLocalNCFilePath()
         {
-            string data = await db.Queryable<NCSetting>()
+            return await db.Queryable<NCSetting>()
                 .Select(x => x.NCLocalPath)
                 .FirstAsync();
-            return data;
         }
 
         public async Task<bool> IsOpenESOPAsync()
         {
-            bool data = await db.Queryable<NCSetting>()
+            return await db.Queryable<NCSetting>()
                 .Select(x => x.IsOpenESOP)
                 .FirstAsync();
-            return data;
         }
 
         /// <summary>
