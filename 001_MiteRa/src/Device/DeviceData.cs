@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using BriveVel.Authorization;
+using BriveVel.Commons;
 using BriveVel.Device;
 using BriveVel.Entities;
 using EVVEZO_Utility.Data;
@@ -139,7 +140,7 @@ namespace MiteRa.Device
                 var deviceStatusRealTime = new DeviceStatus_RealTime
                 {
                     DeviceId = deviceId,
-                    Status = -1,
+                    Status = (short)DeviceStatusEnum.Offline,
                     ProductCount = 0,
                     CurrentNCFile = String.Empty
 
