@@ -30,8 +30,7 @@ namespace DraraLin.Common
             var config = new ConfigurationBuilder()
                 .AddJsonFile(jsonPath)
                 .Build();
-            var value = config.GetSection(key).Value;
-            return value;
+            return config.GetSection(key).Value;
         }
     }
 }

@@ -542,9 +542,7 @@ namespace DraraLin.Controllers
                 {
                     handler = HandlerUtil.GetHandler(deviceInfoModel.TransProtocal, deviceInfoModel.ControllerBrand);
 
-                    var txt = await handler.ReadFileAsync(deviceInfoModel.IP, deviceInfoModel.Port, pahtDecode, deviceInfoModel.ControllerType);
-
-                    fileText = txt;
+                    fileText = await handler.ReadFileAsync(deviceInfoModel.IP, deviceInfoModel.Port, pahtDecode, deviceInfoModel.ControllerType);
                 }
                 finally
                 {
@@ -799,13 +797,9 @@ namespace DraraLin.Controllers
                 {
 
                     //fanus的代表驱动器
-                    var funcTypeTmp = FocasEnum.GetFuncType(device.ControllerType);
-
-
-                    if (funcTypeTmp == FuncType.Func4)
+                    if (FocasEnum.GetFuncType(device.ControllerType) == FuncType.Func4)
                     {
-                        var readRootList = await Task.Run(() => handler.ReadDrive(device.IP, device.Port));
-                        var driveArr = readRootList;
+                        var driveArr = await Task.Run(() => handler.ReadDrive(device.IP, device.Port));
                         if (driveArr.Count == 0)
                         {
                             //"list root drive failed"
@@ -928,8 +922,7 @@ namespace DraraLin.Controllers
                 {
                     //有可能是要寻找的根目录，也有可能在该根目录下
                     List<FileNodeData> fileNodeDataList;
-                    var nodeDataList = await handler.GetFileListAsync(ip, port, currentNodeData);
-                    fileNodeDataList = nodeDataList;
+                    fileNodeDataList = await handler.GetFileListAsync(ip, port, currentNodeData);
                     currentNodeData.Children?.AddRange(fileNodeDataList);
                     await GetFileAsync(fileNodeDataList, currentFilePath, handler, ip, port);
                 }
@@ -975,9 +968,7 @@ namespace DraraLin.Controllers
                 if (device.ControllerBrand == ((int)ControlInterfaceType.FOCAS).ToString())
                 {
                     //fanus的代表驱动器
-                    var funcTypeTmp = FocasEnum.GetFuncType(device.ControllerType);
-
-                    if (funcTypeTmp == FuncType.Func3)
+                    if (FocasEnum.GetFuncType(device.ControllerType) == FuncType.Func3)
                     {
                         rootNodeDataList.Add(new FileNodeData(currentFilePath, currentFilePath, null, true));
                         await Task.Run(() => GetFileAsync(rootNodeDataList, currentFilePath, handler, device.IP, device.Port));
