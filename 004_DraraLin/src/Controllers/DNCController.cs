@@ -181,10 +181,10 @@ namespace DraraLin.Controllers
                     var childDirs = dir.GetDirectories();
                     foreach (var childDir in childDirs)
                     {
-                        var tmpIsFile = isFolderAllFile;
-                        if (!tmpIsFile && !string.IsNullOrEmpty(fileName))
+                        var isChildFolderAllFile = isFolderAllFile;
+                        if (!isChildFolderAllFile && !string.IsNullOrEmpty(fileName))
                         {
-                            tmpIsFile = childDir.Name.IndexOf(fileName) >= 0;
+                            isChildFolderAllFile = childDir.Name.IndexOf(fileName) >= 0;
                         }
 
                         var tmpFiles = GetChildrenFileByLastFilePathAndName(childDir,
@@ -193,7 +193,7 @@ namespace DraraLin.Controllers
                                                                             nCFileSuffix,
                                                                             count, ref isSkip,
                                                                             fileName,
-                                                                            tmpIsFile);
+                                                                            isChildFolderAllFile);
                         if (tmpFiles.Count > 0)
                         {
                             fis.AddRange(tmpFiles);
@@ -302,14 +302,14 @@ namespace DraraLin.Controllers
                 var fileExtension = Path.GetExtension(tmpPath);
                 if (string.IsNullOrEmpty(fileExtension))
                 {
-                    var fpath = Path.GetFileName(tmpPath);
-                    var fdir = tmpPath.Substring(0, tmpPath.LastIndexOf(fpath));
+                    var fname = Path.GetFileName(tmpPath);
+                    var fdir = tmpPath.Substring(0, tmpPath.LastIndexOf(fname));
                     if (!Directory.Exists(fdir))
                     {
                         return new LocalNCFile(new List<LocalFileMode>(), false, string.Empty, string.Empty);
                     }
                     //如果没有后缀需要查询该文件夹下所有开头匹配的文件
-                    var fs = new DirectoryInfo(fdir).GetFiles(fpath + "*");
+                    var fs = new DirectoryInfo(fdir).GetFiles(fname + "*");
 
                     if (!string.IsNullOrEmpty(lastFilePath) && lastFilePath == fdir)
                     {
@@ -522,13 +522,13 @@ namespace DraraLin.Controllers
             string deviceInfo = string.Empty;
             string fileText = string.Empty;
 
-            string pahtDecode = HttpUtility.UrlDecode(filePath);
+            string decodedPath = HttpUtility.UrlDecode(filePath);
 
             if (deviceId == 0)
             {
                 //从本地翻译(只读本机NC程序路径下的文件)
-                CheckInLocalNCPath(pahtDecode, await _ncSettingService.GetLocalNCFilePath());
-                fileText = System.IO.File.ReadAllText(pahtDecode);
+                CheckInLocalNCPath(decodedPath, await _ncSettingService.GetLocalNCFilePath());
+                fileText = System.IO.File.ReadAllText(decodedPath);
             }
             else
             {
@@ -542,7 +542,7 @@ namespace DraraLin.Controllers
                 {
                     handler = HandlerUtil.GetHandler(deviceInfoModel.TransProtocal, deviceInfoModel.ControllerBrand);
 
-                    fileText = await handler.ReadFileAsync(deviceInfoModel.IP, deviceInfoModel.Port, pahtDecode, deviceInfoModel.ControllerType);
+                    fileText = await handler.ReadFileAsync(deviceInfoModel.IP, deviceInfoModel.Port, decodedPath, deviceInfoModel.ControllerType);
                 }
                 finally
                 {
@@ -553,7 +553,7 @@ namespace DraraLin.Controllers
                 }
             }
 
-            ViewBag.FilePath = pahtDecode;
+            ViewBag.FilePath = decodedPath;
             ViewBag.Device = deviceInfo;
             ViewBag.Text = fileText;
 
@@ -562,17 +562,17 @@ namespace DraraLin.Controllers
 
         public async Task<IActionResult> ShowFileStream(string filePath)
         {
-            string pahtDecode = HttpUtility.UrlDecode(filePath);
-            CheckInLocalNCPath(pahtDecode, await _ncSettingService.GetLocalNCFilePath());
+            string decodedPath = HttpUtility.UrlDecode(filePath);
+            CheckInLocalNCPath(decodedPath, await _ncSettingService.GetLocalNCFilePath());
 
             var provider = new Microsoft.AspNetCore.StaticFiles.FileExtensionContentTypeProvider();
-            if (!provider.TryGetContentType(pahtDecode, out string contentType))
+            if (!provider.TryGetContentType(decodedPath, out string contentType))
             {
                 contentType = "application/octet-stream"; // 默认内容类型
             }
 
-            Response.Headers["Content-Disposition"] = "inline; filename*=UTF-8''" + Uri.EscapeDataString(Path.GetFileName(pahtDecode));
-            return new FileStreamResult(new FileStream(pahtDecode, FileMode.Open, FileAccess.Read, FileShare.ReadWrite), contentType);
+            Response.Headers["Content-Disposition"] = "inline; filename*=UTF-8''" + Uri.EscapeDataString(Path.GetFileName(decodedPath));
+            return new FileStreamResult(new FileStream(decodedPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite), contentType);
 
         }
         #endregion
@@ -610,7 +610,7 @@ namespace DraraLin.Controllers
                     CheckInLocalNCPath(filePath, ncLocalPath);
 
                     var text = System.IO.File.ReadAllText(filePath);
-                    var fopFileName = Path.GetFileName(filePath);//新的文件名
+                    var fileName = Path.GetFileName(filePath);//新的文件名
 
                     //根据程序取出文件名不检查文件名
                     string key = string.Empty;
@@ -623,17 +623,17 @@ namespace DraraLin.Controllers
 
                     if (fileNameAndText.ContainsKey(key))
                     {
-                        errorMsgList.Add($"{fileNameAndText[key].orginFileName}和{fopFileName}的文件号重复,只能上传一个!");
+                        errorMsgList.Add($"{fileNameAndText[key].orginFileName}和{fileName}的文件号重复,只能上传一个!");
                         continue;
                     }
 
-                    if (fileNameAndText.ContainsKey(fopFileName))
+                    if (fileNameAndText.ContainsKey(fileName))
                     {
-                        errorMsgList.Add($"{fopFileName}重复,只能上传一个!");
+                        errorMsgList.Add($"{fileName}重复,只能上传一个!");
                         continue;
                     }
 
-                    fileNameAndText.Add(key == string.Empty ? fopFileName : key, (fopFileName, text));
+                    fileNameAndText.Add(key == string.Empty ? fileName : key, (fileName, text));
                 }
                 if (errorMsgList.Count > 0)
                 {
@@ -890,8 +890,8 @@ namespace DraraLin.Controllers
                 List<FileNodeData> fileNodeDataList;
                 handler = HandlerUtil.GetHandler(device.TransProtocal, device.ControllerBrand);
 
-                FileNodeData currnentNodeData = new FileNodeData(parentFilePath, "", null, true);
-                var nodeDataList = await handler.GetFileListAsync(device.IP, device.Port, currnentNodeData, device.ControllerType);
+                FileNodeData currentNodeData = new FileNodeData(parentFilePath, "", null, true);
+                var nodeDataList = await handler.GetFileListAsync(device.IP, device.Port, currentNodeData, device.ControllerType);
                 fileNodeDataList = nodeDataList.Where(a => a.IsDirectory == true).ToList();
 
                 result.Data = GetZTreeNodeList(fileNodeDataList, parentFilePath);
@@ -1076,8 +1076,8 @@ namespace DraraLin.Controllers
             {
                 handler = HandlerUtil.GetHandler(device.TransProtocal, device.ControllerBrand);
 
-                FileNodeData currnentNodeData = new FileNodeData(parentFilePath, "", null, true);
-                var nodeDataList = await handler.GetFileListAsync(device.IP, device.Port, currnentNodeData, device.ControllerType);
+                FileNodeData currentNodeData = new FileNodeData(parentFilePath, "", null, true);
+                var nodeDataList = await handler.GetFileListAsync(device.IP, device.Port, currentNodeData, device.ControllerType);
 
                 result.Data = GetZTreeNodeList(nodeDataList, parentFilePath);
                 result.IsSuccess = true;
