@@ -129,7 +129,7 @@ namespace Commons.Focas
                 }
                 int productCount = -1;
                 //读零件数量
-                ret = this.qi(handle, (short)6712, out int pNo);
+                ret = this.ReadParameter(handle, (short)6712, out int pNo);
 
                 if (ret == (int)Focas1.focas_ret.EW_OK)
                     productCount = pNo;
@@ -143,7 +143,7 @@ namespace Commons.Focas
                 string exePath = string.Empty;
                 // The running program name is optional. If the read fails, CurrentNCFile stays
                 // empty and no error is reported.
-                ret = this.qi(handle, out string _exePath);
+                ret = this.ReadExecutingProgramName(handle, out string _exePath);
                 if (ret == (int)Focas1.focas_ret.EW_OK)
                     exePath = _exePath;
 
@@ -250,24 +250,24 @@ namespace Commons.Focas
                     TimeSpan circleTimeSpan = new TimeSpan();//循环时间
 
                     //上电时间
-                    if (qi(h, (short)6750, out int hour) == (int)Focas1.focas_ret.EW_OK)
+                    if (ReadParameter(h, (short)6750, out int powerOnMinutes) == (int)Focas1.focas_ret.EW_OK)
                     {
-                        powerOnTimeSpan = new TimeSpan(0, hour, 0);
+                        powerOnTimeSpan = new TimeSpan(0, powerOnMinutes, 0);
                     }
                     //运行时间
-                    if (qi(h, (short)6751, out int min) == (int)Focas1.focas_ret.EW_OK && qi(h, (short)6752, out int sec) == (int)Focas1.focas_ret.EW_OK)
+                    if (ReadParameter(h, (short)6751, out int operationMilliseconds) == (int)Focas1.focas_ret.EW_OK && ReadParameter(h, (short)6752, out int operationMinutes) == (int)Focas1.focas_ret.EW_OK)
                     {
-                        operationTimeSpan = new TimeSpan(0, 0, sec, 0, min);
+                        operationTimeSpan = new TimeSpan(0, 0, operationMinutes, 0, operationMilliseconds);
                     }
                     //切削时间
-                    if (qi(h, (short)6753, out int min2) == (int)Focas1.focas_ret.EW_OK && qi(h, (short)6754, out int sec2) == (int)Focas1.focas_ret.EW_OK)
+                    if (ReadParameter(h, (short)6753, out int cutMilliseconds) == (int)Focas1.focas_ret.EW_OK && ReadParameter(h, (short)6754, out int cutMinutes) == (int)Focas1.focas_ret.EW_OK)
                     {
-                        cutTimeSpan = new TimeSpan(0, 0, sec2, 0, min2);
+                        cutTimeSpan = new TimeSpan(0, 0, cutMinutes, 0, cutMilliseconds);
                     }
                     //循环时间
-                    if (qi(h, (short)6757, out int min3) == (int)Focas1.focas_ret.EW_OK && qi(h, (short)6758, out int sec3) == (int)Focas1.focas_ret.EW_OK)
+                    if (ReadParameter(h, (short)6757, out int circleMilliseconds) == (int)Focas1.focas_ret.EW_OK && ReadParameter(h, (short)6758, out int circleMinutes) == (int)Focas1.focas_ret.EW_OK)
                     {
-                        circleTimeSpan = new TimeSpan(0, 0, sec3, 0, min3);
+                        circleTimeSpan = new TimeSpan(0, 0, circleMinutes, 0, circleMilliseconds);
                     }
 
 
@@ -460,22 +460,22 @@ namespace Commons.Focas
 
 
         /// <summary>
-        /// Reads one parameter as a 4-byte value (length 8 with the header). count is 0 whenever
+        /// Reads one parameter as a 4-byte value (length 8 with the header). value is 0 whenever
         /// the read fails, so callers must check the return code and not the value.
         /// </summary>
-        private short qi(ushort handle, short typeNo, out int count)
+        private short ReadParameter(ushort handle, short number, out int value)
         {
             short ret = 0;
-            Focas1.IODBPSD_1 nCEvent = new Focas1.IODBPSD_1();
-            ret = Focas1.cnc_rdparam(handle, typeNo, 0, 8, nCEvent);
-            count = ret == (int)Focas1.focas_ret.EW_OK ? nCEvent.ldata : 0;
+            Focas1.IODBPSD_1 param = new Focas1.IODBPSD_1();
+            ret = Focas1.cnc_rdparam(handle, number, 0, 8, param);
+            value = ret == (int)Focas1.focas_ret.EW_OK ? param.ldata : 0;
             return ret;
         }
         /// <summary>
         /// The program name is taken from a zero-terminated 256-byte buffer, with each byte mapped
         /// to one char. On failure the empty-string value is returned.
         /// </summary>
-        private short qi(ushort handle, out string exePath)
+        private short ReadExecutingProgramName(ushort handle, out string exePath)
         {
             short ret = 0;
             byte[] path = new byte[256];
@@ -693,7 +693,7 @@ namespace Commons.Focas
                     }
                     else
                     {
-                        fileNodeSize = qi(nodeInfo.size);
+                        fileNodeSize = FormatSize(nodeInfo.size);
                         fileNodeComment = nodeInfo.comment;
                         // Each date and time part is formatted with the same format string, so all
                         // fields in the listing share one layout.
@@ -1048,7 +1048,7 @@ namespace Commons.Focas
                     response.FileListDetals.Add(new DeviceFileInfo
                     {
                         FileName = nodeInfo.d_f,
-                        FileSize = qi(nodeInfo.size),
+                        FileSize = FormatSize(nodeInfo.size),
                         LastUpdateTime = $"{nodeInfo.year}/{nodeInfo.mon.ToString(g.ce.anm())}/{nodeInfo.day.ToString(g.ce.anm())}-{nodeInfo.hour.ToString(g.ce.anm())}:{nodeInfo.min.ToString(g.ce.anm())}:{nodeInfo.sec.ToString(g.ce.anm())}",
                         FullPath = equipment.FilePath + nodeInfo.d_f,
                         Type = nodeInfo.data_kind == 0 ? g.ce.ann() : g.ce.ajh()
@@ -2365,7 +2365,7 @@ namespace Commons.Focas
         /// example, 2048 becomes 2 followed by the larger-unit suffix, and 500 stays as 500 with
         /// the smaller suffix.
         /// </summary>
-        private static string qi(long size)
+        private static string FormatSize(long size)
         {
             if (size >= 1024)
             {
