@@ -208,15 +208,15 @@ namespace Commons.Focas
                     (double x, double y, double z) mcPosition = new(0, 0, 0);
 
 
-                    // num starts as the number of axes requested, and cnc_rdposition overwrites it
+                    // axisCount starts as the number of axes requested, and cnc_rdposition overwrites it
                     // with the number actually returned. Only the first three axes are mapped to
                     // X, Y and Z.
-                    short num = 32;//动态设置分配大小
+                    short axisCount = 32;//动态设置分配大小
                     Focas1.ODBPOS odbPos = new Focas1.ODBPOS();
-                    var xyzret = Focas1.cnc_rdposition(h, -1, ref num, odbPos);
+                    var xyzret = Focas1.cnc_rdposition(h, -1, ref axisCount, odbPos);
                     if (xyzret == 0)
                     {
-                        for (int i = 0; i < num; i++)
+                        for (int i = 0; i < axisCount; i++)
                         {
                             if (i > 2)//只处理前三项数据
                                 break;
@@ -274,11 +274,11 @@ namespace Commons.Focas
                     //读主轴速度
                     double SpeedOrLoad = 0;
                     double MainLoad = 0;
-                    short dummy = 3;
+                    short spindleCount = 3;
                     Focas1.ODBSPLOAD spInfo = new Focas1.ODBSPLOAD();
-                    // dummy asks for up to 3 spindle entries. Only the first spindle's speed and
+                    // spindleCount asks for up to 3 spindle entries. Only the first spindle's speed and
                     // load are used.
-                    var spinfoRet = Focas1.cnc_rdspmeter(h, -1, ref dummy, spInfo);
+                    var spinfoRet = Focas1.cnc_rdspmeter(h, -1, ref spindleCount, spInfo);
                     if (spinfoRet == 0)
                     {
                         //读第一主轴实际转速
@@ -292,13 +292,13 @@ namespace Commons.Focas
                     double ServoLoad_Y = 0;
                     double ServoLoad_Z = 0;
                     Focas1.ODBSVLOAD vlload = new Focas1.ODBSVLOAD();
-                    // num is reused from the position read, so the servo meter request asks for
+                    // axisCount is reused from the position read, so the servo meter request asks for
                     // the axis count returned there. Axes that are not returned keep the load at
                     // 0.
-                    var svloadReturn = Focas1.cnc_rdsvmeter(h, ref num, vlload);
+                    var svloadReturn = Focas1.cnc_rdsvmeter(h, ref axisCount, vlload);
                     if (svloadReturn == 0)
                     {
-                        for (int i = 0; i < num; i++)
+                        for (int i = 0; i < axisCount; i++)
                         {
                             if (i > 2)//只处理前三项数据
                                 break;
@@ -744,14 +744,14 @@ namespace Commons.Focas
                     string err = FocasErrorMessages.GetErrorMessage((Focas1.focas_ret)pdfInfoRet);
                     throw new Exception($"{g.ce.aio()}{err}{g.ce.aij()}{pdfInfoRet}");
                 }
-                int pdfList = pdfInfo.file_num + pdfInfo.dir_num;
+                int entryCount = pdfInfo.file_num + pdfInfo.dir_num;
 
                 // i only advances by the number of entries the controller actually returned. A
                 // failed call throws instead of looping.
-                for (int i = 0; i < pdfList;)
+                for (int i = 0; i < entryCount;)
                 {
                     //每次读取五个
-                    short readNumber = (i + 5) >= pdfList ? (short)(pdfList - i) : (short)5;
+                    short readNumber = (i + 5) >= entryCount ? (short)(entryCount - i) : (short)5;
                     Focas1.IDBPDFADIR pdfADir = new Focas1.IDBPDFADIR();
 
                     pdfADir.path = currentPath;
@@ -1267,28 +1267,28 @@ namespace Commons.Focas
                         }
                     }
                     //第四步：文件上传，一次最大传输1280字节数据
-                    int num = 0;
-                    int msgTemp = 0;
-                    num = content.Length;
-                    // cnc_download3/4 take msgTemp by ref and return how many characters were
+                    int remainingLength = 0;
+                    int sentLength = 0;
+                    remainingLength = content.Length;
+                    // cnc_download3/4 take sentLength by ref and return how many characters were
                     // accepted. On EW_BUFFER nothing is consumed and the same chunk is sent again,
                     // so the loop only moves forward on EW_OK.
-                    while (num > 0)
+                    while (remainingLength > 0)
                     {
-                        msgTemp = num;
+                        sentLength = remainingLength;
                         if (funType == FuncType.Func4)
                         {
-                            int ret = Focas1.cnc_download4(handle, ref msgTemp, content);
+                            int ret = Focas1.cnc_download4(handle, ref sentLength, content);
 
                             if (ret != (int)Focas1.focas_ret.EW_BUFFER)
                             {
                                 if (ret == (int)Focas1.focas_ret.EW_OK)
                                 {
                                     // The accepted characters are removed from the front of
-                                    // content, so the next call sends the rest. num tracks the
+                                    // content, so the next call sends the rest. remainingLength tracks the
                                     // characters still left to send.
-                                    content = content.Remove(0, msgTemp);
-                                    num = num - msgTemp;
+                                    content = content.Remove(0, sentLength);
+                                    remainingLength = remainingLength - sentLength;
                                 }
                                 if (ret != (int)Focas1.focas_ret.EW_OK)
                                 {
@@ -1304,14 +1304,14 @@ namespace Commons.Focas
                         }
                         else
                         {
-                            int ret = Focas1.cnc_download3(handle, ref msgTemp, content);
+                            int ret = Focas1.cnc_download3(handle, ref sentLength, content);
 
                             if (ret != (int)Focas1.focas_ret.EW_BUFFER)
                             {
                                 if (ret == (int)Focas1.focas_ret.EW_OK)
                                 {
-                                    content = content.Remove(0, msgTemp);
-                                    num = num - msgTemp;
+                                    content = content.Remove(0, sentLength);
+                                    remainingLength = remainingLength - sentLength;
                                 }
                                 if (ret != (int)Focas1.focas_ret.EW_OK)
                                 {
@@ -1424,10 +1424,10 @@ namespace Commons.Focas
                                 // For keys shaped like O plus a number, two possible stored names
                                 // are tried. Deletion stops at the first one that succeeds, so at
                                 // most one existing copy is removed.
-                                if (Key.StartsWith('O') && int.TryParse(Path.GetFileNameWithoutExtension(Key.Substring(1)), out int num))
+                                if (Key.StartsWith('O') && int.TryParse(Path.GetFileNameWithoutExtension(Key.Substring(1)), out int programNo))
                                 {
-                                    names.Add(string.Concat(g.ce.abn(), num.ToString()));
-                                    names.Add(string.Concat(g.ce.abn(), num.ToString(g.ce.anu()), g.ce.anv()));
+                                    names.Add(string.Concat(g.ce.abn(), programNo.ToString()));
+                                    names.Add(string.Concat(g.ce.abn(), programNo.ToString(g.ce.anu()), g.ce.anv()));
                                 }
                                 else
                                 {
@@ -1458,31 +1458,31 @@ namespace Commons.Focas
                                 throw new Exception(msg);
                             }
 
-                            // num2 counts the characters not yet accepted by the controller.
-                            int num2 = 0;
-                            int msgTemp = 0;
+                            // remainingLength counts the characters not yet accepted by the controller.
+                            int remainingLength = 0;
+                            int sentLength = 0;
 
                             var content = item.Value.content;
-                            num2 = content.Length;
-                            while (num2 > 0)
+                            remainingLength = content.Length;
+                            while (remainingLength > 0)
                             {
-                                msgTemp = num2;
+                                sentLength = remainingLength;
 
                                 if (funType == FuncType.Func4)
                                 {
-                                    ret = Focas1.cnc_download4(handle, ref msgTemp, content);
+                                    ret = Focas1.cnc_download4(handle, ref sentLength, content);
                                 }
                                 else
                                 {
-                                    ret = Focas1.cnc_download3(handle, ref msgTemp, content);
+                                    ret = Focas1.cnc_download3(handle, ref sentLength, content);
                                 }
 
                                 if (ret != (int)Focas1.focas_ret.EW_BUFFER)
                                 {
                                     if (ret == (int)Focas1.focas_ret.EW_OK)
                                     {
-                                        content = content.Remove(0, msgTemp);
-                                        num2 = num2 - msgTemp;
+                                        content = content.Remove(0, sentLength);
+                                        remainingLength = remainingLength - sentLength;
                                     }
                                     if (ret != (int)Focas1.focas_ret.EW_OK)
                                     {
@@ -1615,8 +1615,8 @@ namespace Commons.Focas
                             }
 
 
-                            int num = 0;
-                            int msgTemp = 0;
+                            int remainingLength = 0;
+                            int sentLength = 0;
 
 
                             //第三步：缓存上载缓冲区名，定义通过cnc_pdf_del删除的文件名
@@ -1634,17 +1634,17 @@ namespace Commons.Focas
 
                             //第四步：文件上传，一次最大传输1280字节数据
 
-                            num = content.Length;
-                            while (num > 0)
+                            remainingLength = content.Length;
+                            while (remainingLength > 0)
                             {
-                                msgTemp = num;
-                                ret = Focas1.cnc_download3(handle, ref msgTemp, content);
+                                sentLength = remainingLength;
+                                ret = Focas1.cnc_download3(handle, ref sentLength, content);
                                 if (ret != (int)Focas1.focas_ret.EW_BUFFER)
                                 {
                                     if (ret == (int)Focas1.focas_ret.EW_OK)
                                     {
-                                        content = content.Remove(0, msgTemp);
-                                        num = num - msgTemp;
+                                        content = content.Remove(0, sentLength);
+                                        remainingLength = remainingLength - sentLength;
                                     }
                                     if (ret != (int)Focas1.focas_ret.EW_OK)
                                     {
@@ -1810,22 +1810,22 @@ namespace Commons.Focas
                                 throw new Exception($"{g.ce.aiv()}{error}{g.ce.aij()}{ret}{g.ce.aiq()}{handle}");
                             }
 
-                            int num = 0;
-                            int msgTemp = 0;
+                            int remainingLength = 0;
+                            int sentLength = 0;
 
                             //第四步：文件上传，一次最大传输1280字节数据
 
-                            num = content.Length;
-                            while (num > 0)
+                            remainingLength = content.Length;
+                            while (remainingLength > 0)
                             {
-                                msgTemp = num;
-                                ret = Focas1.cnc_download4(handle, ref msgTemp, content);
+                                sentLength = remainingLength;
+                                ret = Focas1.cnc_download4(handle, ref sentLength, content);
                                 if (ret != (int)Focas1.focas_ret.EW_BUFFER)
                                 {
                                     if (ret == (int)Focas1.focas_ret.EW_OK)
                                     {
-                                        content = content.Remove(0, msgTemp);
-                                        num = num - msgTemp;
+                                        content = content.Remove(0, sentLength);
+                                        remainingLength = remainingLength - sentLength;
                                     }
                                     if (ret != (int)Focas1.focas_ret.EW_OK)
                                     {
@@ -1986,9 +1986,9 @@ namespace Commons.Focas
                         // stripped. The item is reported as failed and the next one is tried.
                         var fileName = short.Parse(item.NCFileName.Replace(g.ce.abn(), g.ce.acd()));
                         // Step 1: Create a Stream to store the file content
-                        Stream sw = new MemoryStream();
+                        Stream stream = new MemoryStream();
 
-                        byte[] msg = new byte[1280];
+                        byte[] buffer = new byte[1280];
 
                         ret = Focas1.cnc_upstart3(handle, (short)0, fileName, fileName);
                         if (ret != (short)Focas1.focas_ret.EW_OK)
@@ -1998,22 +1998,22 @@ namespace Commons.Focas
                             throw new Exception($"{g.ce.aiw()}{error}{g.ce.aij()}{ret}");
                         }
 
-                        int num;
+                        int length;
                         do
                         {
-                            num = 1280;
+                            length = 1280;
                             // EW_BUFFER means the controller has no data ready yet. The same
                             // request is repeated until data arrives or another code is returned.
                             do
                             {
-                                ret = Focas1.cnc_upload3(handle, ref num, msg);
+                                ret = Focas1.cnc_upload3(handle, ref length, buffer);
                             } while (ret == (int)Focas1.focas_ret.EW_BUFFER);
 
                             if (ret == (int)Focas1.focas_ret.EW_OK)
                             {
-                                sw.Write(msg, 0, num);
+                                stream.Write(buffer, 0, length);
                             }
-                        } while (ret == (int)Focas1.focas_ret.EW_OK && msg[num - 1] != 0x25);
+                        } while (ret == (int)Focas1.focas_ret.EW_OK && buffer[length - 1] != 0x25);
 
                         if (ret != (int)Focas1.focas_ret.EW_OK)
                         {
@@ -2044,8 +2044,8 @@ namespace Commons.Focas
                         // the previous copy.
                         using (FileStream fs = new FileStream(item.LocalPath, FileMode.Create, FileAccess.Write))
                         {
-                            sw.Seek(0, SeekOrigin.Begin);
-                            sw.CopyTo(fs);
+                            stream.Seek(0, SeekOrigin.Begin);
+                            stream.CopyTo(fs);
 
                         }
                         response.FileActionDetails.Add(new DNCResponseDataDetail
@@ -2134,9 +2134,9 @@ namespace Commons.Focas
                         // is passed to upstart4 as the full path on the controller.
                         var fileName = Path.Combine(equipment.FilePath, item.NCFileName);
                         // Step 1: Create a Stream to store the file content
-                        Stream sw = new MemoryStream();
+                        Stream stream = new MemoryStream();
 
-                        byte[] msg = new byte[1280];
+                        byte[] buffer = new byte[1280];
 
                         ret = Focas1.cnc_upstart4(handle, (short)0, fileName);
                         if (ret != (short)Focas1.focas_ret.EW_OK)
@@ -2146,20 +2146,20 @@ namespace Commons.Focas
                             throw new Exception($"{g.ce.aiw()}{error}{g.ce.aij()}{ret}");
                         }
 
-                        int num;
+                        int length;
                         do
                         {
-                            num = 1280;
+                            length = 1280;
                             do
                             {
-                                ret = Focas1.cnc_upload4(handle, ref num, msg);
+                                ret = Focas1.cnc_upload4(handle, ref length, buffer);
                             } while (ret == (int)Focas1.focas_ret.EW_BUFFER);
 
                             if (ret == (int)Focas1.focas_ret.EW_OK)
                             {
-                                sw.Write(msg, 0, num);
+                                stream.Write(buffer, 0, length);
                             }
-                        } while (ret == (int)Focas1.focas_ret.EW_OK && msg[num - 1] != 0x25);
+                        } while (ret == (int)Focas1.focas_ret.EW_OK && buffer[length - 1] != 0x25);
 
                         if (ret != (int)Focas1.focas_ret.EW_OK)
                         {
@@ -2188,8 +2188,8 @@ namespace Commons.Focas
                         // content.
                         using (FileStream fs = new FileStream(item.LocalPath, FileMode.Create, FileAccess.Write))
                         {
-                            sw.Seek(0, SeekOrigin.Begin);
-                            sw.CopyTo(fs);
+                            stream.Seek(0, SeekOrigin.Begin);
+                            stream.CopyTo(fs);
 
                         }
                         response.FileActionDetails.Add(new DNCResponseDataDetail
