@@ -33,7 +33,7 @@ namespace Commons
 
                             // This is an exact string comparison with "3", so a null or padded
                             // DeviceType takes the else branch.
-                            if (DeviceType == 3.ToString())
+                            if (DeviceType == ((int)ControllerBrandEnum.凯恩帝).ToString())
                             {
                                 return scope.ResolveKeyed<IDNCHandler>(g.ce.aaq());
                             }
@@ -50,11 +50,11 @@ namespace Commons
                             System.Console.WriteLine(g.ce.aat());
                             break;
                         case ProtocolType.SharedFolder:
-                            if (DeviceType == 4.ToString())
+                            if (DeviceType == ((int)ControllerBrandEnum.马扎克).ToString())
                             {
                                 return scope.ResolveKeyed<IDNCHandler>(g.ce.aau());
                             }
-                            else if (DeviceType == 5.ToString())
+                            else if (DeviceType == ((int)ControllerBrandEnum.大隈).ToString())
                             {
                                 return scope.ResolveKeyed<IDNCHandler>(g.ce.aav());
                             }

@@ -86,7 +86,7 @@ namespace Commons.Focas
                     return new DeviceStatus_RealTime
                     {
                         DeviceId = deviceId,
-                        Status = (short)-1,
+                        Status = (short)DeviceStatusEnum.Offline,
                         Ac_Time = DateTime.Now,
                         ProductCount = -1
                     };
@@ -199,7 +199,7 @@ namespace Commons.Focas
                     {
                         return new DeviceStatus_RealTime
                         {
-                            Status = (short)-1
+                            Status = (short)DeviceStatusEnum.Offline
                         };
                     }
                     //读坐标
@@ -214,7 +214,7 @@ namespace Commons.Focas
                     short axisCount = 32;//动态设置分配大小
                     Focas1.ODBPOS odbPos = new Focas1.ODBPOS();
                     var xyzret = Focas1.cnc_rdposition(h, -1, ref axisCount, odbPos);
-                    if (xyzret == 0)
+                    if (xyzret == (int)Focas1.focas_ret.EW_OK)
                     {
                         for (int i = 0; i < axisCount; i++)
                         {
@@ -279,7 +279,7 @@ namespace Commons.Focas
                     // spindleCount asks for up to 3 spindle entries. Only the first spindle's speed and
                     // load are used.
                     var spinfoRet = Focas1.cnc_rdspmeter(h, -1, ref spindleCount, spInfo);
-                    if (spinfoRet == 0)
+                    if (spinfoRet == (int)Focas1.focas_ret.EW_OK)
                     {
                         //读第一主轴实际转速
                         SpeedOrLoad = spInfo.spload1.spspeed.data / Math.Pow(10, spInfo.spload1.spspeed.dec);
@@ -296,7 +296,7 @@ namespace Commons.Focas
                     // the axis count returned there. Axes that are not returned keep the load at
                     // 0.
                     var svloadReturn = Focas1.cnc_rdsvmeter(h, ref axisCount, vlload);
-                    if (svloadReturn == 0)
+                    if (svloadReturn == (int)Focas1.focas_ret.EW_OK)
                     {
                         for (int i = 0; i < axisCount; i++)
                         {
@@ -961,7 +961,7 @@ namespace Commons.Focas
                 this.FocasConnAsync(ip, port, ref h);
                 short ret;
                 ret = Focas1.cnc_pdf_del(h, cnFullPath);
-                if (ret != 0)
+                if (ret != (int)Focas1.focas_ret.EW_OK)
                 {
                     string err = FocasErrorMessages.GetErrorMessage((Focas1.focas_ret)ret);
                     throw new Exception($"{g.ce.akq()}{err}{g.ce.akr()}{ret}");
