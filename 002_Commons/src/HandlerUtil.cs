@@ -12,7 +12,7 @@ namespace Commons
         /// Combinations with no handler write a console message and fall through to the default
         /// handler.
         /// </summary>
-        public static IDNCHandler GetHandler(string protocolType, string DeviceType)
+        public static IDNCHandler GetHandler(string protocolType, string controllerBrand)
         {
             try
             {
@@ -32,8 +32,8 @@ namespace Commons
                         case ProtocolType.HTTP:
 
                             // This is an exact string comparison with "3", so a null or padded
-                            // DeviceType takes the else branch.
-                            if (DeviceType == ((int)ControllerBrandEnum.凯恩帝).ToString())
+                            // controllerBrand takes the else branch.
+                            if (controllerBrand == ((int)ControllerBrandEnum.凯恩帝).ToString())
                             {
                                 return scope.ResolveKeyed<IDNCHandler>(g.ce.aaq());
                             }
@@ -50,11 +50,11 @@ namespace Commons
                             System.Console.WriteLine(g.ce.aat());
                             break;
                         case ProtocolType.SharedFolder:
-                            if (DeviceType == ((int)ControllerBrandEnum.马扎克).ToString())
+                            if (controllerBrand == ((int)ControllerBrandEnum.马扎克).ToString())
                             {
                                 return scope.ResolveKeyed<IDNCHandler>(g.ce.aau());
                             }
-                            else if (DeviceType == ((int)ControllerBrandEnum.大隈).ToString())
+                            else if (controllerBrand == ((int)ControllerBrandEnum.大隈).ToString())
                             {
                                 return scope.ResolveKeyed<IDNCHandler>(g.ce.aav());
                             }

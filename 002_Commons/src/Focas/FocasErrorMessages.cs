@@ -66,11 +66,11 @@ namespace Commons.Focas
 
             // Runs after ErrorMessages is filled. Both tables are ready before any public member
             // can be read.
-            copyErrorMessages();
+            FillUpLoadErrorDetails();
 
         }
 
-        private static void copyErrorMessages()
+        private static void FillUpLoadErrorDetails()
         {
             UpLoadErrorDetails.TryAdd(1, g.ce.afy());
             UpLoadErrorDetails.TryAdd(2, g.ce.afz());

@@ -32,7 +32,7 @@ namespace Commons.Focas
         /// <param name="port">端口</param>
         /// <param name="h">句柄</param>
         /// <returns></returns>
-        public short FocasConnAsync(string ip, string port, ref ushort h)
+        public short FocasConnect(string ip, string port, ref ushort h)
         {
             try
             {
@@ -79,7 +79,7 @@ namespace Commons.Focas
             {
                 try
                 {
-                    ret = FocasConnAsync(ip, port, ref handle);
+                    ret = FocasConnect(ip, port, ref handle);
                 }
                 catch (Exception)
                 {
@@ -193,7 +193,7 @@ namespace Commons.Focas
                 {
                     try
                     {
-                        this.FocasConnAsync(ip, port, ref h);
+                        this.FocasConnect(ip, port, ref h);
                     }
                     catch (Exception)
                     {
@@ -508,7 +508,7 @@ namespace Commons.Focas
             ushort h = 0;
             try
             {
-                this.FocasConnAsync(ip, port, ref h); ;
+                this.FocasConnect(ip, port, ref h); ;
 
                 Focas1.ODBPDFDRV odb = new Focas1.ODBPDFDRV();
                 int ret = Focas1.cnc_rdpdf_drive(h, odb);
@@ -615,7 +615,7 @@ namespace Commons.Focas
             var fileNodeList = new List<FileNodeData>();
             try
             {
-                this.FocasConnAsync(ip, port, ref h);
+                this.FocasConnect(ip, port, ref h);
 
                 Focas1.ODBPDFNFIL pdfInfo = new Focas1.ODBPDFNFIL();
                 var pdfInfoRet = Focas1.cnc_rdpdf_subdirn(h, parent.FilePath, pdfInfo);
@@ -735,7 +735,7 @@ namespace Commons.Focas
             var fileNameList = new List<string>();
             try
             {
-                this.FocasConnAsync(ip, port, ref h);
+                this.FocasConnect(ip, port, ref h);
 
                 Focas1.ODBPDFNFIL pdfInfo = new Focas1.ODBPDFNFIL();
                 var pdfInfoRet = Focas1.cnc_rdpdf_subdirn(h, currentPath, pdfInfo);
@@ -843,7 +843,7 @@ namespace Commons.Focas
             StringBuilder fileContent = new StringBuilder();
             try
             {
-                ret = this.FocasConnAsync(ip, port, ref handle);
+                ret = this.FocasConnect(ip, port, ref handle);
                 int length;
                 int bufferSize = 1024;
                 char[] buffer = new char[bufferSize];
@@ -958,7 +958,7 @@ namespace Commons.Focas
             ushort h = 0;
             try
             {
-                this.FocasConnAsync(ip, port, ref h);
+                this.FocasConnect(ip, port, ref h);
                 short ret;
                 ret = Focas1.cnc_pdf_del(h, cnFullPath);
                 if (ret != (int)Focas1.focas_ret.EW_OK)
@@ -996,7 +996,7 @@ namespace Commons.Focas
             ushort h = 0;
             try
             {
-                this.FocasConnAsync(equipment.IPAddress, equipment.Port.ToString(), ref h);
+                this.FocasConnect(equipment.IPAddress, equipment.Port.ToString(), ref h);
                 Focas1.ODBPDFNFIL pdfInfo = new Focas1.ODBPDFNFIL();
                 var pdfInfoRet = Focas1.cnc_rdpdf_subdirn(h, equipment.FilePath, pdfInfo);
                 if (pdfInfoRet != (int)Focas1.focas_ret.EW_OK)
@@ -1088,7 +1088,7 @@ namespace Commons.Focas
             try
             {
 
-                ret = this.FocasConnAsync(equipment.IPAddress, equipment.Port.ToString(), ref h);
+                ret = this.FocasConnect(equipment.IPAddress, equipment.Port.ToString(), ref h);
 
                 //文件和目录一次最多只能获取5组数据，所以这里按每次5个累加读取
                 short remainingFiles = (short)(end - start);
@@ -1227,7 +1227,7 @@ namespace Commons.Focas
                 {
                     try
                     {
-                        FocasConnAsync(ip, port, ref handle);
+                        FocasConnect(ip, port, ref handle);
                     }
                     catch (Exception ex)
                     {
@@ -1401,7 +1401,7 @@ namespace Commons.Focas
                 {
                     try
                     {
-                        this.FocasConnAsync(ip, port, ref handle);
+                        this.FocasConnect(ip, port, ref handle);
                     }
                     catch (Exception ex)
                     {
@@ -1577,7 +1577,7 @@ namespace Commons.Focas
                     //连接机床
                     try
                     {
-                        ret = this.FocasConnAsync(equipment.IPAddress, equipment.Port.ToString(), ref handle);
+                        ret = this.FocasConnect(equipment.IPAddress, equipment.Port.ToString(), ref handle);
                     }
                     catch (Exception ex)
                     {
@@ -1752,7 +1752,7 @@ namespace Commons.Focas
                     //连接机床
                     try
                     {
-                        ret = this.FocasConnAsync(equipment.IPAddress, equipment.Port.ToString(), ref handle);
+                        ret = this.FocasConnect(equipment.IPAddress, equipment.Port.ToString(), ref handle);
                     }
                     catch (Exception ex)
                     {
@@ -1961,7 +1961,7 @@ namespace Commons.Focas
                 short ret;
                 try
                 {
-                    ret = this.FocasConnAsync(equipment.IPAddress, equipment.Port.ToString(), ref handle);
+                    ret = this.FocasConnect(equipment.IPAddress, equipment.Port.ToString(), ref handle);
                 }
                 catch (Exception ex)
                 {
@@ -2109,7 +2109,7 @@ namespace Commons.Focas
                 short ret;
                 try
                 {
-                    ret = this.FocasConnAsync(equipment.IPAddress, equipment.Port.ToString(), ref handle);
+                    ret = this.FocasConnect(equipment.IPAddress, equipment.Port.ToString(), ref handle);
                 }
                 catch (Exception ex)
                 {
@@ -2248,7 +2248,7 @@ namespace Commons.Focas
             {
                 try
                 {
-                    this.FocasConnAsync(equipment.IPAddress, equipment.Port.ToString(), ref handle);
+                    this.FocasConnect(equipment.IPAddress, equipment.Port.ToString(), ref handle);
                 }
                 catch (Exception ex)
                 {

@@ -167,7 +167,7 @@ namespace Commons.HEIDENHAIN
                     if (result.Control == "010" || result.Control == "000")
                     {
                         var pre = "‰";
-                        var suffix = "\u0002";
+                        var dirPrefix = "\u0002";
 
                         var can = true;
                         // Each entry is fetched by sending OK; "002" or "003" ends the listing,
@@ -195,7 +195,7 @@ namespace Commons.HEIDENHAIN
                                     string filepath;
                                     bool isdir;
 
-                                    if (fileName.StartsWith(suffix))
+                                    if (fileName.StartsWith(dirPrefix))
                                     {
                                         isdir = true;
                                         fileName = fileName.Substring(1);
@@ -285,7 +285,7 @@ namespace Commons.HEIDENHAIN
                     if (result.Control == "010" || result.Control == "000")
                     {
                         var pre = "‰";
-                        var suffix = "\u0002";
+                        var dirPrefix = "\u0002";
 
                         var can = true;
                         while (can)
@@ -302,7 +302,7 @@ namespace Commons.HEIDENHAIN
                             if (result.Control == "010")
                             {
                                 var fileName = Encoding.GetEncoding("utf-8").GetString(result.Message.Skip(8).Take(result.Message.Length - 8).ToArray()).Replace("\0", "");
-                                if (fileName != pre && !fileName.StartsWith(suffix))
+                                if (fileName != pre && !fileName.StartsWith(dirPrefix))
                                 {
                                     list.Add(fileName);
                                 }
