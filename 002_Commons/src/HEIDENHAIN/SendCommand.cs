@@ -243,16 +243,16 @@ namespace Commons.HEIDENHAIN
         {
             byte[] Rtype = System.Text.Encoding.ASCII.GetBytes(RequireType);
             byte[] Data = new byte[4] { 0, 0, 0, 0 };
-            byte[] num;
+            byte[] add;
             string Ptype = Regex.Replace(PlcAdd, g.ce.aee(), g.ce.acd(), RegexOptions.IgnoreCase);
             if (Ptype == "2")
                 Data = BitConverter.GetBytes(1);
-            num = BitConverter.GetBytes(56528 + int.Parse(Regex.Replace(PlcAdd, g.ce.aei(), g.ce.acd(), RegexOptions.IgnoreCase))).Reverse().ToArray();
-            byte[] PlcCount = BitConverter.GetBytes(1 + num.Length).Reverse().ToArray();
+            add = BitConverter.GetBytes(56528 + int.Parse(Regex.Replace(PlcAdd, g.ce.aei(), g.ce.acd(), RegexOptions.IgnoreCase))).Reverse().ToArray();
+            byte[] PlcCount = BitConverter.GetBytes(1 + add.Length).Reverse().ToArray();
             byte[] All = new byte[PlcCount.Length + Rtype.Length + Data.Length + 1];
             Array.Copy(PlcCount, All, PlcCount.Length);
             Array.Copy(Rtype, 0, All, PlcCount.Length, Rtype.Length);
-            Array.Copy(num, 0, All, PlcCount.Length + Rtype.Length, num.Length);
+            Array.Copy(add, 0, All, PlcCount.Length + Rtype.Length, add.Length);
             // The length is count(4) + type + address(4) + 1, so All.Length - 4 is the last
             // address byte and gets overwritten with 1.
             All[All.Length - 1] = 1;
@@ -272,7 +272,7 @@ namespace Commons.HEIDENHAIN
         {
             byte[] Rtype = System.Text.Encoding.ASCII.GetBytes(RequireType);
             byte[] Data = new byte[4] { 0, 0, 0, 0 };
-            byte[] num, PlcCount, PlcData, All;
+            byte[] add, PlcCount, PlcData, All;
             string Ptype = Regex.Replace(PlcAdd, g.ce.aee(), g.ce.acd(), RegexOptions.IgnoreCase);
             switch (Ptype)
             {
@@ -286,17 +286,17 @@ namespace Commons.HEIDENHAIN
                     Data = BitConverter.GetBytes(1);
                     break;
             }
-            num = BitConverter.GetBytes(int.Parse(Regex.Replace(PlcAdd, g.ce.aei(), g.ce.acd(), RegexOptions.IgnoreCase)) + 64).Reverse().ToArray();
+            add = BitConverter.GetBytes(int.Parse(Regex.Replace(PlcAdd, g.ce.aei(), g.ce.acd(), RegexOptions.IgnoreCase)) + 64).Reverse().ToArray();
             // The count is 3 + address: one width byte plus a two-byte value.
-            PlcCount = BitConverter.GetBytes(3 + num.Length).Reverse().ToArray();
+            PlcCount = BitConverter.GetBytes(3 + add.Length).Reverse().ToArray();
             PlcData = BitConverter.GetBytes(Value);
             All = new byte[PlcCount.Length + Rtype.Length + Data.Length + PlcData.Length + 1];
             Array.Copy(PlcCount, All, PlcCount.Length);
             Array.Copy(Rtype, 0, All, PlcCount.Length, Rtype.Length);
-            Array.Copy(num, 0, All, PlcCount.Length + Rtype.Length, num.Length);
-            Array.Copy(PlcData, 0, All, PlcCount.Length + Rtype.Length + num.Length, PlcData.Length);
+            Array.Copy(add, 0, All, PlcCount.Length + Rtype.Length, add.Length);
+            Array.Copy(PlcData, 0, All, PlcCount.Length + Rtype.Length + add.Length, PlcData.Length);
             All[All.Length - 3] = Data[0];
-            Array.Copy(PlcData, 0, All, PlcCount.Length + Rtype.Length + num.Length + 1, PlcData.Length);
+            Array.Copy(PlcData, 0, All, PlcCount.Length + Rtype.Length + add.Length + 1, PlcData.Length);
             return All;
         }
 
@@ -308,16 +308,16 @@ namespace Commons.HEIDENHAIN
         {
             byte[] Rtype = System.Text.Encoding.ASCII.GetBytes(RequireType);
             byte[] Data = new byte[4] { 0, 0, 0, 0 };
-            byte[] num, PlcCount, All;
+            byte[] add, PlcCount, All;
             string Ptype = Regex.Replace(PlcAdd, g.ce.aee(), g.ce.acd(), RegexOptions.IgnoreCase);
             if (Ptype == "2")
                 Data = BitConverter.GetBytes(1);
-            num = BitConverter.GetBytes(64 + int.Parse(Regex.Replace(PlcAdd, g.ce.aei(), g.ce.acd(), RegexOptions.IgnoreCase))).Reverse().ToArray();
-            PlcCount = BitConverter.GetBytes(2 + num.Length).Reverse().ToArray();
+            add = BitConverter.GetBytes(64 + int.Parse(Regex.Replace(PlcAdd, g.ce.aei(), g.ce.acd(), RegexOptions.IgnoreCase))).Reverse().ToArray();
+            PlcCount = BitConverter.GetBytes(2 + add.Length).Reverse().ToArray();
             All = new byte[PlcCount.Length + Rtype.Length + Data.Length + 2];
             Array.Copy(PlcCount, All, PlcCount.Length);
             Array.Copy(Rtype, 0, All, PlcCount.Length, Rtype.Length);
-            Array.Copy(num, 0, All, PlcCount.Length + Rtype.Length, num.Length);
+            Array.Copy(add, 0, All, PlcCount.Length + Rtype.Length, add.Length);
             All[All.Length - 1] = Value;
             All[All.Length - 2] = 1;
             return All;
@@ -332,18 +332,18 @@ namespace Commons.HEIDENHAIN
         {
             byte[] Rtype = System.Text.Encoding.ASCII.GetBytes(RequireType);
             byte[] Data = new byte[4] { 0, 0, 0, 0 };
-            byte[] num, PlcCount, PlcData, All;
+            byte[] add, PlcCount, PlcData, All;
             string Ptype = Regex.Replace(PlcAdd, g.ce.aee(), g.ce.acd(), RegexOptions.IgnoreCase);
             if (Ptype == "1")
                 Data = BitConverter.GetBytes(2);
-            num = BitConverter.GetBytes(64 + int.Parse(Regex.Replace(PlcAdd, g.ce.aei(), g.ce.acd(), RegexOptions.IgnoreCase))).Reverse().ToArray();
-            PlcCount = BitConverter.GetBytes(3 + num.Length).Reverse().ToArray();
+            add = BitConverter.GetBytes(64 + int.Parse(Regex.Replace(PlcAdd, g.ce.aei(), g.ce.acd(), RegexOptions.IgnoreCase))).Reverse().ToArray();
+            PlcCount = BitConverter.GetBytes(3 + add.Length).Reverse().ToArray();
             PlcData = BitConverter.GetBytes(Value);
             All = new byte[PlcCount.Length + Rtype.Length + Data.Length + PlcData.Length + 1];
             Array.Copy(PlcCount, All, PlcCount.Length);
             Array.Copy(Rtype, 0, All, PlcCount.Length, Rtype.Length);
-            Array.Copy(num, 0, All, PlcCount.Length + Rtype.Length, num.Length);
-            Array.Copy(PlcData, 0, All, PlcCount.Length + Rtype.Length + num.Length + 1, PlcData.Length);
+            Array.Copy(add, 0, All, PlcCount.Length + Rtype.Length, add.Length);
+            Array.Copy(PlcData, 0, All, PlcCount.Length + Rtype.Length + add.Length + 1, PlcData.Length);
             All[All.Length - 3] = 2;
             return All;
         }
@@ -356,18 +356,18 @@ namespace Commons.HEIDENHAIN
         {
             byte[] Rtype = System.Text.Encoding.ASCII.GetBytes(RequireType);
             byte[] Data = new byte[4] { 0, 0, 0, 0 };
-            byte[] num, PlcCount, PlcData, All;
+            byte[] add, PlcCount, PlcData, All;
             string Ptype = Regex.Replace(PlcAdd, g.ce.aee(), g.ce.acd(), RegexOptions.IgnoreCase);
             if (Ptype == "0")
                 Data = BitConverter.GetBytes(4);
-            num = BitConverter.GetBytes(64 + int.Parse(Regex.Replace(PlcAdd, g.ce.aei(), g.ce.acd(), RegexOptions.IgnoreCase))).Reverse().ToArray();
-            PlcCount = BitConverter.GetBytes(5 + num.Length).Reverse().ToArray();
+            add = BitConverter.GetBytes(64 + int.Parse(Regex.Replace(PlcAdd, g.ce.aei(), g.ce.acd(), RegexOptions.IgnoreCase))).Reverse().ToArray();
+            PlcCount = BitConverter.GetBytes(5 + add.Length).Reverse().ToArray();
             PlcData = BitConverter.GetBytes(Value);
             All = new byte[PlcCount.Length + Rtype.Length + Data.Length + 5];
             Array.Copy(PlcCount, All, PlcCount.Length);
             Array.Copy(Rtype, 0, All, PlcCount.Length, Rtype.Length);
-            Array.Copy(num, 0, All, PlcCount.Length + Rtype.Length, num.Length);
-            Array.Copy(PlcData, 0, All, PlcCount.Length + Rtype.Length + num.Length + 1, PlcData.Length);
+            Array.Copy(add, 0, All, PlcCount.Length + Rtype.Length, add.Length);
+            Array.Copy(PlcData, 0, All, PlcCount.Length + Rtype.Length + add.Length + 1, PlcData.Length);
             All[All.Length - 5] = 4;
             return All;
         }
@@ -381,16 +381,16 @@ namespace Commons.HEIDENHAIN
         {
             byte[] Rtype = System.Text.Encoding.ASCII.GetBytes(RequireType);
             byte[] Data = new byte[4] { 0, 0, 0, 0 };
-            byte[] num, PlcCount, All;
+            byte[] add, PlcCount, All;
             string Ptype = Regex.Replace(PlcAdd, g.ce.aee(), g.ce.acd(), RegexOptions.IgnoreCase);
             if (Ptype == "2")
                 Data = BitConverter.GetBytes(1);
-            num = BitConverter.GetBytes(56528 + int.Parse(Regex.Replace(PlcAdd, g.ce.aei(), g.ce.acd(), RegexOptions.IgnoreCase))).Reverse().ToArray();
-            PlcCount = BitConverter.GetBytes(2 + num.Length).Reverse().ToArray();
+            add = BitConverter.GetBytes(56528 + int.Parse(Regex.Replace(PlcAdd, g.ce.aei(), g.ce.acd(), RegexOptions.IgnoreCase))).Reverse().ToArray();
+            PlcCount = BitConverter.GetBytes(2 + add.Length).Reverse().ToArray();
             All = new byte[PlcCount.Length + Rtype.Length + Data.Length + 2];
             Array.Copy(PlcCount, All, PlcCount.Length);
             Array.Copy(Rtype, 0, All, PlcCount.Length, Rtype.Length);
-            Array.Copy(num, 0, All, PlcCount.Length + Rtype.Length, num.Length);
+            Array.Copy(add, 0, All, PlcCount.Length + Rtype.Length, add.Length);
             All[All.Length - 1] = Value == true ? (byte)255 : (byte)0;
             All[All.Length - 2] = 1;
             // Length - 5 is the last address byte, which is overwritten with 1 in the same way as

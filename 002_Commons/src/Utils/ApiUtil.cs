@@ -13,7 +13,7 @@ namespace Commons.Utils
         /// </summary>
         public static async Task<string> KNDApi(IHttpClientFactory httpClientFactory, string url, string content = "", HttpMethod httpMethod = null, string accept = "application/json;charset=UTF-8", string contentType = "application/json")
         {
-            string methed = (httpMethod ?? HttpMethod.Get).Method, jsonContent = content;
+            string method = (httpMethod ?? HttpMethod.Get).Method, jsonContent = content;
             var result = "";
             using (var client = httpClientFactory.CreateClient())
             {
@@ -27,14 +27,14 @@ namespace Commons.Utils
                 using (StringContent contentHttp = new StringContent(jsonContent, Encoding.GetEncoding(ce.agm()), contentType))
                 {
                     // The method name is compared after ToUpper, so "get" and "Get" both match.
-                    if (ce.agn().Equals(methed.ToUpper()))
+                    if (ce.agn().Equals(method.ToUpper()))
                     {
                         using (var response = await client.GetAsync(url))
                         {
                             result = await ReadHttpResponseMessageAsync(response, url);
                         }
                     }
-                    else if (ce.ago().Equals(methed.ToUpper()))
+                    else if (ce.ago().Equals(method.ToUpper()))
                     {
                         // Only POST and PUT add the ce.agp() Accept-Encoding value; GET and DELETE
                         // go out without it.
@@ -45,7 +45,7 @@ namespace Commons.Utils
                             result = await ReadHttpResponseMessageAsync(response, url);
                         }
                     }
-                    else if (ce.agq().Equals(methed.ToUpper()))
+                    else if (ce.agq().Equals(method.ToUpper()))
                     {
                         client.DefaultRequestHeaders.AcceptEncoding.Add(new StringWithQualityHeaderValue(ce.agp()));
                         using (var response = await client.PutAsync(url, contentHttp))
@@ -53,7 +53,7 @@ namespace Commons.Utils
                             result = await ReadHttpResponseMessageAsync(response, url);
                         }
                     }
-                    else if (ce.agr().Equals(methed.ToUpper()))
+                    else if (ce.agr().Equals(method.ToUpper()))
                     {
                         using (var response = await client.DeleteAsync(url))
                         {
@@ -64,7 +64,7 @@ namespace Commons.Utils
                     {
                         // Any method other than the four branches above ends here and no request
                         // is made.
-                        throw new Exception("API访问请求类型错误" + methed + "API类型必须是(GET/PUT/POST/DELETE)");
+                        throw new Exception("API访问请求类型错误" + method + "API类型必须是(GET/PUT/POST/DELETE)");
                     }
                     return result;
                 }

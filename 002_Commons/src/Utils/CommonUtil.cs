@@ -314,18 +314,18 @@ namespace Commons.Utils
         public static List<FileInfo> GetFileInfoContainChildren(DirectoryInfo[] dirs, string nCFileSuffix, int count = 20, string fileName = "", bool isFolderAllFile = false)
         {
             var resultFileInfos = new List<FileInfo>();
-            bool isFolderAllFile2;
+            bool isDirAllFile;
             foreach (var dir in dirs)
             {
-                isFolderAllFile2 = isFolderAllFile;
+                isDirAllFile = isFolderAllFile;
                 //当前目录所有文件都算进去
-                if (!isFolderAllFile2 && !string.IsNullOrEmpty(fileName))
+                if (!isDirAllFile && !string.IsNullOrEmpty(fileName))
                 {
                     // IndexOf uses a culture-sensitive, case-sensitive comparison.
-                    isFolderAllFile2 = dir.Name.IndexOf(fileName) >= 0;
+                    isDirAllFile = dir.Name.IndexOf(fileName) >= 0;
                 }
                 FileInfo[] fis;
-                if (!isFolderAllFile2 && !string.IsNullOrEmpty(fileName))
+                if (!isDirAllFile && !string.IsNullOrEmpty(fileName))
                 {
                     fis = dir.GetFiles("*" + fileName + "*");
                 }
@@ -347,7 +347,7 @@ namespace Commons.Utils
                 DirectoryInfo[] childrenDirs = dir.GetDirectories();
                 if (childrenDirs.Length != 0)
                 {
-                    List<FileInfo> subResult = GetFileInfoContainChildren(childrenDirs, nCFileSuffix, count, fileName, isFolderAllFile2);
+                    List<FileInfo> subResult = GetFileInfoContainChildren(childrenDirs, nCFileSuffix, count, fileName, isDirAllFile);
                     if (subResult.Count > 0)
                     {
                         resultFileInfos.AddRange(subResult);
@@ -406,12 +406,12 @@ namespace Commons.Utils
             {
                 ncFile = ncFileName;
             }
-            int tempValue;
+            int programNumber;
             // A name like "O0012" is reduced to "12" so it matches the numeric form. "O" followed
             // by non-digits is left unchanged.
-            if (ncFile.StartsWith("O") && int.TryParse(ncFile.Substring(1), out tempValue))
+            if (ncFile.StartsWith("O") && int.TryParse(ncFile.Substring(1), out programNumber))
             {
-                ncFile = tempValue.ToString();
+                ncFile = programNumber.ToString();
             }
             return ncFile;
         }
@@ -433,8 +433,8 @@ namespace Commons.Utils
                 // program header of "O" plus 4 digits is dropped together with the whitespace
                 // after it.
                 string fileNameShort = fileContents.Substring(0, 5);
-                int tempValue1;
-                if (fileNameShort.StartsWith("O") && int.TryParse(fileNameShort.Substring(1), out tempValue1))
+                int programNumber;
+                if (fileNameShort.StartsWith("O") && int.TryParse(fileNameShort.Substring(1), out programNumber))
                 {
                     fileContents = fileContents.Substring(5).TrimStart();
                 }

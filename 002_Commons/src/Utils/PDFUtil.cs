@@ -10,7 +10,7 @@ namespace Commons.Utils
     {
         public static bool SaveAsPDF(Image image, string pdfSavePath, Logger logger, out string message)
         {
-            bool isdSuccess = false;
+            bool isSuccess = false;
             message = string.Empty;
             try
             {
@@ -28,14 +28,14 @@ namespace Commons.Utils
                 gfx.DrawImage(img, 0, 0); // 将图片绘制到 PDF 页面上
 
                 document.Save(pdfSavePath);
-                isdSuccess = true;
+                isSuccess = true;
             }
             catch (Exception ex)
             {
                 logger.Error(ex, "保存PNG文件到" + pdfSavePath + "失败，清排查文件路径与权限是否正常");
                 message = ex.Message;
             }
-            return isdSuccess;
+            return isSuccess;
         }
     }
 }
