@@ -39,7 +39,7 @@ namespace Commons.Focas
                 // The connection timeout comes from g.ce.aih() and is passed to cnc_allclibhndl3
                 // as an Int32.
                 var timeout = g.ce.aih();//拿授权链接时间
-                short focasInitRet = (short)0;
+                short focasInitRet = 0;
                 focasInitRet = Focas1.cnc_allclibhndl3(ip, Convert.ToUInt16(port), Convert.ToInt32(timeout), out h);
                 if (focasInitRet == (short)Focas1.focas_ret.EW_OK)
                 {
@@ -129,7 +129,7 @@ namespace Commons.Focas
                 }
                 int productCount = -1;
                 //读零件数量
-                ret = this.ReadParameter(handle, (short)6712, out int pNo);
+                ret = this.ReadParameter(handle, 6712, out int pNo);
 
                 if (ret == (int)Focas1.focas_ret.EW_OK)
                     productCount = pNo;
@@ -250,22 +250,22 @@ namespace Commons.Focas
                     TimeSpan circleTimeSpan = new TimeSpan();//循环时间
 
                     //上电时间
-                    if (ReadParameter(h, (short)6750, out int powerOnMinutes) == (int)Focas1.focas_ret.EW_OK)
+                    if (ReadParameter(h, 6750, out int powerOnMinutes) == (int)Focas1.focas_ret.EW_OK)
                     {
                         powerOnTimeSpan = new TimeSpan(0, powerOnMinutes, 0);
                     }
                     //运行时间
-                    if (ReadParameter(h, (short)6751, out int operationMilliseconds) == (int)Focas1.focas_ret.EW_OK && ReadParameter(h, (short)6752, out int operationMinutes) == (int)Focas1.focas_ret.EW_OK)
+                    if (ReadParameter(h, 6751, out int operationMilliseconds) == (int)Focas1.focas_ret.EW_OK && ReadParameter(h, 6752, out int operationMinutes) == (int)Focas1.focas_ret.EW_OK)
                     {
                         operationTimeSpan = new TimeSpan(0, 0, operationMinutes, 0, operationMilliseconds);
                     }
                     //切削时间
-                    if (ReadParameter(h, (short)6753, out int cutMilliseconds) == (int)Focas1.focas_ret.EW_OK && ReadParameter(h, (short)6754, out int cutMinutes) == (int)Focas1.focas_ret.EW_OK)
+                    if (ReadParameter(h, 6753, out int cutMilliseconds) == (int)Focas1.focas_ret.EW_OK && ReadParameter(h, 6754, out int cutMinutes) == (int)Focas1.focas_ret.EW_OK)
                     {
                         cutTimeSpan = new TimeSpan(0, 0, cutMinutes, 0, cutMilliseconds);
                     }
                     //循环时间
-                    if (ReadParameter(h, (short)6757, out int circleMilliseconds) == (int)Focas1.focas_ret.EW_OK && ReadParameter(h, (short)6758, out int circleMinutes) == (int)Focas1.focas_ret.EW_OK)
+                    if (ReadParameter(h, 6757, out int circleMilliseconds) == (int)Focas1.focas_ret.EW_OK && ReadParameter(h, 6758, out int circleMinutes) == (int)Focas1.focas_ret.EW_OK)
                     {
                         circleTimeSpan = new TimeSpan(0, 0, circleMinutes, 0, circleMilliseconds);
                     }
@@ -326,12 +326,12 @@ namespace Commons.Focas
                     // bytes start 8 bytes into the buffer, after its header.
                     IntPtr ptr = Marshal.AllocCoTaskMem(Marshal.SizeOf(new Focas1.IODBPMC0()));
                     var pmcrng2 = Focas1.pmc_rdpmcrng(
-                    (ushort)h,
-                    (short)0,
-                    (short)0,
-                    (ushort)12,
-                    (ushort)14,
-                    (ushort)11,
+                    h,
+                    0,
+                    0,
+                    12,
+                    14,
+                    11,
                     ptr);
                     if (pmcrng2 == (short)Focas1.focas_ret.EW_OK)
                     {
@@ -380,12 +380,12 @@ namespace Commons.Focas
                     p_len = 1;
                     IntPtr ptr3 = Marshal.AllocCoTaskMem(Marshal.SizeOf(new Focas1.IODBPMC0()));
                     var pmcrng3 = Focas1.pmc_rdpmcrng(
-                    (ushort)h,
-                    (short)0,
-                    (short)0,
-                    (ushort)30,
-                    (ushort)30,
-                    (ushort)9,
+                    h,
+                    0,
+                    0,
+                    30,
+                    30,
+                    9,
                     ptr3);
                     if (pmcrng3 == (short)Focas1.focas_ret.EW_OK)
                     {
@@ -1594,7 +1594,7 @@ namespace Commons.Focas
                         return Task.FromResult(response);
                     }
                     //上载缓冲区名更改
-                    ret = Focas1.cnc_wrpdf_curdir(handle, (short)2, equipment.FilePath);
+                    ret = Focas1.cnc_wrpdf_curdir(handle, 2, equipment.FilePath);
 
 
                     foreach (var item in equipment.Details)
@@ -1769,7 +1769,7 @@ namespace Commons.Focas
                         return Task.FromResult(response);
                     }
                     //上载缓冲区名更改
-                    ret = Focas1.cnc_wrpdf_curdir(handle, (short)2, equipment.FilePath);
+                    ret = Focas1.cnc_wrpdf_curdir(handle, 2, equipment.FilePath);
 
 
                     foreach (var item in equipment.Details)
@@ -1990,7 +1990,7 @@ namespace Commons.Focas
 
                         byte[] buffer = new byte[1280];
 
-                        ret = Focas1.cnc_upstart3(handle, (short)0, fileName, fileName);
+                        ret = Focas1.cnc_upstart3(handle, 0, fileName, fileName);
                         if (ret != (short)Focas1.focas_ret.EW_OK)
                         {
                             Focas1.cnc_upend3(handle);
@@ -2138,7 +2138,7 @@ namespace Commons.Focas
 
                         byte[] buffer = new byte[1280];
 
-                        ret = Focas1.cnc_upstart4(handle, (short)0, fileName);
+                        ret = Focas1.cnc_upstart4(handle, 0, fileName);
                         if (ret != (short)Focas1.focas_ret.EW_OK)
                         {
                             Focas1.cnc_upend4(handle);
