@@ -806,8 +806,7 @@ namespace Commons.Focas
                     else
                     {
                         string error = FocasErrorMessages.GetErrorMessage((Focas1.focas_ret)nodeRet);
-                        var err = $"{error}{g.ce.akr()}{nodeRet}";
-                        throw new Exception(err);
+                        throw new Exception($"{error}{g.ce.akr()}{nodeRet}");
                     }
                 }
                 return fileNameList;
@@ -1146,8 +1145,7 @@ namespace Commons.Focas
                     else
                     {
                         string error = FocasErrorMessages.GetErrorMessage((Focas1.focas_ret)ret);
-                        var errmsg = $"{g.ce.aio()}{error}{g.ce.aij()}{ret}";
-                        throw new Exception(errmsg);
+                        throw new Exception($"{g.ce.aio()}{error}{g.ce.aij()}{ret}");
                     }
 
                 }

@@ -38,10 +38,9 @@ namespace Commons.KND
                 string apiAddress = baseAddress;
                 List<BriveVel.DNC.KNDFileData>? responseData = null;
 
-                var temp = await Task.Run(async () => {
+                responseMsg = await Task.Run(async () => {
                     return await Commons.Utils.ApiUtil.KNDApi(_httpClientFactory, apiAddress);
                 });
-                responseMsg = temp;
 
                 //返回错误说明出现异常
                 if (!responseMsg.Contains(CommonUtil.KNDResponseError))
@@ -97,10 +96,9 @@ namespace Commons.KND
                 string apiAddress = baseAddress;
                 List<BriveVel.DNC.KNDFileData>? responseData = null;
 
-                var temp = await Task.Run(async () => {
+                responseMsg = await Task.Run(async () => {
                     return await Commons.Utils.ApiUtil.KNDApi(_httpClientFactory, apiAddress);
                 });
-                responseMsg = temp;
 
                 //返回错误说明出现异常
                 if (!responseMsg.Contains(CommonUtil.KNDResponseError))
@@ -154,10 +152,9 @@ namespace Commons.KND
             {
 
                 string apiAddress = baseAddress;
-                var temp = await Task.Run(async () => {
+                responseMsg = await Task.Run(async () => {
                     return await Commons.Utils.ApiUtil.KNDApi(_httpClientFactory, apiAddress);
                 });
-                responseMsg = temp;
 
                 //返回错误说明出现异常
                 if (!responseMsg.Contains(CommonUtil.KNDResponseError))
@@ -197,10 +194,9 @@ namespace Commons.KND
             try
             {
                 string apiAddress = baseAddress;
-                var temp = await Task.Run(async () => {
+                responseMsg = await Task.Run(async () => {
                     return await Commons.Utils.ApiUtil.KNDApi(_httpClientFactory, apiAddress, httpMethod: HttpMethod.Delete);
                 });
-                responseMsg = temp;
 
                 //返回错误说明出现异常
                 if (responseMsg.Contains(CommonUtil.KNDResponseError))
@@ -243,10 +239,9 @@ namespace Commons.KND
             try
             {
                 string apiAddress = baseAddress;
-                var temp = await Task.Run(async () => {
+                responseMsg = await Task.Run(async () => {
                     return await Commons.Utils.ApiUtil.KNDApi(_httpClientFactory, apiAddress, content: CommonUtil.GetKNDFormatContent(content), httpMethod: HttpMethod.Put);
                 });
-                responseMsg = temp;
 
                 //返回错误说明出现异常
                 if (responseMsg.Contains(CommonUtil.KNDResponseError))
@@ -293,10 +288,9 @@ namespace Commons.KND
 
                 try
                 {
-                    var temp = await Task.Run(async () => {
+                    responseMsg = await Task.Run(async () => {
                         return await Commons.Utils.ApiUtil.KNDApi(_httpClientFactory, apiAddress, content: CommonUtil.GetKNDFormatContent(fileItem.Value.content), httpMethod: HttpMethod.Put);
                     });
-                    responseMsg = temp;
 
                     //返回错误说明出现异常
                     if (responseMsg.Contains(CommonUtil.KNDResponseError))
@@ -400,10 +394,9 @@ namespace Commons.KND
 
                     try
                     {
-                        var temp = await Task.Run(async () => {
+                        responseMsg = await Task.Run(async () => {
                             return await Commons.Utils.ApiUtil.KNDApi(_httpClientFactory, apiAddress, content: CommonUtil.GetKNDFormatContent(File.ReadAllText(dataDetail.LocalPath, Encoding.UTF8)), httpMethod: HttpMethod.Put);
                         });
-                        responseMsg = temp;
 
                         //返回错误说明出现异常
                         if (!responseMsg.Contains(CommonUtil.KNDResponseError))
@@ -469,10 +462,9 @@ namespace Commons.KND
 
                     try
                     {
-                        var temp = await Task.Run(async () => {
+                        responseMsg = await Task.Run(async () => {
                             return await Commons.Utils.ApiUtil.KNDApi(_httpClientFactory, apiAddress);
                         });
-                        responseMsg = temp;
 
                         //返回错误说明出现异常
                         if (!responseMsg.Contains(CommonUtil.KNDResponseError))
@@ -551,10 +543,9 @@ namespace Commons.KND
 
                     try
                     {
-                        var temp = await Task.Run(async () => {
+                        responseMsg = await Task.Run(async () => {
                             return await Commons.Utils.ApiUtil.KNDApi(_httpClientFactory, apiAddress, httpMethod: HttpMethod.Delete);
                         });
-                        responseMsg = temp;
 
                         //返回错误说明出现异常
                         if (!responseMsg.Contains(CommonUtil.KNDResponseError))

@@ -525,8 +525,7 @@ namespace Commons.Utils
             {
                 // The arguments are passed by position as "ip port httpsPort", so the order
                 // matters to the started exe.
-                string argument = $"{ip} {localPort} {localHttpsPort}";
-                processStartInfo.Arguments = argument;
+                processStartInfo.Arguments = $"{ip} {localPort} {localHttpsPort}";
             }
             Process.Start(processStartInfo)?.Dispose();
         }
