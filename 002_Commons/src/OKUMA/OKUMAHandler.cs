@@ -7,7 +7,6 @@ using System.Linq;
 using System.Net.NetworkInformation;
 using System.Threading.Tasks;
 using File = System.IO.File;
-using FilePath = System.IO.Path;
 
 namespace Commons.OKUMA
 {
@@ -97,7 +96,7 @@ namespace Commons.OKUMA
                     filename = dirs[i].Name;
                     // A trailing separator marks the folder path, so a child request can be built
                     // on it.
-                    filePath = dirs[i].FullName + FilePath.DirectorySeparatorChar;
+                    filePath = dirs[i].FullName + Path.DirectorySeparatorChar;
                     fileSize = string.Empty;
                     thumbnailFilePath = string.Empty;
                     lastModifiedDate = dirs[i].LastWriteTime.ToString("yyyy-MM-dd HH:mm:ss");
