@@ -203,7 +203,7 @@ namespace Commons.Focas
                         };
                     }
                     //读坐标
-                    (double x, double y, double z) abcPosition = new(0, 0, 0);
+                    (double x, double y, double z) absPosition = new(0, 0, 0);
                     (double x, double y, double z) rcPosition = new(0, 0, 0);
                     (double x, double y, double z) mcPosition = new(0, 0, 0);
 
@@ -225,17 +225,17 @@ namespace Commons.Focas
                                 case 0:
                                     // Each position is an integer plus a decimal count. For
                                     // example, data 12345 with dec 3 gives 12.345.
-                                    abcPosition.x = odbPos.p1.abs.data / Math.Pow(10, odbPos.p1.abs.dec);
+                                    absPosition.x = odbPos.p1.abs.data / Math.Pow(10, odbPos.p1.abs.dec);
                                     rcPosition.x = odbPos.p1.rel.data / Math.Pow(10, odbPos.p1.rel.dec);
                                     mcPosition.x = odbPos.p1.mach.data / Math.Pow(10, odbPos.p1.mach.dec);
                                     break;
                                 case 1:
-                                    abcPosition.y = odbPos.p2.abs.data / Math.Pow(10, odbPos.p2.abs.dec);
+                                    absPosition.y = odbPos.p2.abs.data / Math.Pow(10, odbPos.p2.abs.dec);
                                     rcPosition.y = odbPos.p2.rel.data / Math.Pow(10, odbPos.p2.rel.dec);
                                     mcPosition.y = odbPos.p2.mach.data / Math.Pow(10, odbPos.p2.mach.dec);
                                     break;
                                 case 2:
-                                    abcPosition.z = odbPos.p3.abs.data / Math.Pow(10, odbPos.p3.abs.dec);
+                                    absPosition.z = odbPos.p3.abs.data / Math.Pow(10, odbPos.p3.abs.dec);
                                     rcPosition.z = odbPos.p3.rel.data / Math.Pow(10, odbPos.p3.rel.dec);
                                     mcPosition.z = odbPos.p3.mach.data / Math.Pow(10, odbPos.p3.mach.dec);
                                     break;
@@ -272,7 +272,7 @@ namespace Commons.Focas
 
 
                     //读主轴速度
-                    double SpeedOrLoad = 0;
+                    double spindleSpeed = 0;
                     double MainLoad = 0;
                     short spindleCount = 3;
                     Focas1.ODBSPLOAD spInfo = new Focas1.ODBSPLOAD();
@@ -282,7 +282,7 @@ namespace Commons.Focas
                     if (spinfoRet == (int)Focas1.focas_ret.EW_OK)
                     {
                         //读第一主轴实际转速
-                        SpeedOrLoad = spInfo.spload1.spspeed.data / Math.Pow(10, spInfo.spload1.spspeed.dec);
+                        spindleSpeed = spInfo.spload1.spspeed.data / Math.Pow(10, spInfo.spload1.spspeed.dec);
                         //读第一主轴负载
                         MainLoad = spInfo.spload1.spload.data / Math.Pow(10, spInfo.spload1.spload.dec);
 
@@ -406,9 +406,9 @@ namespace Commons.Focas
                     // back to the hour part.
                     result = new DeviceStatus_RealTime
                     {
-                        AbsoluteCoordinate_X = abcPosition.x,
-                        AbsoluteCoordinate_Y = abcPosition.y,
-                        AbsoluteCoordinate_Z = abcPosition.z,
+                        AbsoluteCoordinate_X = absPosition.x,
+                        AbsoluteCoordinate_Y = absPosition.y,
+                        AbsoluteCoordinate_Z = absPosition.z,
                         RelativeCoordinate_X = rcPosition.x,
                         RelativeCoordinate_Y = rcPosition.y,
                         RelativeCoordinate_Z = rcPosition.z,
@@ -431,7 +431,7 @@ namespace Commons.Focas
                         Load_X = ServoLoad_X,
                         Load_Y = ServoLoad_Y,
                         Load_Z = ServoLoad_Z,
-                        SpindleSpeed = SpeedOrLoad,
+                        SpindleSpeed = spindleSpeed,
                         SpindleOverride = SpeedMagnification,
                         Feed = Feed,
                         RapidFeed = RapidFeed,
