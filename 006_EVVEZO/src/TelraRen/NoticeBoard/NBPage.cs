@@ -73,7 +73,7 @@ namespace TelraRen.NoticeBoard
                     // it, so the data must be loaded before any of them runs. The charts would
                     // throw on a null list if this call failed on the first refresh.
                     statisticsLists = await _iDeviceStatusService.GetServenDayData();
-                    InitAnaloLogMeter();
+                    InitAnalogMeter();
                     UpdatePieChart();
                     InitBarChart();
                     InitLineChartCurrentOEE();
@@ -101,11 +101,11 @@ namespace TelraRen.NoticeBoard
         /// <summary>
         /// 初始化上半部分
         /// </summary>
-        void InitAnaloLogMeter()
+        void InitAnalogMeter()
         {
             DateTime date = DateTime.Now.Date;
             //获取当前数据
-            uiAnalogMeter.Value = GetDateIntegrity(date);
+            uiAnalogMeter.Value = GetDateOEE(date);
 
         }
         
@@ -116,19 +116,19 @@ namespace TelraRen.NoticeBoard
         /// </summary>
         /// <param name="date"></param>
         /// <returns>返回当日平均OEE的百分数</returns>
-        double GetDateIntegrity(DateTime date)
+        double GetDateOEE(DateTime date)
         {
-            double d = 0;
+            double oee = 0;
             if (statisticsLists.Count > 0)
             {
                 List<DeviceStatusModel> currDates = statisticsLists.Where(x => x.Ac_Date.Date == date).ToList();
                 if (currDates.Count > 0)
                 {
                     //20240711 通过计算平均OEE与全部开机设备的OEE比较得出开机率
-                    d = Math.Round(currDates.Sum(p => p.CurrentOEE) / currDates.Count, 4, MidpointRounding.AwayFromZero) * 100;
+                    oee = Math.Round(currDates.Sum(p => p.CurrentOEE) / currDates.Count, 4, MidpointRounding.AwayFromZero) * 100;
                 }
             }
-            return d;
+            return oee;
         }
 
         /// <summary>
@@ -136,9 +136,9 @@ namespace TelraRen.NoticeBoard
         /// </summary>
         /// <param name="date"></param>
         /// <returns>返回当日产量合计</returns>
-        int GetDateCoverMode(DateTime date)
+        int GetDateProductCount(DateTime date)
         {
-            int i = 0;
+            int productCount = 0;
             if (statisticsLists.Count > 0)
             {
                 List<DeviceStatusModel> currDates = statisticsLists.Where(x => x.Ac_Date.Date == date).ToList();
@@ -146,18 +146,18 @@ namespace TelraRen.NoticeBoard
                 {
                     // This is a plain integer sum over all rows of the day, so a day with no rows
                     // charts as 0 rather than as a gap.
-                    i = currDates.Sum(p => p.CurrentProductCount);
+                    productCount = currDates.Sum(p => p.CurrentProductCount);
                 }
             }
-            return i;
+            return productCount;
         }
 
 
 
         void UpdatePieChart()
         {
-            int onlineCount = 0;
             int runningCount = 0;
+            int stoppedCount = 0;
             int warningCount = 0;
             int disconnectedCount = 0;
             if (statisticsLists.Count > 0)
@@ -170,10 +170,10 @@ namespace TelraRen.NoticeBoard
                 var lastData = statisticsLists.Where(x => x.Ac_Date == maxDate);
 
                 //整体统计行
-                onlineCount = lastData.Count(d => d.Status == 1);
+                runningCount = lastData.Count(d => d.Status == 1);
                 // Status 1 to 3 and -1 map in this order to the four legend entries below; any
                 // other status value is counted nowhere.
-                runningCount = lastData.Count(d => d.Status == 2);
+                stoppedCount = lastData.Count(d => d.Status == 2);
                 warningCount = lastData.Count(d => d.Status == 3);
                 disconnectedCount = lastData.Count(d => d.Status == -1);
 
@@ -205,8 +205,8 @@ namespace TelraRen.NoticeBoard
             };
             // Slice names and colors must match the legend entries above one for one, or the
             // legend and slices disagree.
-            uIPieSeries.AddData(Lang2.IDS_STR_NORMAL_ST, onlineCount, Color.Green);
-            uIPieSeries.AddData(Lang2.IDS_STR_EARLY_WARNING_FOR_TOOL_CHANGE_ST, runningCount, Color.Gold);
+            uIPieSeries.AddData(Lang2.IDS_STR_NORMAL_ST, runningCount, Color.Green);
+            uIPieSeries.AddData(Lang2.IDS_STR_EARLY_WARNING_FOR_TOOL_CHANGE_ST, stoppedCount, Color.Gold);
             uIPieSeries.AddData(Lang2.IDS_STR_EARLY_WARING_FOR_CUTTER_WEAR_ST, warningCount, Color.Red);
             uIPieSeries.AddData(Lang2.IDS_STR_DEVICE_DISCONNECTED_ST, disconnectedCount, Color.Gray);
 
@@ -323,14 +323,14 @@ namespace TelraRen.NoticeBoard
             var datetime = System.DateTime.Now.Date;
             // Eight points, from seven days back through today, each a per-day average in percent;
             // the X range set below must cover the same span.
-            s1.Add(datetime.AddDays(-7), GetDateIntegrity(datetime.AddDays(-7)));
-            s1.Add(datetime.AddDays(-6), GetDateIntegrity(datetime.AddDays(-6)));
-            s1.Add(datetime.AddDays(-5), GetDateIntegrity(datetime.AddDays(-5)));
-            s1.Add(datetime.AddDays(-4), GetDateIntegrity(datetime.AddDays(-4)));
-            s1.Add(datetime.AddDays(-3), GetDateIntegrity(datetime.AddDays(-3)));
-            s1.Add(datetime.AddDays(-2), GetDateIntegrity(datetime.AddDays(-2)));
-            s1.Add(datetime.AddDays(-1), GetDateIntegrity(datetime.AddDays(-1)));
-            s1.Add(datetime, GetDateIntegrity(datetime));
+            s1.Add(datetime.AddDays(-7), GetDateOEE(datetime.AddDays(-7)));
+            s1.Add(datetime.AddDays(-6), GetDateOEE(datetime.AddDays(-6)));
+            s1.Add(datetime.AddDays(-5), GetDateOEE(datetime.AddDays(-5)));
+            s1.Add(datetime.AddDays(-4), GetDateOEE(datetime.AddDays(-4)));
+            s1.Add(datetime.AddDays(-3), GetDateOEE(datetime.AddDays(-3)));
+            s1.Add(datetime.AddDays(-2), GetDateOEE(datetime.AddDays(-2)));
+            s1.Add(datetime.AddDays(-1), GetDateOEE(datetime.AddDays(-1)));
+            s1.Add(datetime, GetDateOEE(datetime));
 
             s1.Symbol = UILinePointSymbol.RectRound;
             s1.SymbolSize = 3;
@@ -388,14 +388,14 @@ namespace TelraRen.NoticeBoard
             var datetime = System.DateTime.Now.Date;
             // Daily totals for the same eight days as the OEE trend, summed over every device row
             // of each day.
-            s1.Add(datetime.AddDays(-7), GetDateCoverMode(datetime.AddDays(-7)));
-            s1.Add(datetime.AddDays(-6), GetDateCoverMode(datetime.AddDays(-6)));
-            s1.Add(datetime.AddDays(-5), GetDateCoverMode(datetime.AddDays(-5)));
-            s1.Add(datetime.AddDays(-4), GetDateCoverMode(datetime.AddDays(-4)));
-            s1.Add(datetime.AddDays(-3), GetDateCoverMode(datetime.AddDays(-3)));
-            s1.Add(datetime.AddDays(-2), GetDateCoverMode(datetime.AddDays(-2)));
-            s1.Add(datetime.AddDays(-1), GetDateCoverMode(datetime.AddDays(-1)));
-            s1.Add(datetime, GetDateCoverMode(datetime));
+            s1.Add(datetime.AddDays(-7), GetDateProductCount(datetime.AddDays(-7)));
+            s1.Add(datetime.AddDays(-6), GetDateProductCount(datetime.AddDays(-6)));
+            s1.Add(datetime.AddDays(-5), GetDateProductCount(datetime.AddDays(-5)));
+            s1.Add(datetime.AddDays(-4), GetDateProductCount(datetime.AddDays(-4)));
+            s1.Add(datetime.AddDays(-3), GetDateProductCount(datetime.AddDays(-3)));
+            s1.Add(datetime.AddDays(-2), GetDateProductCount(datetime.AddDays(-2)));
+            s1.Add(datetime.AddDays(-1), GetDateProductCount(datetime.AddDays(-1)));
+            s1.Add(datetime, GetDateProductCount(datetime));
 
             s1.Symbol = UILinePointSymbol.RectRound;
             s1.SymbolSize = 3;
