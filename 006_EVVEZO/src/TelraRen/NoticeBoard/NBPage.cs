@@ -170,12 +170,12 @@ namespace TelraRen.NoticeBoard
                 var lastData = statisticsLists.Where(x => x.Ac_Date == maxDate);
 
                 //整体统计行
-                runningCount = lastData.Count(d => d.Status == 1);
+                runningCount = lastData.Count(d => d.Status == DeviceStatus_RealTimeStatus.运行.GetValue());
                 // Status 1 to 3 and -1 map in this order to the four legend entries below; any
                 // other status value is counted nowhere.
-                stoppedCount = lastData.Count(d => d.Status == 2);
-                warningCount = lastData.Count(d => d.Status == 3);
-                disconnectedCount = lastData.Count(d => d.Status == -1);
+                stoppedCount = lastData.Count(d => d.Status == DeviceStatus_RealTimeStatus.停机.GetValue());
+                warningCount = lastData.Count(d => d.Status == DeviceStatus_RealTimeStatus.报警.GetValue());
+                disconnectedCount = lastData.Count(d => d.Status == DeviceStatus_RealTimeStatus.离线.GetValue());
 
             }
             UIPieOption uIPieOption = new UIPieOption
