@@ -101,8 +101,8 @@ namespace EVVEZO.Common
     {
         // 饼图四项依次对应状态 1、2、3、-1（与设备卡片的状态灯一致）
         public const string IDS_STR_NORMAL_ST = "运行";
-        public const string IDS_STR_EARLY_WARNING_FOR_TOOL_CHANGE_ST = "停机";
-        public const string IDS_STR_EARLY_WARING_FOR_CUTTER_WEAR_ST = "报警";
+        public const string IDS_STR_STOPPED_ST = "停机";
+        public const string IDS_STR_ALARM_ST = "报警";
         public const string IDS_STR_DEVICE_DISCONNECTED_ST = "离线";
         public const string IDS_STR_DEVICES_RUNNING_STATUS_ST = "设备运行状态";
         public const string IDS_STR_ACTIVE_DEVICE_AVERAGE_RATE_ST = "当日设备开机率";

@@ -191,8 +191,8 @@ namespace TelraRen.NoticeBoard
             };
 
             uIPieOption.Legend.AddData(Lang2.IDS_STR_NORMAL_ST, Color.Green);
-            uIPieOption.Legend.AddData(Lang2.IDS_STR_EARLY_WARNING_FOR_TOOL_CHANGE_ST, Color.Gold);
-            uIPieOption.Legend.AddData(Lang2.IDS_STR_EARLY_WARING_FOR_CUTTER_WEAR_ST, Color.Red);
+            uIPieOption.Legend.AddData(Lang2.IDS_STR_STOPPED_ST, Color.Gold);
+            uIPieOption.Legend.AddData(Lang2.IDS_STR_ALARM_ST, Color.Red);
             uIPieOption.Legend.AddData(Lang2.IDS_STR_DEVICE_DISCONNECTED_ST, Color.Gray);
 
             //添加图表数据
@@ -206,8 +206,8 @@ namespace TelraRen.NoticeBoard
             // Slice names and colors must match the legend entries above one for one, or the
             // legend and slices disagree.
             uIPieSeries.AddData(Lang2.IDS_STR_NORMAL_ST, runningCount, Color.Green);
-            uIPieSeries.AddData(Lang2.IDS_STR_EARLY_WARNING_FOR_TOOL_CHANGE_ST, stoppedCount, Color.Gold);
-            uIPieSeries.AddData(Lang2.IDS_STR_EARLY_WARING_FOR_CUTTER_WEAR_ST, warningCount, Color.Red);
+            uIPieSeries.AddData(Lang2.IDS_STR_STOPPED_ST, stoppedCount, Color.Gold);
+            uIPieSeries.AddData(Lang2.IDS_STR_ALARM_ST, warningCount, Color.Red);
             uIPieSeries.AddData(Lang2.IDS_STR_DEVICE_DISCONNECTED_ST, disconnectedCount, Color.Gray);
 
 
