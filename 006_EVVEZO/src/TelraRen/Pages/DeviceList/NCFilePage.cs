@@ -192,9 +192,9 @@ namespace TelraRen.Pages.DeviceList
         /// <returns></returns>
         public async Task ReadFileAsyc()
         {
-            // The refresh button stays disabled until DropDeviceInfo reports success or an error.
+            // The refresh button stays disabled until LoadRemoteFileTree reports success or an error.
             _canRefresh = false;
-            FormMaskExtensions.ShowMask(this, DropDeviceInfo, true, null, 200, StringTable.GetString5());
+            FormMaskExtensions.ShowMask(this, LoadRemoteFileTree, true, null, 200, StringTable.GetString5());
         }
 
         private async Task LoadLocalFileTree()
@@ -324,7 +324,7 @@ namespace TelraRen.Pages.DeviceList
         /// tv_NCFileList_BeforeExpand, which lists the folder again from the machine while
         /// _isConnected is true.
         /// </summary>
-        private void DropFileNode(TreeNode node)
+        private void RefreshRemoteNode(TreeNode node)
         {
             if (node.Tag is FileNodeData fileNode && fileNode.IsDirectory)
             {
@@ -370,7 +370,7 @@ namespace TelraRen.Pages.DeviceList
                     else
                     {
                         FormEx.ShowSuccessTip(this, "删除成功！");
-                        DropFileNode(node.Parent);
+                        RefreshRemoteNode(node.Parent);
                     }
                 }
             }
@@ -421,7 +421,7 @@ namespace TelraRen.Pages.DeviceList
                         // "D:\NC\O1234.NC" gives "D:\NC\".
                         if (this.tv_LocalFileList.Nodes != null)
                         {
-                            var folderFileNode = DropTreeNodeFolder(directionPath, this.tv_LocalFileList.Nodes[0]);
+                            var folderFileNode = FindFolderNode(directionPath, this.tv_LocalFileList.Nodes[0]);
                             if (folderFileNode != null)
                             {
                                 folderFileNode.Tag = directionPath;
@@ -454,7 +454,7 @@ namespace TelraRen.Pages.DeviceList
                 var directionPath = _fileName.Substring(0, lastTxtSymbol + 1);
                 if (this.tv_LocalFileList.Nodes != null)
                 {
-                    var folderFileNode = DropTreeNodeFolder(directionPath, this.tv_LocalFileList.Nodes[0]);
+                    var folderFileNode = FindFolderNode(directionPath, this.tv_LocalFileList.Nodes[0]);
                     if (folderFileNode != null)
                     {
                         folderFileNode.Tag = directionPath;
@@ -469,7 +469,7 @@ namespace TelraRen.Pages.DeviceList
         /// It descends only into nodes whose Tag is a prefix of folderPath. The result is null if
         /// that folder was never loaded into the tree.
         /// </summary>
-        private TreeNode DropTreeNodeFolder(string folderPath, TreeNode node)
+        private TreeNode FindFolderNode(string folderPath, TreeNode node)
         {
             TreeNode childNode = null;
 
@@ -485,7 +485,7 @@ namespace TelraRen.Pages.DeviceList
                     }
                     if (folderPath.StartsWith(nodePath))
                     {
-                        childNode = DropTreeNodeFolder(folderPath, n);
+                        childNode = FindFolderNode(folderPath, n);
                         if (childNode != null)
                         {
                             break;
@@ -697,14 +697,14 @@ namespace TelraRen.Pages.DeviceList
         /// <summary>
         /// 加载目录树
         /// </summary>
-        private async void DropDeviceInfo()
+        private async void LoadRemoteFileTree()
         {
             // The connected flag stays false until the whole tree has been built. Expanding remote
             // nodes and uploading are both refused until then.
             _isConnected = false;
             try
             {
-                dropTreeView("获取文件列表中......", Color.Orange);
+                ShowTreeViewStatus("获取文件列表中......", Color.Orange);
 
                 _fileNodes = new List<FileNodeData>();
 
@@ -719,16 +719,16 @@ namespace TelraRen.Pages.DeviceList
                     {
                         // 添加根目录
                         _fileNodes.Add(new FileNodeData(_remoteRootPath, _remoteRootPath, null, true, StringTable.GetString5(), StringTable.GetString5(), StringTable.GetString5()));
-                        await Task.Run(DropLoadRootTreeFile);
+                        await Task.Run(LoadRootTreeFile);
                     }
                     else
                     {
-                        _driveList = await Task.Run(DropReadDrive);
+                        _driveList = await Task.Run(ReadDrive);
                         // A machine that reports no drives ends the load with an error. The method
                         // returns before _isConnected is set.
                         if (_driveList.Count == 0)
                         {
-                            DropSetTreeViewLoadError(StringTable.LoadString711());
+                            SetTreeViewLoadError(StringTable.LoadString711());
                             return;
                         }
                         if (_driveList.Count == 1)
@@ -753,12 +753,12 @@ namespace TelraRen.Pages.DeviceList
                     // stops with an error.
                     if (string.IsNullOrEmpty(_device.FilePath))
                     {
-                        DropSetTreeViewLoadError(StringTable.LoadString713());
+                        SetTreeViewLoadError(StringTable.LoadString713());
                         return;
                     }
                     _fileNodes.Add(new FileNodeData(_remoteRootPath, _remoteRootPath, null, true, StringTable.GetString5(), StringTable.GetString5(), StringTable.GetString5()));
                     FileNodeData rootFileData = _fileNodes[0];
-                    var ret = await Task.Run(DropReadFileList);
+                    var ret = await Task.Run(ReadFileList);
                     rootFileData.Children = ret;
                     rootFileData = null;
                 }
@@ -766,7 +766,7 @@ namespace TelraRen.Pages.DeviceList
                 {
                     _fileNodes.Add(new FileNodeData(string.Empty, StringTable.LoadString714(), null, true, StringTable.GetString5(), StringTable.GetString5(), StringTable.GetString5()));
                     FileNodeData rootFileData = _fileNodes[0];
-                    var ret = await Task.Run(DropSimenseFileList);
+                    var ret = await Task.Run(ReadSiemensFileList);
                     rootFileData.Children = ret;
                     rootFileData = null;
                 }
@@ -774,7 +774,7 @@ namespace TelraRen.Pages.DeviceList
                 {
                     _fileNodes.Add(new FileNodeData(_remoteRootPath, _remoteRootPath, null, true, StringTable.GetString5(), StringTable.GetString5(), StringTable.GetString5()));
                     FileNodeData rootFileData = _fileNodes[0];
-                    var ret = await Task.Run(DropHAASFileListAsync);
+                    var ret = await Task.Run(ReadHAASFileListAsync);
                     rootFileData.Children = ret;
                     rootFileData = null;
                 }
@@ -790,16 +790,16 @@ namespace TelraRen.Pages.DeviceList
 
                 // The TreeView is only built once all file data has been fetched. The status label
                 // turns green only if no exception happened before this point.
-                DropLoadTreeView();
+                LoadTreeView();
 
-                DropSetTreeViewLoadSuccess(StringTable.LoadString717());
+                SetTreeViewLoadSuccess(StringTable.LoadString717());
 
                 this._isConnected = true;
             }
             catch (Exception ex)
             {
                 _logger.Error(ex, StringTable.LoadString718());
-                DropSetTreeViewLoadError(StringTable.LoadString718() + ex.Message);
+                SetTreeViewLoadError(StringTable.LoadString718() + ex.Message);
                 _isConnected = false;
             }
         }
@@ -947,12 +947,12 @@ namespace TelraRen.Pages.DeviceList
             rtb_NCEdit.SelectionLength = 0;
         }
 
-        private Task DropLoadRootTreeFile()
+        private Task LoadRootTreeFile()
         {
             return LoadTreeFile(_fileNodes);
         }
 
-        private List<string> DropReadDrive()
+        private List<string> ReadDrive()
         {
             return _handler.ReadDrive(_device.IP, _device.Port);
         }
@@ -961,17 +961,17 @@ namespace TelraRen.Pages.DeviceList
         /// 读取驱动器文件
         /// </summary>
         /// <returns></returns>
-        private Task<List<FileNodeData>> DropReadFileList()
+        private Task<List<FileNodeData>> ReadFileList()
         {
             return _handler.GetFileListAsync(_device.IP, _device.Port, _fileNodes[0], _device.ControllerType);
         }
 
-        private Task<List<FileNodeData>> DropSimenseFileList()
+        private Task<List<FileNodeData>> ReadSiemensFileList()
         {
             return _handler.GetFileListAsync(_device.IP, _device.Port, _fileNodes[0], StringTable.GetString5());
         }
 
-        private Task<List<FileNodeData>> DropHAASFileListAsync()
+        private Task<List<FileNodeData>> ReadHAASFileListAsync()
         {
             return _handler.GetFileListAsync(_device.IP, _device.Port, _fileNodes[0], StringTable.GetString5());
         }
@@ -1000,7 +1000,7 @@ namespace TelraRen.Pages.DeviceList
         /// expanded, and the deepest expanded one is selected. Directories with no loaded children
         /// get a placeholder so they can be opened later.
         /// </summary>
-        private void DropLoadTreeView()
+        private void LoadTreeView()
         {
             tv_NCFileList.Nodes.Clear();
             var treeNodes = new List<TreeNode>();
@@ -1092,38 +1092,38 @@ namespace TelraRen.Pages.DeviceList
             }
         }
 
-        private void DropSetTreeViewLoadSuccess(string message)
+        private void SetTreeViewLoadSuccess(string message)
         {
-            dropTreeView(message, Color.Green);
+            ShowTreeViewStatus(message, Color.Green);
             _canRefresh = true;
         }
 
-        private void DropSetTreeViewLoadError(string message)
+        private void SetTreeViewLoadError(string message)
         {
-            dropTreeView(message, Color.Red);
+            ShowTreeViewStatus(message, Color.Red);
             _canRefresh = true;
         }
 
-        private void dropTreeView(string message, Color fontColor)
+        private void ShowTreeViewStatus(string message, Color fontColor)
         {
             this.lb_NCDisConnect.Text = message;
             lb_NCDisConnect.ForeColor = fontColor;
             this.lb_NCDisConnect.Show();
         }
 
-        private async Task DropLoadTreeFileAsync(int type)
+        private async Task UploadNCFileWithMaskAsync(int type)
         {
             await FormMaskExtensions.ShowMaskOnlyAsync(this, () => UploadNCFileAsync(type), null);
         }
 
         private async void btn_UploadMemoryNC_Click(object sender, EventArgs e)
         {
-            await DropLoadTreeFileAsync(0);
+            await UploadNCFileWithMaskAsync(0);
         }
 
         private async void btn_UploadLocalNC_Click(object sender, EventArgs e)
         {
-            await DropLoadTreeFileAsync(1);
+            await UploadNCFileWithMaskAsync(1);
         }
 
         /// <summary>
@@ -1168,7 +1168,7 @@ namespace TelraRen.Pages.DeviceList
             }
 
             // The upload relies on the remote tree having loaded. _fileNodes and _remoteRootPath
-            // are only valid once DropDeviceInfo has finished.
+            // are only valid once LoadRemoteFileTree has finished.
             if (!_isConnected)
             {
                 FormEx.ShowWarningTip(this, "NC文件列表未成功加载！");
@@ -1264,7 +1264,7 @@ namespace TelraRen.Pages.DeviceList
                         if (ret.Item1)
                         {
                             FormEx.ShowSuccessTip(this, "上传成功！");
-                            DropFileNode(this.tv_NCFileList.Nodes[0]);
+                            RefreshRemoteNode(this.tv_NCFileList.Nodes[0]);
                         }
                         else
                         {
@@ -1289,9 +1289,9 @@ namespace TelraRen.Pages.DeviceList
                             // The tree node for the folder chosen in the dialog is found and
                             // re-expanded, so the new file shows up. If it is not found, nothing
                             // is refreshed.
-                            if (DropTreeNode(frm.SelectedNodeData, this.tv_NCFileList.Nodes[0], out var node1))
+                            if (FindTreeNode(frm.SelectedNodeData, this.tv_NCFileList.Nodes[0], out var node1))
                             {
-                                DropFileNode(node1);
+                                RefreshRemoteNode(node1);
                             }
                         }
                         else
@@ -1326,9 +1326,9 @@ namespace TelraRen.Pages.DeviceList
                     if (ret.Item1)
                     {
                         FormEx.ShowSuccessTip(this, "上传成功！");
-                        if (DropTreeNode(frm.SelectedNodeData, this.tv_NCFileList.Nodes[0], out var node1))
+                        if (FindTreeNode(frm.SelectedNodeData, this.tv_NCFileList.Nodes[0], out var node1))
                         {
-                            DropFileNode(node1);
+                            RefreshRemoteNode(node1);
                         }
                     }
                     else
@@ -1372,7 +1372,7 @@ namespace TelraRen.Pages.DeviceList
                     if (ret.Item1)
                     {
                         FormEx.ShowSuccessTip(this, "上传成功！");
-                        DropFileNode(this.tv_NCFileList.Nodes[0]);
+                        RefreshRemoteNode(this.tv_NCFileList.Nodes[0]);
                     }
                     else
                     {
@@ -1387,7 +1387,7 @@ namespace TelraRen.Pages.DeviceList
         /// starting node itself first, then goes down only into nodes whose FilePath is a prefix of
         /// the target's. Any exception is swallowed and the result is false with childNode null.
         /// </summary>
-        private bool DropTreeNode(FileNodeData fileNodeData, TreeNode node, out TreeNode childNode)
+        private bool FindTreeNode(FileNodeData fileNodeData, TreeNode node, out TreeNode childNode)
         {
             var isCommand = false;
 
@@ -1418,7 +1418,7 @@ namespace TelraRen.Pages.DeviceList
                         }
                         else if (fileNodeData.FilePath.StartsWith(tagN.FilePath))
                         {
-                            childNode = DropTreeNode(fileNodeData, n);
+                            childNode = FindTreeNode(fileNodeData, n);
                             if (childNode != null)
                             {
                                 break;
@@ -1442,7 +1442,7 @@ namespace TelraRen.Pages.DeviceList
         /// This is the recursive step of the search above, without the try/catch or the check on
         /// the starting node. It returns null when nothing is found.
         /// </summary>
-        private TreeNode DropTreeNode(FileNodeData fileNodeData, TreeNode node)
+        private TreeNode FindTreeNode(FileNodeData fileNodeData, TreeNode node)
         {
             TreeNode childNode = null;
 
@@ -1460,7 +1460,7 @@ namespace TelraRen.Pages.DeviceList
                         }
                         else if (fileNodeData.FilePath.StartsWith(tagN.FilePath))
                         {
-                            childNode = DropTreeNode(fileNodeData, n);
+                            childNode = FindTreeNode(fileNodeData, n);
                             if (childNode != null)
                             {
                                 break;
