@@ -94,60 +94,60 @@ namespace TelraRen.Pages.DeviceList
                 lb_IP.Text = value.IP;
                 lb_Port.Text = value.Port;
                 lb_DeviceName.Text = value.MachineNumber + "：" + value.DeviceName;
-                var DeviceType = value.Brand + "：" + value.DeviceMode;
+                var deviceType = value.Brand + "：" + value.DeviceMode;
                 if (value.ControllerBrand == "1")
                 {
-                    DeviceType += "  控制系列：" + value.ControllerType;
+                    deviceType += "  控制系列：" + value.ControllerType;
                 }
                 else if (value.ControllerBrand == "2")
                 {
-                    DeviceType += "  控制系列：" + value.ControllerType;
+                    deviceType += "  控制系列：" + value.ControllerType;
                 }
                 else if (value.ControllerBrand == "3")
                 {
                     if (string.IsNullOrEmpty(value.ControllerType))
                     {
-                        DeviceType += "  控制系列：840D";
+                        deviceType += "  控制系列：840D";
                     }
                     else
                     {
-                        DeviceType += "  控制系列：" + value.ControllerType;
+                        deviceType += "  控制系列：" + value.ControllerType;
                     }
                 }
                 else if (value.ControllerBrand == "4")
                 {
                     if (string.IsNullOrEmpty(value.ControllerType))
                     {
-                        DeviceType += "  控制系列：FANUC_KJ";
+                        deviceType += "  控制系列：FANUC_KJ";
                     }
                     else
                     {
-                        DeviceType += "  控制系列：" + value.ControllerType;
+                        deviceType += "  控制系列：" + value.ControllerType;
                     }
                 }
                 else if (value.ControllerBrand == "5")
                 {
                     if (string.IsNullOrEmpty(value.ControllerType))
                     {
-                        DeviceType += "  控制系列：HAAS";
+                        deviceType += "  控制系列：HAAS";
                     }
                     else
                     {
-                        DeviceType += "  控制系列：" + value.ControllerType;
+                        deviceType += "  控制系列：" + value.ControllerType;
                     }
                 }
                 else if (value.ControllerBrand == "6")
                 {
                     if (string.IsNullOrEmpty(value.ControllerType))
                     {
-                        DeviceType += "  控制系列：UNKNOWN";
+                        deviceType += "  控制系列：UNKNOWN";
                     }
                     else
                     {
-                        DeviceType += "  控制系列：" + value.ControllerType;
+                        deviceType += "  控制系列：" + value.ControllerType;
                     }
                 }
-                lb_WorkType.Text = DeviceType;
+                lb_WorkType.Text = deviceType;
             }
         }
 
@@ -412,8 +412,8 @@ namespace TelraRen.Pages.DeviceList
                             sw.Write(fileData);
                         }
                         FormEx.ShowSuccessTip(this, "下载成功！");
-                        var lastTxtSymbol = fileName.LastIndexOf(Path.DirectorySeparatorChar);
-                        var directionPath = fileName.Substring(0, lastTxtSymbol + 1);
+                        var lastSeparatorIndex = fileName.LastIndexOf(Path.DirectorySeparatorChar);
+                        var folderPath = fileName.Substring(0, lastSeparatorIndex + 1);
                         // After the file is written, the local tree is brought in line with the
                         // disk. The folder part of the chosen path, up to and including the last
                         // separator, is looked up among the local nodes. That node is then
@@ -421,10 +421,10 @@ namespace TelraRen.Pages.DeviceList
                         // "D:\NC\O1234.NC" gives "D:\NC\".
                         if (this.tv_LocalFileList.Nodes != null)
                         {
-                            var folderFileNode = FindFolderNode(directionPath, this.tv_LocalFileList.Nodes[0]);
+                            var folderFileNode = FindFolderNode(folderPath, this.tv_LocalFileList.Nodes[0]);
                             if (folderFileNode != null)
                             {
-                                folderFileNode.Tag = directionPath;
+                                folderFileNode.Tag = folderPath;
                                 RefreshLocalNode(folderFileNode);
                             }
                         }
@@ -450,14 +450,14 @@ namespace TelraRen.Pages.DeviceList
             {
                 rtb_NCEdit.SaveFile(_fileName, RichTextBoxStreamType.PlainText);
                 FormEx.ShowSuccessTip(this, StringTable.GetString300());
-                var lastTxtSymbol = _fileName.LastIndexOf(Path.DirectorySeparatorChar);
-                var directionPath = _fileName.Substring(0, lastTxtSymbol + 1);
+                var lastSeparatorIndex = _fileName.LastIndexOf(Path.DirectorySeparatorChar);
+                var folderPath = _fileName.Substring(0, lastSeparatorIndex + 1);
                 if (this.tv_LocalFileList.Nodes != null)
                 {
-                    var folderFileNode = FindFolderNode(directionPath, this.tv_LocalFileList.Nodes[0]);
+                    var folderFileNode = FindFolderNode(folderPath, this.tv_LocalFileList.Nodes[0]);
                     if (folderFileNode != null)
                     {
-                        folderFileNode.Tag = directionPath;
+                        folderFileNode.Tag = folderPath;
                         RefreshLocalNode(folderFileNode);
                     }
                 }
@@ -646,8 +646,8 @@ namespace TelraRen.Pages.DeviceList
                 {
                     // For a file, the path shown is FilePath cut at the last place the file name
                     // appears. "//CNC_MEM/USER/O100" with name "O100" shows "//CNC_MEM/USER/".
-                    var lastSymobol = fileNode.FilePath.LastIndexOf(fileNode.FileName);
-                    lb_NCFileNextPath.Text = fileNode.FilePath.Substring(0, lastSymobol);
+                    var fileNameIndex = fileNode.FilePath.LastIndexOf(fileNode.FileName);
+                    lb_NCFileNextPath.Text = fileNode.FilePath.Substring(0, fileNameIndex);
                     lb_NCFileNextName.Text = fileNode.FileName;
                 }
                 lb_NCFileNextType.Text = fileNode.FileSize;
@@ -683,13 +683,13 @@ namespace TelraRen.Pages.DeviceList
         /// </summary>
         private async void tv_NCFileList_NodeMouseDoubleClick(object sender, TreeNodeMouseClickEventArgs e)
         {
-            FileNodeData fN = e.Node?.Tag as FileNodeData;
+            FileNodeData fileNode = e.Node?.Tag as FileNodeData;
 
-            if (fN != null)
+            if (fileNode != null)
             {
-                if (!fN.IsDirectory)
+                if (!fileNode.IsDirectory)
                 {
-                    await LoadSelectedFile(fN);
+                    await LoadSelectedFile(fileNode);
                 }
             }
         }
@@ -1187,9 +1187,9 @@ namespace TelraRen.Pages.DeviceList
                 oNumCmd = oNumCmd.Substring(0, Math.Min(5, oNumCmd.Length));
                 if (oNumCmd.StartsWith("O"))
                 {
-                    if (int.TryParse(oNumCmd.Substring(1), out var num))
+                    if (int.TryParse(oNumCmd.Substring(1), out var programNumber))
                     {
-                        _fileName = oNum = $"O{num}{StringTable.GetString299()}";
+                        _fileName = oNum = $"O{programNumber}{StringTable.GetString299()}";
                     }
                 }
 
@@ -1289,9 +1289,9 @@ namespace TelraRen.Pages.DeviceList
                             // The tree node for the folder chosen in the dialog is found and
                             // re-expanded, so the new file shows up. If it is not found, nothing
                             // is refreshed.
-                            if (FindTreeNode(frm.SelectedNodeData, this.tv_NCFileList.Nodes[0], out var node1))
+                            if (FindTreeNode(frm.SelectedNodeData, this.tv_NCFileList.Nodes[0], out var folderNode))
                             {
-                                RefreshRemoteNode(node1);
+                                RefreshRemoteNode(folderNode);
                             }
                         }
                         else
@@ -1310,9 +1310,9 @@ namespace TelraRen.Pages.DeviceList
                 oNumCmd = oNumCmd.Substring(0, Math.Min(5, oNumCmd.Length));
                 if (oNumCmd.StartsWith("O"))
                 {
-                    if (int.TryParse(oNumCmd.Substring(1), out var num))
+                    if (int.TryParse(oNumCmd.Substring(1), out var programNumber))
                     {
-                        _fileName = $"O{num}{StringTable.GetString299()}";
+                        _fileName = $"O{programNumber}{StringTable.GetString299()}";
                     }
                 }
 
@@ -1326,9 +1326,9 @@ namespace TelraRen.Pages.DeviceList
                     if (ret.Item1)
                     {
                         FormEx.ShowSuccessTip(this, "上传成功！");
-                        if (FindTreeNode(frm.SelectedNodeData, this.tv_NCFileList.Nodes[0], out var node1))
+                        if (FindTreeNode(frm.SelectedNodeData, this.tv_NCFileList.Nodes[0], out var folderNode))
                         {
-                            RefreshRemoteNode(node1);
+                            RefreshRemoteNode(folderNode);
                         }
                     }
                     else
@@ -1343,9 +1343,9 @@ namespace TelraRen.Pages.DeviceList
                 oNumCmd = oNumCmd.Substring(0, Math.Min(5, oNumCmd.Length));
                 if (oNumCmd.StartsWith("O"))
                 {
-                    if (int.TryParse(oNumCmd.Substring(1), out var num))
+                    if (int.TryParse(oNumCmd.Substring(1), out var programNumber))
                     {
-                        _fileName = $"O{num}{StringTable.GetString299()}";
+                        _fileName = $"O{programNumber}{StringTable.GetString299()}";
                     }
                 }
                 var fileName = _fileName;
@@ -1389,7 +1389,7 @@ namespace TelraRen.Pages.DeviceList
         /// </summary>
         private bool FindTreeNode(FileNodeData fileNodeData, TreeNode node, out TreeNode childNode)
         {
-            var isCommand = false;
+            var found = false;
 
             childNode = null;
             try
@@ -1428,14 +1428,14 @@ namespace TelraRen.Pages.DeviceList
                 }
                 if (childNode != null)
                 {
-                    isCommand = true;
+                    found = true;
                 }
             }
             catch (Exception)
             {
 
             }
-            return isCommand;
+            return found;
         }
 
         /// <summary>
@@ -1515,8 +1515,8 @@ namespace TelraRen.Pages.DeviceList
                 // The extension is upper-cased before the comparison. When it matches
                 // GetString306(), the image is written through PDFUtil. Otherwise Image.Save picks
                 // the format from the extension.
-                var symbol = Path.GetExtension(fileName).ToUpper();
-                if (symbol == StringTable.GetString306())
+                var extension = Path.GetExtension(fileName).ToUpper();
+                if (extension == StringTable.GetString306())
                 {
                     if (!PDFUtil.SaveAsPDF(image, fileName, _logger, out var msg))
                     {
