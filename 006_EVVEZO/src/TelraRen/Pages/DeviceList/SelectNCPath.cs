@@ -156,7 +156,7 @@ namespace TelraRen.Pages.DeviceList
         /// <param name="_rootNodeDataList">根节点数据</param>
         private void FillTreeView(List<FileNodeData> _rootNodeDataList)
         {
-            List<TreeNode> temps = new List<TreeNode>();
+            List<TreeNode> rootNodes = new List<TreeNode>();
             TreeNode node;
             foreach (var item in _rootNodeDataList)
             {
@@ -182,33 +182,33 @@ namespace TelraRen.Pages.DeviceList
                             // must be absorbed by filterCount.
                             filterCount++;
                             node.Expand();
-                            foreach (var item1 in item.Children.Where(it => it.IsDirectory))
+                            foreach (var childItem in item.Children.Where(it => it.IsDirectory))
                             {
-                                TreeNode node1 = new TreeNode(item1.FileName);
-                                node1.Tag = item1;
-                                node1.ImageIndex = node1.SelectedImageIndex = 0;
-                                if (currentFilePath.StartsWith(item1.FilePath))
+                                TreeNode childNode = new TreeNode(childItem.FileName);
+                                childNode.Tag = childItem;
+                                childNode.ImageIndex = childNode.SelectedImageIndex = 0;
+                                if (currentFilePath.StartsWith(childItem.FilePath))
                                 {
-                                    currentTreeNode = node1;
+                                    currentTreeNode = childNode;
                                 }
-                                if (item1.Children != null)
+                                if (childItem.Children != null)
                                 {
-                                    if (item1.Children.Count(it => it.IsDirectory) > 0)
+                                    if (childItem.Children.Count(it => it.IsDirectory) > 0)
                                     {
-                                        node1.ImageIndex = node1.SelectedImageIndex = 1;
+                                        childNode.ImageIndex = childNode.SelectedImageIndex = 1;
                                         filterCount++;
-                                        node1.Expand();
+                                        childNode.Expand();
                                         // From the second level down, the recursive overload fills
                                         // the remaining loaded levels.
-                                        FillTreeView(node1, item1.Children);
-                                        node.Nodes.Add(node1);
+                                        FillTreeView(childNode, childItem.Children);
+                                        node.Nodes.Add(childNode);
                                         continue;
                                     }
                                 }
 
-                                CreateEmpty(node1);
+                                CreateEmpty(childNode);
 
-                                node.Nodes.Add(node1);
+                                node.Nodes.Add(childNode);
                             }
                         }
                         else
@@ -221,10 +221,10 @@ namespace TelraRen.Pages.DeviceList
                         CreateEmpty(node);
                     }
                 }
-                temps.Add(node);
+                rootNodes.Add(node);
             }
 
-            tvNCPath.Nodes.AddRange(temps.ToArray());
+            tvNCPath.Nodes.AddRange(rootNodes.ToArray());
             
             // The selected node is highlighted by hand because TreeView shows no selection once it
             // loses focus; the original colors are stored so that Enter can restore them.
@@ -314,16 +314,16 @@ namespace TelraRen.Pages.DeviceList
                         // The await returns to the UI thread, so the node is changed from the
                         // thread that owns the tree; the expansion itself has already proceeded by
                         // then, which is why the node is expanded again after refilling.
-                        var temps = await _handler.GetFileListAsync(_ip, _port, fileNodeData, StringTable.GetString5());
+                        var fileList = await _handler.GetFileListAsync(_ip, _port, fileNodeData, StringTable.GetString5());
                         // A folder with only files gets image 2 and a placeholder child, so it
                         // keeps its expand button but shows no subfolders.
-                        if (temps.Count(it => it.IsDirectory) > 0)
+                        if (fileList.Count(it => it.IsDirectory) > 0)
                         {
                             // Clearing first removes the placeholder child added by CreateEmpty,
                             // so it does not remain next to the loaded folders.
                             currentNode.Nodes.Clear();
                             currentNode.ImageIndex = currentNode.SelectedImageIndex = 1;
-                            FillTreeView(currentNode, temps);
+                            FillTreeView(currentNode, fileList);
                             currentNode.Expand();
                         }
                         else
@@ -360,8 +360,7 @@ namespace TelraRen.Pages.DeviceList
             }
 
             string fileName = txtFileName.Text.Trim();
-            var _selectedNodeData = tvNCPath.SelectedNode?.Tag;
-            if (_selectedNodeData is FileNodeData fileNodeData)
+            if (tvNCPath.SelectedNode?.Tag is FileNodeData fileNodeData)
             {
                 IsOverWrite = false;
 
@@ -375,29 +374,29 @@ namespace TelraRen.Pages.DeviceList
                         // The remote list is fetched synchronously on a worker thread and the UI
                         // thread blocks on Result, so the dialog stays frozen until the controller
                         // answers; an exception surfaces as an AggregateException.
-                        var temps1 = Task.Run(async () => await _handler.GetFileNameListAsync(_ip, _port, fileNodeData.FilePath, controllerType)).Result;
+                        var remoteFileNames = Task.Run(async () => await _handler.GetFileNameListAsync(_ip, _port, fileNodeData.FilePath, controllerType)).Result;
 
                         if (controllerBrand == "1")
                         {
                             // The list is grouped by file name so that entries which differ only
                             // in the remainder of their full name fall under one key.
-                            var temps2 = CommonUtil.GetFileNameList(temps1);
+                            var fileNamesByName = CommonUtil.GetFileNameList(remoteFileNames);
                             string oldFileName = CommonUtil.GetFileName(oldFileNmae);
-                            if (temps2.ContainsKey(oldFileName))
+                            if (fileNamesByName.ContainsKey(oldFileName))
                             {
                                 if (NCFileNameDupli == HandlerLanguageOp.pbcOverWriteFile)
                                 {
                                     IsOverWrite = true;
-                                    var temps3 = temps2[oldFileName];
+                                    var sameNameFiles = fileNamesByName[oldFileName];
                                     // The exact old name is preferred; otherwise the first entry
                                     // in the group becomes the overwrite target.
-                                    if (temps3.Contains(oldFileNmae))
+                                    if (sameNameFiles.Contains(oldFileNmae))
                                     {
                                         OverWriteFileName = oldFileNmae;
                                     }
                                     else
                                     {
-                                        OverWriteFileName = temps3[0];
+                                        OverWriteFileName = sameNameFiles[0];
                                     }
                                 }
                                 else if (NCFileNameDupli == HandlerLanguageOp.pbcDOWriteFile)
@@ -408,14 +407,14 @@ namespace TelraRen.Pages.DeviceList
                                         return;
                                     }
                                     IsOverWrite = true;
-                                    var temps3 = temps2[oldFileName];
-                                    if (temps3.Contains(oldFileNmae))
+                                    var sameNameFiles = fileNamesByName[oldFileName];
+                                    if (sameNameFiles.Contains(oldFileNmae))
                                     {
                                         OverWriteFileName = oldFileNmae;
                                     }
                                     else
                                     {
-                                        OverWriteFileName = temps3[0];
+                                        OverWriteFileName = sameNameFiles[0];
                                     }
                                 }
                                 else
@@ -431,9 +430,9 @@ namespace TelraRen.Pages.DeviceList
                 }
                 else
                 {
-                    var temps1 = Task.Run(async () => await _handler.GetFileNameListAsync(_ip, _port, fileNodeData.FilePath, controllerType)).Result;
+                    var remoteFileNames = Task.Run(async () => await _handler.GetFileNameListAsync(_ip, _port, fileNodeData.FilePath, controllerType)).Result;
                     // This match is exact and case-sensitive against the typed, trimmed name.
-                    if (temps1.Contains(fileName))
+                    if (remoteFileNames.Contains(fileName))
                     {
                         if (NCFileNameDupli == HandlerLanguageOp.pbcOverWriteFile)
                         {
