@@ -147,8 +147,8 @@ public class DEditPage : UIEditForm
 
             // Prefixing with string.Empty turns a null SelectedValue into an empty string, so the
             // brand comparisons below never see null.
-            string text = string.Empty + opControllerBrand.SelectedValue?.ToString();
-            currentDevice.ControllerBrand = text;
+            string controllerBrand = string.Empty + opControllerBrand.SelectedValue?.ToString();
+            currentDevice.ControllerBrand = controllerBrand;
             currentDevice.ControllerType = string.Empty + opControllerType.SelectedValue?.ToString();
             currentDevice.TransProtocal = string.Empty + opTransProtocal.SelectedValue?.ToString();
             currentDevice.IP = opIP.Text.Trim();
@@ -158,30 +158,30 @@ public class DEditPage : UIEditForm
             currentDevice.IsOpenDataAc = opDataAc.Active;
             currentDevice.Image = imagePath;
 
-            string value3 = string.Empty + opFilePath.Text.Trim();
+            string filePath = string.Empty + opFilePath.Text.Trim();
 
             // Each brand needs its storage path to end with that brand's own terminator, and it is
             // appended only when missing. For example, with brand 4 or 5 a path typed without a
             // trailing directory separator gets one added. Brand 3 and the empty brand are left
             // unchanged.
-            if (text == string.Empty + 2.ToString() && !value3.EndsWith(StringTable.GetString122()))
+            if (controllerBrand == string.Empty + 2.ToString() && !filePath.EndsWith(StringTable.GetString122()))
             {
-                value3 = value3 + StringTable.GetString122();
+                filePath = filePath + StringTable.GetString122();
             }
-            else if (text == string.Empty + 1.ToString() && value3 != StringTable.GetString5() && !value3.EndsWith(StringTable.GetString57()))
+            else if (controllerBrand == string.Empty + 1.ToString() && filePath != StringTable.GetString5() && !filePath.EndsWith(StringTable.GetString57()))
             {
-                value3 = value3 + StringTable.GetString57();
+                filePath = filePath + StringTable.GetString57();
             }
-            else if ((text == string.Empty + 4.ToString() || text == string.Empty + 5.ToString()) && !value3.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
+            else if ((controllerBrand == string.Empty + 4.ToString() || controllerBrand == string.Empty + 5.ToString()) && !filePath.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
             {
-                value3 = value3 + System.IO.Path.DirectorySeparatorChar;
+                filePath = filePath + System.IO.Path.DirectorySeparatorChar;
             }
-            else if (text == string.Empty + 6.ToString() && !value3.EndsWith(StringTable.GetString122()))
+            else if (controllerBrand == string.Empty + 6.ToString() && !filePath.EndsWith(StringTable.GetString122()))
             {
-                value3 = value3 + StringTable.GetString122();
+                filePath = filePath + StringTable.GetString122();
             }
 
-            currentDevice.FilePath = value3;
+            currentDevice.FilePath = filePath;
             return currentDevice;
         }
         set
