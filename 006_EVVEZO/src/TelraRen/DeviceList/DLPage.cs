@@ -98,7 +98,7 @@ namespace TelraRen.DeviceList
             }
 
             //绑定刷新采集数据的事件
-            AcquisitionDataUtil.FreshEvent += DeviceList;
+            AcquisitionDataUtil.FreshEvent += FreshDeviceCards;
 
             // Until this is set, OnSizeChanged skips UpSize, since resizes can arrive before Init
             // has run.
@@ -108,7 +108,7 @@ namespace TelraRen.DeviceList
         /// <summary>
         /// 加载设备详情列表
         /// </summary>
-        private async Task DeviceList()
+        private async Task FreshDeviceCards()
         {
             try
             {
@@ -118,7 +118,7 @@ namespace TelraRen.DeviceList
                 if (uiSymbolButton3.InvokeRequired)
                 {
                     //异步调用
-                    uiSymbolButton3.BeginInvoke(new Func<Task>(DeviceList));
+                    uiSymbolButton3.BeginInvoke(new Func<Task>(FreshDeviceCards));
                     return;
                 }
 
@@ -217,7 +217,7 @@ namespace TelraRen.DeviceList
         {
             // Unsubscribed first so a refresh arriving during teardown does not walk a panel being
             // cleared.
-            AcquisitionDataUtil.FreshEvent -= DeviceList;
+            AcquisitionDataUtil.FreshEvent -= FreshDeviceCards;
             base.Final();
             uiFlowLayoutPanel1.Clear();
             isOpen = false;
@@ -397,7 +397,7 @@ namespace TelraRen.DeviceList
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private async void uiSymbolButton1_Click(object sender, EventArgs e)
+        private async void uiSymbolButton3_Click(object sender, EventArgs e)
         {
             using (DEditPage dEditPage = new DEditPage(_deviceService, _tP_DevInfoService, _tP_DevAuthorizationService,
                 _authSettingService, _settingService, uiFlowLayoutPanel1.ControlCount + 1))
@@ -431,12 +431,12 @@ namespace TelraRen.DeviceList
         {
             // Keeps a 38-pixel margin; with a 1290-wide client the panel and both lines become
             // 1252 wide.
-            var locationX = Width - 38;
+            var width = Width - 38;
             // Widths are only assigned when they change, which avoids needless layout passes on
             // every resize.
-            if (uiFlowLayoutPanel1.Width != locationX)
+            if (uiFlowLayoutPanel1.Width != width)
             {
-                uiFlowLayoutPanel1.Width = uiLine1.Width = uiLine2.Width = locationX;
+                uiFlowLayoutPanel1.Width = uiLine1.Width = uiLine2.Width = width;
             }
             // Leaves 230 pixels for the header, add button and list title; a 780-high client gives
             // a 550-high panel.
@@ -531,7 +531,7 @@ namespace TelraRen.DeviceList
             uiSymbolButton3.TabIndex = 3;
             uiSymbolButton3.Text = "新增设备";
             uiSymbolButton3.TipsFont = new Font("微软雅黑", 9F, FontStyle.Regular, GraphicsUnit.Point, 134);
-            uiSymbolButton3.Click += uiSymbolButton1_Click;
+            uiSymbolButton3.Click += uiSymbolButton3_Click;
             //
             // DeviceListPage
             //
