@@ -19,7 +19,7 @@ namespace EVVEZO.Common
     public class AcquisitionDataUtil
     {
 
-        private static readonly object _obj = new object();
+        private static readonly object _deviceDataListLock = new object();
         private static List<DeviceDataForAcq> _deviceDataList;
         private static readonly Logger Log = LogManager.GetCurrentClassLogger();
         public delegate Task FreshHandler();  // 声明一个事件委托
@@ -35,14 +35,14 @@ namespace EVVEZO.Common
             // is started or stopped. A change between two non-empty sizes leaves the timer alone.
             set
             {
-                lock (_obj)
+                lock (_deviceDataListLock)
                 {
-                    int count = _deviceDataList?.Count ?? 0;
+                    int oldCount = _deviceDataList?.Count ?? 0;
                     _deviceDataList = value;
-                    int count1 = _deviceDataList?.Count ?? 0;
-                    if (count != count1)
+                    int newCount = _deviceDataList?.Count ?? 0;
+                    if (oldCount != newCount)
                     {
-                        if (count == 0 || count1 == 0)
+                        if (oldCount == 0 || newCount == 0)
                         {
                             TimerCommon.StartOrStop();
                         }
@@ -51,7 +51,7 @@ namespace EVVEZO.Common
             }
             get
             {
-                lock (_obj)
+                lock (_deviceDataListLock)
                 {
                     if (_deviceDataList == null)
                         throw new Exception("DeviceDataList 不能为空.");
@@ -91,12 +91,12 @@ namespace EVVEZO.Common
         }
 
 
-        public static async void AcquisitionData(object ob)
+        public static async void AcquisitionData(object state)
         {
             DateTime freshStateTime =DateTime.Now;
             List<DeviceStatus_RealTime> newDeviceStatus_RealTimeList = null;
-            Dictionary<string, IDNCHandler> dic = new Dictionary<string, IDNCHandler>();
-            bool dispose = false;
+            Dictionary<string, IDNCHandler> handlers = new Dictionary<string, IDNCHandler>();
+            bool handlersDisposed = false;
             try
             {
                 // Re-entrancy guard. The counter is raised before the check, and the finally block
@@ -140,18 +140,18 @@ namespace EVVEZO.Common
                     var lastOfflineDeviceIdList = lastDeviceStatusList.Where(e => e.Status == DeviceStatus_RealTimeStatus.离线.GetValue()).Select(e => e.DeviceId).ToList();
                     if(lastOfflineDeviceIdList.Count>0)//判断是否在线
                     {
-                        List<int> deviceIdListOfPing= new List<int>();
+                        List<int> unreachableDeviceIdList= new List<int>();
                         foreach (var deviceData in deviceDataList.Where(e=>lastOfflineDeviceIdList.Contains(e.Id)))
                         {
                             if (!CommonUtil.Ping(deviceData.IP))
-                                deviceIdListOfPing.Add(deviceData.Id);
+                                unreachableDeviceIdList.Add(deviceData.Id);
                         }
-                        if (deviceIdListOfPing.Count > 0)
+                        if (unreachableDeviceIdList.Count > 0)
                         {
-                            newDeviceStatus_RealTimeList.AddRange(deviceIdListOfPing.Select(e => new DeviceStatus_RealTime() { DeviceId = e, Status = DeviceStatus_RealTimeStatus.离线.GetValue(),Ac_Time = freshStateTime ,ProductCount=-1 }));
+                            newDeviceStatus_RealTimeList.AddRange(unreachableDeviceIdList.Select(e => new DeviceStatus_RealTime() { DeviceId = e, Status = DeviceStatus_RealTimeStatus.离线.GetValue(),Ac_Time = freshStateTime ,ProductCount=-1 }));
                             // Removes from the local copy only. The DeviceDataList getter returns
                             // a new list on every read.
-                            deviceDataList.RemoveAll(e => deviceIdListOfPing.Contains(e.Id));
+                            deviceDataList.RemoveAll(e => unreachableDeviceIdList.Contains(e.Id));
                         }
                     }
                     if (IsDisposing)
@@ -159,7 +159,7 @@ namespace EVVEZO.Common
                         return;
                     }
 
-                dic = new Dictionary<string, IDNCHandler>();
+                handlers = new Dictionary<string, IDNCHandler>();
 
                 // One handler is shared by each protocol and brand pair. If handler creation
                 // fails, that pair's devices are skipped silently in the loop below.
@@ -167,7 +167,7 @@ namespace EVVEZO.Common
                 {
                     try
                     {
-                        dic.Add(item.TransProtocal+ Constant.Comma + item.ControllerBrand, HandlerUtil.GetHandler(item.TransProtocal, item.ControllerBrand));
+                        handlers.Add(item.TransProtocal+ Constant.Comma + item.ControllerBrand, HandlerUtil.GetHandler(item.TransProtocal, item.ControllerBrand));
                     }
                     catch (Exception ex)
                     {
@@ -185,7 +185,7 @@ namespace EVVEZO.Common
                 {
 
                     // 获取处理协议的某个实例类
-                    if (dic.TryGetValue(item.TransProtocal + Constant.Comma + item.ControllerBrand,out var handler))
+                    if (handlers.TryGetValue(item.TransProtocal + Constant.Comma + item.ControllerBrand,out var handler))
                     {
                         tasks.Add(Task.Run(async () =>
                         {
@@ -232,41 +232,41 @@ namespace EVVEZO.Common
 
                 // Handlers are disconnected once all reads finish. The flag stops the finally
                 // block from disconnecting them a second time.
-                AcquisitionDataUtil.DisposeAdapterInstance(dic);
-                dispose = true;
+                AcquisitionDataUtil.DisposeAdapterInstance(handlers);
+                handlersDisposed = true;
 
                 var lastOfflineIdList = lastDeviceStatusList.Where(e => e.Status == DeviceStatus_RealTimeStatus.离线.GetValue()).Select(e => e.DeviceId).ToList();
                 var offlineIdList = newDeviceStatus_RealTimeList.Where(e => e.Status == DeviceStatus_RealTimeStatus.离线.GetValue()).Select(e => e.DeviceId).ToList();
                 var onlineIdList = newDeviceStatus_RealTimeList.Where(e => e.Status != DeviceStatus_RealTimeStatus.离线.GetValue()).Select(e => e.DeviceId).ToList();
 
-                Dictionary<int, DateTime> deviceId_fresh_one_hours = new Dictionary<int, DateTime>();
+                Dictionary<int, DateTime> errorStartTimeByDeviceId = new Dictionary<int, DateTime>();
 
                 // Only devices that went offline in this cycle, and were not offline in their last
                 // stored record, are subject to the tolerance. Devices already offline are
                 // recorded directly.
-                var deletedDeviceIdList = offlineIdList.Except(lastOfflineIdList).ToList();
-                foreach (var deletedDeviceId in deletedDeviceIdList)
+                var newlyOfflineDeviceIdList = offlineIdList.Except(lastOfflineIdList).ToList();
+                foreach (var newlyOfflineDeviceId in newlyOfflineDeviceIdList)
                 {
-                    if (DeviceErrorDic.TryGetValue(deletedDeviceId, out var rn))
+                    if (DeviceErrorDic.TryGetValue(newlyOfflineDeviceId, out var errorRecord))
                     {
                         // The device stays hidden, and is not recorded as offline, while it has
                         // failed fewer than ErrorTolerateNum times, or while its first-failure
                         // time is still within FreshMin*(ErrorTolerateNum+1) minutes. Example:
                         // FreshMin 5 and ErrorTolerateNum 3 give a 20-minute window. Only after
                         // both limits are passed is the offline reading stored.
-                        if (rn.ErrorOccurNum < ErrorTolerateNum || rn.Ac_Time>freshStateTime.AddMinutes(0-EVVEZO.Common.AcquisitionDataUtil.FreshMin* (ErrorTolerateNum+1)))
+                        if (errorRecord.ErrorOccurNum < ErrorTolerateNum || errorRecord.Ac_Time>freshStateTime.AddMinutes(0-EVVEZO.Common.AcquisitionDataUtil.FreshMin* (ErrorTolerateNum+1)))
                         {
-                            rn.ErrorOccurNum++;
-                            DeviceErrorDic[deletedDeviceId] = rn;
-                            newDeviceStatus_RealTimeList.RemoveAll(e => e.DeviceId == deletedDeviceId);
+                            errorRecord.ErrorOccurNum++;
+                            DeviceErrorDic[newlyOfflineDeviceId] = errorRecord;
+                            newDeviceStatus_RealTimeList.RemoveAll(e => e.DeviceId == newlyOfflineDeviceId);
                         }
                         else//超过容错次数，就不更新过去值
                         {
                             // Tolerance is used up, so the offline reading goes through. The
                             // recorded first-failure time is passed on so the accumulation below
                             // treats the gap as unknown time instead of offline time.
-                            deviceId_fresh_one_hours.Add(deletedDeviceId, DeviceErrorDic[deletedDeviceId].Ac_Time);
-                            DeviceErrorDic.Remove(deletedDeviceId);
+                            errorStartTimeByDeviceId.Add(newlyOfflineDeviceId, DeviceErrorDic[newlyOfflineDeviceId].Ac_Time);
+                            DeviceErrorDic.Remove(newlyOfflineDeviceId);
                         }
                     }
                     else
@@ -274,8 +274,8 @@ namespace EVVEZO.Common
                         // First offline reading after being online. The entry time is set one
                         // FreshMin interval back, which approximates when the device was last
                         // seen, and the reading is dropped for this cycle.
-                        DeviceErrorDic.Add(deletedDeviceId,new(1,freshStateTime.AddMinutes(0- EVVEZO.Common.AcquisitionDataUtil.FreshMin)));
-                        newDeviceStatus_RealTimeList.RemoveAll(e => e.DeviceId == deletedDeviceId);
+                        DeviceErrorDic.Add(newlyOfflineDeviceId,new(1,freshStateTime.AddMinutes(0- EVVEZO.Common.AcquisitionDataUtil.FreshMin)));
+                        newDeviceStatus_RealTimeList.RemoveAll(e => e.DeviceId == newlyOfflineDeviceId);
                     }
                 }
 
@@ -283,16 +283,16 @@ namespace EVVEZO.Common
                 {
                     // A device that comes back online during tolerance leaves the map. Its failure
                     // time is kept so the gap is not counted as running time.
-                    var deviceIdList = DeviceErrorDic.Where(e => onlineIdList.Contains(e.Key)).Select(e => e.Key).ToList();
-                    foreach (var deviceId in deviceIdList)
+                    var recoveredDeviceIdList = DeviceErrorDic.Where(e => onlineIdList.Contains(e.Key)).Select(e => e.Key).ToList();
+                    foreach (var deviceId in recoveredDeviceIdList)
                     {
-                        deviceId_fresh_one_hours.Add(deviceId, DeviceErrorDic[deviceId].Ac_Time);
+                        errorStartTimeByDeviceId.Add(deviceId, DeviceErrorDic[deviceId].Ac_Time);
                         DeviceErrorDic.Remove(deviceId);
                     }
                     // Drops entries for devices no longer in the configuration once they are older
                     // than one hour, so the static map cannot grow without bound.
-                    var deviceIdList1 = DeviceErrorDic.Where(e => !deviceIdListOfConfig.Contains(e.Key) && e.Value.Ac_Time < freshStateTime.AddHours(-1)).Select(e => e.Key).ToList();
-                    foreach (var deviceId in deviceIdList1)
+                    var staleDeviceIdList = DeviceErrorDic.Where(e => !deviceIdListOfConfig.Contains(e.Key) && e.Value.Ac_Time < freshStateTime.AddHours(-1)).Select(e => e.Key).ToList();
+                    foreach (var deviceId in staleDeviceIdList)
                     {
                         DeviceErrorDic.Remove(deviceId);
                     }
@@ -355,14 +355,14 @@ namespace EVVEZO.Common
                         if (lastDeviceStatus.Ac_Date != freshStateTime.Date)//lastDeviceStatus.Ac_Time日期和当前时间不是同一天就新增
                         {
                             //当列表设置的是5分钟请求一次时，有时候会突然大幅增加，但时间却很近,所以长于刷新时间加一分钟和1小时时评估为相同的
-                            int freshSec = EVVEZO.Common.AcquisitionDataUtil.FreshMin> EVVEZO.Common.AcquisitionDataUtil.FreshMin_old? EVVEZO.Common.AcquisitionDataUtil.FreshMin: EVVEZO.Common.AcquisitionDataUtil.FreshMin_old;
+                            int maxFreshMin = EVVEZO.Common.AcquisitionDataUtil.FreshMin> EVVEZO.Common.AcquisitionDataUtil.FreshMin_old? EVVEZO.Common.AcquisitionDataUtil.FreshMin: EVVEZO.Common.AcquisitionDataUtil.FreshMin_old;
                             // Starts a fresh record for today, instead of splitting time across
                             // midnight, when the device just left the error-tolerance window with
                             // an entry time later than its last record, or when the gap since the
                             // last record exceeds the larger of FreshMin and FreshMin_old plus one
                             // minute. Example: with FreshMin 5 and FreshMin_old 10, a gap over 11
                             // minutes counts as too long to carry into yesterday.
-                            if ((deviceId_fresh_one_hours.Keys.Contains(newDeviceStatusRealTimeData.DeviceId) && deviceId_fresh_one_hours[newDeviceStatusRealTimeData.DeviceId] > lastDeviceStatus.Ac_Time) || (newDeviceStatusRealTimeData.Ac_Time - lastDeviceStatus.Ac_Time > new TimeSpan(0, freshSec+1, 0)))
+                            if ((errorStartTimeByDeviceId.Keys.Contains(newDeviceStatusRealTimeData.DeviceId) && errorStartTimeByDeviceId[newDeviceStatusRealTimeData.DeviceId] > lastDeviceStatus.Ac_Time) || (newDeviceStatusRealTimeData.Ac_Time - lastDeviceStatus.Ac_Time > new TimeSpan(0, maxFreshMin+1, 0)))
                             {
                                 DeviceStatus newDeviceStatus = new DeviceStatus()
                                 {
@@ -515,7 +515,7 @@ namespace EVVEZO.Common
                         }
                         else//否则就是在DeviceStatus表修改该记录！
                         {//当列表设置的是5分钟请求一次时，有时候会突然大幅增加(1天4800件，一般小时都是200件),所以长于刷新时间加一分钟和1小时时评估为相同的
-                            int freshSec=EVVEZO.Common.AcquisitionDataUtil.FreshMin> EVVEZO.Common.AcquisitionDataUtil.FreshMin_old? EVVEZO.Common.AcquisitionDataUtil.FreshMin : EVVEZO.Common.AcquisitionDataUtil.FreshMin_old;
+                            int maxFreshMin=EVVEZO.Common.AcquisitionDataUtil.FreshMin> EVVEZO.Common.AcquisitionDataUtil.FreshMin_old? EVVEZO.Common.AcquisitionDataUtil.FreshMin : EVVEZO.Common.AcquisitionDataUtil.FreshMin_old;
                             var freshSecOfPretime = newDeviceStatusRealTimeData.Ac_Time - lastDeviceStatus.Ac_Time;
                             // Same-day rule: a gap longer than max(FreshMin, FreshMin_old) + 1
                             // minute, or a device just released from error tolerance, updates
@@ -523,7 +523,7 @@ namespace EVVEZO.Common
                             // that gap is unknown. Example: FreshMin 5, last Ac_Time 10:00, new
                             // Ac_Time 10:07 gives a 7-minute gap, which exceeds 6 minutes, so
                             // nothing is added.
-                            if ((deviceId_fresh_one_hours.Keys.Contains(newDeviceStatusRealTimeData.DeviceId) && deviceId_fresh_one_hours[newDeviceStatusRealTimeData.DeviceId] > lastDeviceStatus.Ac_Time) || (newDeviceStatusRealTimeData.Ac_Time - lastDeviceStatus.Ac_Time > new TimeSpan(0, freshSec+1, 0)))
+                            if ((errorStartTimeByDeviceId.Keys.Contains(newDeviceStatusRealTimeData.DeviceId) && errorStartTimeByDeviceId[newDeviceStatusRealTimeData.DeviceId] > lastDeviceStatus.Ac_Time) || (newDeviceStatusRealTimeData.Ac_Time - lastDeviceStatus.Ac_Time > new TimeSpan(0, maxFreshMin+1, 0)))
                             {
                                 //处理零件数
                                 var FisrtTimeProductCount = lastDeviceStatus.FisrtTimeProductCount;
@@ -664,9 +664,9 @@ namespace EVVEZO.Common
             }
             finally
             {
-                if (!dispose)
+                if (!handlersDisposed)
                 {
-                    AcquisitionDataUtil.DisposeAdapterInstance(dic);
+                    AcquisitionDataUtil.DisposeAdapterInstance(handlers);
                 }
                 Interlocked.Decrement(ref TimerExcutingCount);
                 Log.Info($"新的采集循环结束.");
@@ -676,14 +676,14 @@ namespace EVVEZO.Common
         /// Only handlers that implement IDisconnect hold a connection to close. Others are left as
         /// they are.
         /// </summary>
-        private static void DisposeAdapterInstance(Dictionary<string, IDNCHandler> dic)
+        private static void DisposeAdapterInstance(Dictionary<string, IDNCHandler> handlers)
         {
-            foreach (IDNCHandler item in dic.Values)
+            foreach (IDNCHandler item in handlers.Values)
             {
 
-                if (item is IDisconnect dis)
+                if (item is IDisconnect disconnect)
                 {
-                    dis.Disconnect();
+                    disconnect.Disconnect();
                 }
             }
         }
