@@ -516,7 +516,6 @@ namespace EVVEZO.Common
                         else//否则就是在DeviceStatus表修改该记录！
                         {//当列表设置的是5分钟请求一次时，有时候会突然大幅增加(1天4800件，一般小时都是200件),所以长于刷新时间加一分钟和1小时时评估为相同的
                             int maxFreshMin=EVVEZO.Common.AcquisitionDataUtil.FreshMin> EVVEZO.Common.AcquisitionDataUtil.FreshMin_old? EVVEZO.Common.AcquisitionDataUtil.FreshMin : EVVEZO.Common.AcquisitionDataUtil.FreshMin_old;
-                            var freshSecOfPretime = newDeviceStatusRealTimeData.Ac_Time - lastDeviceStatus.Ac_Time;
                             // Same-day rule: a gap longer than max(FreshMin, FreshMin_old) + 1
                             // minute, or a device just released from error tolerance, updates
                             // counts and Ac_Time but adds no seconds, because the state during
