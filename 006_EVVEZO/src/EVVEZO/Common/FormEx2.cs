@@ -14,11 +14,11 @@ namespace EVVEZO.Common
     public class GlobalClickListener : IMessageFilter
     {
         public const int WM_LBUTTONDOWN = 0x0201;//鼠标左键按下的消息
-        public const int WM_DBUTTONDOWN = 0x0203;//鼠标双击的消息
+        public const int WM_LBUTTONDBLCLK = 0x0203;//鼠标双击的消息
 
         public bool PreFilterMessage(ref System.Windows.Forms.Message m)
         {
-            if (m.Msg == WM_LBUTTONDOWN || m.Msg == WM_DBUTTONDOWN)
+            if (m.Msg == WM_LBUTTONDOWN || m.Msg == WM_LBUTTONDBLCLK)
             {
                 if (MCache.IsContainKey(FxKey.GlobalClickListener))
                 {
