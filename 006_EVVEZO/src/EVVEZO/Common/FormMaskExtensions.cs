@@ -216,13 +216,13 @@ public static class FormMaskExtensions
         }
 
         dialog.DefaultExt = defaultExt;
-        var d = dialog.ShowDialog() == DialogResult.OK;
-        if (d)
+        var confirmed = dialog.ShowDialog() == DialogResult.OK;
+        if (confirmed)
         {
             // filename is changed only when the user confirms with OK.
             filename = dialog.FileName;
         }
-        return d;
+        return confirmed;
     }
 
     /// <summary>
@@ -295,7 +295,7 @@ public static class FormMaskExtensions
 
         private UIProgressIndicator uiprogress;
         private UILabel uiLabel;
-        private System.Windows.Forms.Timer t;
+        private System.Windows.Forms.Timer timer;
 
         /// <summary>
         /// The timer starts at once. The form runs on its own thread, so it polls the shared flags
@@ -304,7 +304,7 @@ public static class FormMaskExtensions
         public ProcessForm(int size)
         {
             InitializeComponent(size);
-            t.Start();
+            timer.Start();
             uiprogress.Active = true;
         }
 
@@ -339,7 +339,7 @@ public static class FormMaskExtensions
         {
             this.components = new System.ComponentModel.Container();
             this.uiprogress = new UIProgressIndicator();
-            this.t = new System.Windows.Forms.Timer(this.components);
+            this.timer = new System.Windows.Forms.Timer(this.components);
             this.uiLabel = new UILabel();
             this.SuspendLayout();
             // 
