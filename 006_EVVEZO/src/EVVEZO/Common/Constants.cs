@@ -47,10 +47,10 @@ namespace EVVEZO.Common
         }
     }
 
-    public static class NCListSql
+    public static class FontNames
     {
         /// <summary>字体</summary>
-        public const string c = "微软雅黑";
+        public const string MicrosoftYaHei = "微软雅黑";
     }
 
     public static class ContextMenuItemType

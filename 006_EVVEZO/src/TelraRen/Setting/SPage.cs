@@ -77,7 +77,7 @@ public class SPage : Sunny.UI.UIPage
         uiSwitch2 = new Sunny.UI.UISwitch();
         ((System.ComponentModel.ISupportInitialize)pic_IPAdress).BeginInit();
         SuspendLayout();
-        label1.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        label1.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         label1.ForeColor = Color.FromArgb(48, 48, 48);
         label1.Location = new Point(178, 80);
         label1.Name = "label1";
@@ -85,7 +85,7 @@ public class SPage : Sunny.UI.UIPage
         label1.TabIndex = 999;
         label1.Text = "是否开启自动刷新";
         label1.TextAlign = ContentAlignment.MiddleRight;
-        label2.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        label2.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         label2.ForeColor = Color.FromArgb(48, 48, 48);
         label2.Location = new Point(166, 317);
         label2.Name = "label2";
@@ -93,7 +93,7 @@ public class SPage : Sunny.UI.UIPage
         label2.TabIndex = 999;
         label2.Text = "默认打印机名称";
         label2.TextAlign = ContentAlignment.MiddleRight;
-        label4.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        label4.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         label4.ForeColor = Color.FromArgb(48, 48, 48);
         label4.Location = new Point(144, 367);
         label4.Name = "label4";
@@ -101,7 +101,7 @@ public class SPage : Sunny.UI.UIPage
         label4.TabIndex = 999;
         label4.Text = "数控程序下载位置";
         label4.TextAlign = ContentAlignment.MiddleRight;
-        label8.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        label8.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         label8.ForeColor = Color.FromArgb(48, 48, 48);
         label8.Location = new Point(131, 416);
         label8.Name = "label8";
@@ -109,7 +109,7 @@ public class SPage : Sunny.UI.UIPage
         label8.TabIndex = 999;
         label8.Text = "数控程序QR码下载位置";
         label8.TextAlign = ContentAlignment.MiddleRight;
-        label6.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        label6.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         label6.ForeColor = Color.FromArgb(48, 48, 48);
         label6.Location = new Point(178, 466);
         label6.Name = "label6";
@@ -117,7 +117,7 @@ public class SPage : Sunny.UI.UIPage
         label6.TabIndex = 4;
         label6.Text = "允许的数控程序文件后缀";
         label6.TextAlign = ContentAlignment.MiddleRight;
-        label7.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        label7.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         label7.ForeColor = Color.FromArgb(48, 48, 48);
         label7.Location = new Point(154, 517);
         label7.Name = "label7";
@@ -125,7 +125,7 @@ public class SPage : Sunny.UI.UIPage
         label7.TabIndex = 999;
         label7.Text = "数控程序文件命名重复时";
         label7.TextAlign = ContentAlignment.MiddleRight;
-        label11.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        label11.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         label11.ForeColor = Color.FromArgb(48, 48, 48);
         label11.Location = new Point(154, 613);
         label11.Name = "label11";
@@ -133,7 +133,7 @@ public class SPage : Sunny.UI.UIPage
         label11.TabIndex = 999;
         label11.Text = "允许的简图文件后缀";
         label11.TextAlign = ContentAlignment.MiddleRight;
-        label12.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        label12.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         label12.ForeColor = Color.FromArgb(48, 48, 48);
         label12.Location = new Point(131, 571);
         label12.Name = "label12";
@@ -141,7 +141,7 @@ public class SPage : Sunny.UI.UIPage
         label12.TabIndex = 999;
         label12.Text = "允许数控程序对应的文件修改";
         label12.TextAlign = ContentAlignment.MiddleRight;
-        label13.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        label13.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         label13.ForeColor = Color.FromArgb(48, 48, 48);
         label13.Location = new Point(3, 274);
         label13.Name = "label13";
@@ -149,7 +149,7 @@ public class SPage : Sunny.UI.UIPage
         label13.TabIndex = 999;
         label13.Text = "状态刷新周期";
         label13.TextAlign = ContentAlignment.MiddleRight;
-        uiLabel10.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        uiLabel10.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         uiLabel10.ForeColor = Color.FromArgb(48, 48, 48);
         uiLabel10.Location = new Point(86, 619);
         uiLabel10.Name = "uiLabel10";
@@ -157,7 +157,7 @@ public class SPage : Sunny.UI.UIPage
         uiLabel10.TabIndex = 999;
         uiLabel10.Text = "程序下载时自动显示程序文件";
         uiLabel10.TextAlign = ContentAlignment.MiddleRight;
-        uiSwitch1.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        uiSwitch1.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         uiSwitch1.Location = new Point(347, 82);
         uiSwitch1.MinimumSize = new Size(1, 1);
         uiSwitch1.Name = "uiSwitch1";
@@ -172,7 +172,7 @@ public class SPage : Sunny.UI.UIPage
         pic_IPAdress.TabIndex = 15;
         pic_IPAdress.TabStop = false;
         pic_IPAdress.Click += new EventHandler(ShowQrCode);
-        uiIntegerUpDown1.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        uiIntegerUpDown1.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         uiIntegerUpDown1.Location = new Point(347, 269);
         uiIntegerUpDown1.Margin = new Padding(4, 5, 4, 5);
         uiIntegerUpDown1.Minimum = 0;
@@ -184,7 +184,7 @@ public class SPage : Sunny.UI.UIPage
         uiIntegerUpDown1.Text = "uiIntegerUpDown1";
         uiIntegerUpDown1.TextAlignment = ContentAlignment.MiddleCenter;
         uiIntegerUpDown1.Value = 3;
-        uiLabel14.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        uiLabel14.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         uiLabel14.ForeColor = Color.FromArgb(48, 48, 48);
         uiLabel14.Location = new Point(468, 274);
         uiLabel14.Name = "uiLabel14";
@@ -194,7 +194,7 @@ public class SPage : Sunny.UI.UIPage
         uiLabel14.TextAlign = ContentAlignment.MiddleLeft;
         uicbPrinterName.DataSource = null;
         uicbPrinterName.FillColor = Color.White;
-        uicbPrinterName.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        uicbPrinterName.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         uicbPrinterName.ItemHoverColor = Color.FromArgb(155, 200, 255);
         uicbPrinterName.ItemSelectForeColor = Color.FromArgb(235, 243, 255);
         uicbPrinterName.Location = new Point(347, 317);
@@ -209,7 +209,7 @@ public class SPage : Sunny.UI.UIPage
         uicbPrinterName.TextAlignment = ContentAlignment.MiddleLeft;
         uicbPrinterName.Watermark = "";
         uitxtlocalDirectory.Enabled = false;
-        uitxtlocalDirectory.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        uitxtlocalDirectory.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         uitxtlocalDirectory.Location = new Point(347, 367);
         uitxtlocalDirectory.Margin = new Padding(4, 5, 4, 5);
         uitxtlocalDirectory.MinimumSize = new Size(1, 16);
@@ -221,17 +221,17 @@ public class SPage : Sunny.UI.UIPage
         uitxtlocalDirectory.Text = "uitxtlocalDirectory";
         uitxtlocalDirectory.TextAlignment = ContentAlignment.MiddleLeft;
         uitxtlocalDirectory.Watermark = "";
-        uibtbLocalSearch.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        uibtbLocalSearch.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         uibtbLocalSearch.Location = new Point(743, 371);
         uibtbLocalSearch.MinimumSize = new Size(1, 1);
         uibtbLocalSearch.Name = "uibtbLocalSearch";
         uibtbLocalSearch.Size = new Size(90, 36);
         uibtbLocalSearch.TabIndex = 11;
         uibtbLocalSearch.Text = "浏览";
-        uibtbLocalSearch.TipsFont = new Font(NCListSql.c, 9F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        uibtbLocalSearch.TipsFont = new Font(FontNames.MicrosoftYaHei, 9F, FontStyle.Regular, GraphicsUnit.Point, 134);
         uibtbLocalSearch.Click += new EventHandler(SelectFolder);
         uitxt_NCQRLocalPath.Enabled = false;
-        uitxt_NCQRLocalPath.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        uitxt_NCQRLocalPath.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         uitxt_NCQRLocalPath.Location = new Point(347, 416);
         uitxt_NCQRLocalPath.Margin = new Padding(4, 5, 4, 5);
         uitxt_NCQRLocalPath.MinimumSize = new Size(1, 16);
@@ -243,16 +243,16 @@ public class SPage : Sunny.UI.UIPage
         uitxt_NCQRLocalPath.Text = "uitxt_NCQRLocalPath";
         uitxt_NCQRLocalPath.TextAlignment = ContentAlignment.MiddleLeft;
         uitxt_NCQRLocalPath.Watermark = "";
-        uibtbNCQRLocalSearch.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        uibtbNCQRLocalSearch.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         uibtbNCQRLocalSearch.Location = new Point(743, 420);
         uibtbNCQRLocalSearch.MinimumSize = new Size(1, 1);
         uibtbNCQRLocalSearch.Name = "uibtbNCQRLocalSearch";
         uibtbNCQRLocalSearch.Size = new Size(90, 36);
         uibtbNCQRLocalSearch.TabIndex = 9;
         uibtbNCQRLocalSearch.Text = "浏览";
-        uibtbNCQRLocalSearch.TipsFont = new Font(NCListSql.c, 9F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        uibtbNCQRLocalSearch.TipsFont = new Font(FontNames.MicrosoftYaHei, 9F, FontStyle.Regular, GraphicsUnit.Point, 134);
         uibtbNCQRLocalSearch.Click += new EventHandler(SelectQRCodeFolder);
-        uitxtNCFileSuffix.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        uitxtNCFileSuffix.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         uitxtNCFileSuffix.Location = new Point(347, 466);
         uitxtNCFileSuffix.Margin = new Padding(4, 5, 4, 5);
         uitxtNCFileSuffix.MinimumSize = new Size(1, 16);
@@ -266,7 +266,7 @@ public class SPage : Sunny.UI.UIPage
         uitxtNCFileSuffix.Watermark = "";
         uicbNCFileNameDupli.DataSource = null;
         uicbNCFileNameDupli.FillColor = Color.White;
-        uicbNCFileNameDupli.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        uicbNCFileNameDupli.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         uicbNCFileNameDupli.ItemHoverColor = Color.FromArgb(155, 200, 255);
         uicbNCFileNameDupli.ItemSelectForeColor = Color.FromArgb(235, 243, 255);
         uicbNCFileNameDupli.Location = new Point(347, 517);
@@ -280,7 +280,7 @@ public class SPage : Sunny.UI.UIPage
         uicbNCFileNameDupli.Text = "uicbNCFileNameDupli";
         uicbNCFileNameDupli.TextAlignment = ContentAlignment.MiddleLeft;
         uicbNCFileNameDupli.Watermark = "";
-        uitxtNCDrawingSuffix.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        uitxtNCDrawingSuffix.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         uitxtNCDrawingSuffix.Location = new Point(347, 613);
         uitxtNCDrawingSuffix.Margin = new Padding(4, 5, 4, 5);
         uitxtNCDrawingSuffix.MinimumSize = new Size(1, 16);
@@ -292,18 +292,18 @@ public class SPage : Sunny.UI.UIPage
         uitxtNCDrawingSuffix.Text = "uitxtNCDrawingSuffix";
         uitxtNCDrawingSuffix.TextAlignment = ContentAlignment.MiddleLeft;
         uitxtNCDrawingSuffix.Watermark = "";
-        uibtnCreateQRCode.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        uibtnCreateQRCode.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         uibtnCreateQRCode.Location = new Point(468, 731);
         uibtnCreateQRCode.MinimumSize = new Size(1, 1);
         uibtnCreateQRCode.Name = "uibtnCreateQRCode";
         uibtnCreateQRCode.Size = new Size(90, 36);
         uibtnCreateQRCode.TabIndex = 7;
         uibtnCreateQRCode.Text = "生成二维码";
-        uibtnCreateQRCode.TipsFont = new Font(NCListSql.c, 9F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        uibtnCreateQRCode.TipsFont = new Font(FontNames.MicrosoftYaHei, 9F, FontStyle.Regular, GraphicsUnit.Point, 134);
         uibtnCreateQRCode.Click += new EventHandler(SaveSetting);
         NCSwitch1.ActiveText = "开放";
         NCSwitch1.Enabled = false;
-        NCSwitch1.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        NCSwitch1.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         NCSwitch1.InActiveText = "关闭";
         NCSwitch1.Location = new Point(347, 571);
         NCSwitch1.MinimumSize = new Size(1, 1);
@@ -311,7 +311,7 @@ public class SPage : Sunny.UI.UIPage
         NCSwitch1.Size = new Size(90, 32);
         NCSwitch1.TabIndex = 6;
         NCSwitch1.Text = "uiSwitch1";
-        uilab_IPAdress.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        uilab_IPAdress.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         uilab_IPAdress.ForeColor = Color.FromArgb(48, 48, 48);
         uilab_IPAdress.Location = new Point(347, 226);
         uilab_IPAdress.Name = "uilab_IPAdress";
@@ -319,7 +319,7 @@ public class SPage : Sunny.UI.UIPage
         uilab_IPAdress.TabIndex = 5;
         uilab_IPAdress.Text = "127.0.0.1:80";
         uilab_IPAdress.TextAlign = ContentAlignment.MiddleLeft;
-        label9.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        label9.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         label9.ForeColor = Color.FromArgb(48, 48, 48);
         label9.Location = new Point(166, 132);
         label9.Name = "label9";
@@ -327,7 +327,7 @@ public class SPage : Sunny.UI.UIPage
         label9.TabIndex = 4;
         label9.Text = "本机转发电脑IP";
         label9.TextAlign = ContentAlignment.MiddleRight;
-        label10.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        label10.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         label10.ForeColor = Color.FromArgb(48, 48, 48);
         label10.Location = new Point(82, 179);
         label10.Name = "label10";
@@ -335,7 +335,7 @@ public class SPage : Sunny.UI.UIPage
         label10.TabIndex = 3;
         label10.Text = "本机转发端口Http/Https";
         label10.TextAlign = ContentAlignment.MiddleRight;
-        uitxtIP.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        uitxtIP.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         uitxtIP.Location = new Point(347, 126);
         uitxtIP.Margin = new Padding(4, 5, 4, 5);
         uitxtIP.MinimumSize = new Size(1, 16);
@@ -348,7 +348,7 @@ public class SPage : Sunny.UI.UIPage
         uitxtIP.TextAlignment = ContentAlignment.MiddleLeft;
         uitxtIP.Watermark = "";
         uitxtIP.TextChanged += new EventHandler(uitxtHttpPort_TextChanged);
-        uitxtHttpPort.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        uitxtHttpPort.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         uitxtHttpPort.Location = new Point(347, 175);
         uitxtHttpPort.Margin = new Padding(4, 5, 4, 5);
         uitxtHttpPort.MinimumSize = new Size(1, 16);
@@ -361,7 +361,7 @@ public class SPage : Sunny.UI.UIPage
         uitxtHttpPort.TextAlignment = ContentAlignment.MiddleLeft;
         uitxtHttpPort.Watermark = "";
         uitxtHttpPort.TextChanged += new EventHandler(uitxtHttpsPort_TextChanged);
-        uitxtHttpsPort.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        uitxtHttpsPort.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         uitxtHttpsPort.Location = new Point(432, 175);
         uitxtHttpsPort.Margin = new Padding(4, 5, 4, 5);
         uitxtHttpsPort.MinimumSize = new Size(1, 16);
@@ -373,7 +373,7 @@ public class SPage : Sunny.UI.UIPage
         uitxtHttpsPort.Text = "uitxtHttpsPort";
         uitxtHttpsPort.TextAlignment = ContentAlignment.MiddleLeft;
         uitxtHttpsPort.Watermark = "";
-        label16.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        label16.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         label16.ForeColor = Color.FromArgb(48, 48, 48);
         label16.Location = new Point(413, 179);
         label16.Name = "label16";
@@ -381,7 +381,7 @@ public class SPage : Sunny.UI.UIPage
         label16.TabIndex = 999;
         label16.Text = "/";
         label16.TextAlign = ContentAlignment.MiddleRight;
-        label17.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        label17.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         label17.ForeColor = Color.FromArgb(48, 48, 48);
         label17.Location = new Point(82, 668);
         label17.Name = "label17";
@@ -389,7 +389,7 @@ public class SPage : Sunny.UI.UIPage
         label17.TabIndex = 1000;
         label17.Text = "ESOP工艺文件模块";
         label17.TextAlign = ContentAlignment.MiddleRight;
-        uiSwitch2.Font = new Font(NCListSql.c, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
+        uiSwitch2.Font = new Font(FontNames.MicrosoftYaHei, 12F, FontStyle.Regular, GraphicsUnit.Point, 134);
         uiSwitch2.Location = new Point(347, 670);
         uiSwitch2.MinimumSize = new Size(1, 1);
         uiSwitch2.Name = "uiSwitch2";
