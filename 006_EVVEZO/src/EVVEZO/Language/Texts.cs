@@ -119,13 +119,13 @@ namespace TelraRen
     /// <summary>选择数控程序存放位置的文字</summary>
     public static class HandlerLanguageOp
     {
-        public const string fuFileNotEmpty1 = "请选择存放目录！";
-        public const string fuFileNotEmpty2 = "文件名不能为空！";
+        public const string folderNotSelected = "请选择存放目录！";
+        public const string fileNameEmpty = "文件名不能为空！";
         /// <summary>与设置页保存的 NCSetting.NCFileNameDupli 相同</summary>
         public const string pbcOverWriteFile = nameof(BriveVel.Commons.NCFileNameDupliEnum.COVER);
         public const string pbcDOWriteFile = nameof(BriveVel.Commons.NCFileNameDupliEnum.PROMPT);
         public const string theCurrentNcFileNameExists1 = "当前NC文件";
         public const string whetherOverwrit2 = "已存在，是否覆盖？";
-        public const string anError5 = "请选择正确的目录！";
+        public const string invalidFolder = "请选择正确的目录！";
     }
 }

@@ -346,14 +346,14 @@ namespace TelraRen.Pages.DeviceList
         {
             if (tvNCPath.SelectedNode == null)
             {
-                FormEx.ShowWarningDialog(this, HandlerLanguageOp.fuFileNotEmpty1);
+                FormEx.ShowWarningDialog(this, HandlerLanguageOp.folderNotSelected);
                 // DialogResult None keeps the dialog open, and IsOK false marks the choice as not
                 // accepted.
                 DialogResult = DialogResult.None; IsOK = false;
                 return;
             }
 
-            if (!CheckEmpty(txtFileName, HandlerLanguageOp.fuFileNotEmpty2))
+            if (!CheckEmpty(txtFileName, HandlerLanguageOp.fileNameEmpty))
             {
                 DialogResult = DialogResult.None; IsOK = false;
                 return;
@@ -466,7 +466,7 @@ namespace TelraRen.Pages.DeviceList
             }
             else
             {
-                FormEx.ShowWarningDialog(this, HandlerLanguageOp.anError5);
+                FormEx.ShowWarningDialog(this, HandlerLanguageOp.invalidFolder);
                 DialogResult = DialogResult.None; IsOK = false;
                 return;
             }
