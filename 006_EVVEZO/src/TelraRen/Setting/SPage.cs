@@ -602,20 +602,20 @@ public class SPage : Sunny.UI.UIPage
 
     private void SelectFolder(object sender, EventArgs e)
     {
-        string s = uitxtlocalDirectory.Text;
+        string folder = uitxtlocalDirectory.Text;
         // The box keeps its old path when the folder dialog is cancelled.
-        if (Sunny.UI.DirEx.SelectDirEx("", ref s))
+        if (Sunny.UI.DirEx.SelectDirEx("", ref folder))
         {
-            uitxtlocalDirectory.Text = s;
+            uitxtlocalDirectory.Text = folder;
         }
     }
 
     private void SelectQRCodeFolder(object sender, EventArgs e)
     {
-        string s = uitxt_NCQRLocalPath.Text;
-        if (Sunny.UI.DirEx.SelectDirEx("", ref s))
+        string folder = uitxt_NCQRLocalPath.Text;
+        if (Sunny.UI.DirEx.SelectDirEx("", ref folder))
         {
-            uitxt_NCQRLocalPath.Text = s;
+            uitxt_NCQRLocalPath.Text = folder;
         }
     }
 

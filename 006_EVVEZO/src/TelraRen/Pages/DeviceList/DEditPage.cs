@@ -398,8 +398,8 @@ public class DEditPage : UIEditForm
                 // For brands 4 and 5 the path must start with the prefix built from the current
                 // IP, and it must go beyond that prefix. opIP_TextChanged keeps that prefix in
                 // sync as the IP is edited.
-                var value = string.Concat(StringTable.GetString137(), opIP.Text.Trim(), StringTable.GetString122());
-                if (destPath == StringTable.GetString5() || destPath == value)
+                var pathPrefix = string.Concat(StringTable.GetString137(), opIP.Text.Trim(), StringTable.GetString122());
+                if (destPath == StringTable.GetString5() || destPath == pathPrefix)
                 {
                     this.ShowWarningDialog(StringTable.GetString699());
                     opFilePath.Focus();
@@ -407,7 +407,7 @@ public class DEditPage : UIEditForm
                     this.IsOK = false;
                     return;
                 }
-                if (!destPath.StartsWith(value))
+                if (!destPath.StartsWith(pathPrefix))
                 {
                     this.ShowWarningDialog(StringTable.GetString700());
                     opFilePath.Focus();
