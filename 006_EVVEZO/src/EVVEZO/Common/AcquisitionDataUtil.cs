@@ -427,15 +427,15 @@ namespace EVVEZO.Common
                                     {
                                         currentOEE = Math.Round((runStatusSeconds*1.0D) / (statusTotalSeconds), 4, MidpointRounding.AwayFromZero);
                                     }
-                                    var ProductCount = lastDeviceStatus.CurrentProductCount;
+                                    var productCount = lastDeviceStatus.CurrentProductCount;
                                     // A product count of -1 means unknown, so the count advances
                                     // only when both readings are known. It is never lowered here:
                                     // a smaller difference is logged and the old value is kept.
                                     if (lastDeviceStatus.FisrtTimeProductCount>=0 && newDeviceStatusRealTimeData.ProductCount >= 0)
                                     {
                                         var count=newDeviceStatusRealTimeData.ProductCount-lastDeviceStatus.FisrtTimeProductCount;
-                                        if (count >= ProductCount)
-                                            ProductCount = count;
+                                        if (count >= productCount)
+                                            productCount = count;
                                         else
                                         {
                                             Log.Info($"刷新后的零件记数小于刷新前的，新的零件计数等于刷新后的！{newDeviceStatusRealTimeData.ProductCount}-{lastDeviceStatus.FisrtTimeProductCount}！CurrentProductCount={lastDeviceStatus.CurrentProductCount}");
@@ -451,7 +451,7 @@ namespace EVVEZO.Common
                                         StopStatusSeconds = stopStatusSeconds,          //int64
                                         FaultStatusSeconds = faultStatusSeconds,         //int64
                                         OfflineStatusSeconds = offlineStatusSeconds,         //int64
-                                        CurrentProductCount = ProductCount,
+                                        CurrentProductCount = productCount,
                                         FisrtTimeProductCount = lastDeviceStatus.FisrtTimeProductCount,
                                         FirstTimeOnline = lastDeviceStatus.FirstTimeOnline,
                                         CurrentOEE = currentOEE,
@@ -525,25 +525,25 @@ namespace EVVEZO.Common
                             if ((errorStartTimeByDeviceId.Keys.Contains(newDeviceStatusRealTimeData.DeviceId) && errorStartTimeByDeviceId[newDeviceStatusRealTimeData.DeviceId] > lastDeviceStatus.Ac_Time) || (newDeviceStatusRealTimeData.Ac_Time - lastDeviceStatus.Ac_Time > new TimeSpan(0, maxFreshMin+1, 0)))
                             {
                                 //处理零件数
-                                var FisrtTimeProductCount = lastDeviceStatus.FisrtTimeProductCount;
+                                var firstTimeProductCount = lastDeviceStatus.FisrtTimeProductCount;
                                 // The day's baseline is taken from the first known count after it
                                 // was unknown (-1).
-                                if (FisrtTimeProductCount == -1 && newDeviceStatusRealTimeData.ProductCount >= 0)
-                                    FisrtTimeProductCount = newDeviceStatusRealTimeData.ProductCount;
+                                if (firstTimeProductCount == -1 && newDeviceStatusRealTimeData.ProductCount >= 0)
+                                    firstTimeProductCount = newDeviceStatusRealTimeData.ProductCount;
 
-                                var CurrentProductCount = lastDeviceStatus.CurrentProductCount;
+                                var currentProductCount = lastDeviceStatus.CurrentProductCount;
                                 if (lastDeviceStatus.FisrtTimeProductCount >= 0 && newDeviceStatusRealTimeData.ProductCount >= 0)
                                 {
                                     var count = newDeviceStatusRealTimeData.ProductCount - lastDeviceStatus.FisrtTimeProductCount;
-                                    if (count >= CurrentProductCount)
-                                        CurrentProductCount = count;
+                                    if (count >= currentProductCount)
+                                        currentProductCount = count;
                                     else
                                     {
                                         // A lower counter means the machine counter was reset. The
                                         // baseline becomes 0, and the raw reading becomes the
                                         // day's count.
-                                        FisrtTimeProductCount = 0;
-                                        CurrentProductCount = newDeviceStatusRealTimeData.ProductCount;
+                                        firstTimeProductCount = 0;
+                                        currentProductCount = newDeviceStatusRealTimeData.ProductCount;
                                         Log.Info($"刷新后的零件记数小于刷新前的，重新刷新后的当首次零件数和新的零件数！{newDeviceStatusRealTimeData.ProductCount}-{lastDeviceStatus.FisrtTimeProductCount}！CurrentProductCount={lastDeviceStatus.CurrentProductCount}");
                                     }
                                 }
@@ -560,8 +560,8 @@ namespace EVVEZO.Common
                                         StopStatusSeconds = lastDeviceStatus.StopStatusSeconds,          //int64
                                         FaultStatusSeconds = lastDeviceStatus.FaultStatusSeconds,         //int64
                                         OfflineStatusSeconds = lastDeviceStatus.OfflineStatusSeconds,         //int64
-                                        CurrentProductCount = CurrentProductCount,
-                                        FisrtTimeProductCount = FisrtTimeProductCount,
+                                        CurrentProductCount = currentProductCount,
+                                        FisrtTimeProductCount = firstTimeProductCount,
                                         FirstTimeOnline = firstTimeOnline,
                                         CurrentOEE = lastDeviceStatus.CurrentOEE,
                                         Ac_Time = newDeviceStatusRealTimeData.Ac_Time,
@@ -607,20 +607,20 @@ namespace EVVEZO.Common
                                 }
 
                                 //处理零件数
-                                var FisrtTimeProductCount = lastDeviceStatus.FisrtTimeProductCount;
-                                if (FisrtTimeProductCount == -1 && newDeviceStatusRealTimeData.ProductCount >= 0)
-                                    FisrtTimeProductCount = newDeviceStatusRealTimeData.ProductCount;
+                                var firstTimeProductCount = lastDeviceStatus.FisrtTimeProductCount;
+                                if (firstTimeProductCount == -1 && newDeviceStatusRealTimeData.ProductCount >= 0)
+                                    firstTimeProductCount = newDeviceStatusRealTimeData.ProductCount;
 
-                                var CurrentProductCount = lastDeviceStatus.CurrentProductCount;
+                                var currentProductCount = lastDeviceStatus.CurrentProductCount;
                                 if (lastDeviceStatus.FisrtTimeProductCount >= 0 && newDeviceStatusRealTimeData.ProductCount >= 0)
                                 {
                                     var count = newDeviceStatusRealTimeData.ProductCount - lastDeviceStatus.FisrtTimeProductCount;
-                                    if (count >= CurrentProductCount)
-                                        CurrentProductCount = count;
+                                    if (count >= currentProductCount)
+                                        currentProductCount = count;
                                     else
                                     {
-                                        FisrtTimeProductCount = 0;
-                                        CurrentProductCount = newDeviceStatusRealTimeData.ProductCount;
+                                        firstTimeProductCount = 0;
+                                        currentProductCount = newDeviceStatusRealTimeData.ProductCount;
                                         Log.Info($"刷新后的零件记数小于刷新前的，重新刷新后的当首次零件数和新的零件数！{newDeviceStatusRealTimeData.ProductCount}-{lastDeviceStatus.FisrtTimeProductCount}！CurrentProductCount={lastDeviceStatus.CurrentProductCount}");
                                     }
                                 }
@@ -637,8 +637,8 @@ namespace EVVEZO.Common
                                     StopStatusSeconds = stopStatusSeconds,          //int64
                                     FaultStatusSeconds = faultStatusSeconds,         //int64
                                     OfflineStatusSeconds = offlineStatusSeconds,         //int64
-                                    CurrentProductCount = CurrentProductCount,
-                                    FisrtTimeProductCount = FisrtTimeProductCount,
+                                    CurrentProductCount = currentProductCount,
+                                    FisrtTimeProductCount = firstTimeProductCount,
                                     FirstTimeOnline = firstTimeOnline,
                                     CurrentOEE = currentOEE,
                                     Ac_Time = newDeviceStatusRealTimeData.Ac_Time,
