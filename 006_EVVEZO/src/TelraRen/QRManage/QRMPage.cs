@@ -55,7 +55,7 @@ public partial class QRMPage : UIPage
     {
         base.Init();
         // Init is async void, so the buttons stay enabled until the settings load; a click before
-        // then reaches DeleteACTION with _ncSetting still null.
+        // then reaches DeleteQRFiles with _ncSetting still null.
         _ncSetting = await _nCSettingService.GetFirstAsync();
         if (_ncSetting != null)
         {
@@ -79,7 +79,7 @@ public partial class QRMPage : UIPage
         // Nothing is deleted unless the user confirms the prompt.
         if (this.ShowAskDialog2("是否要清空缓存文件？", true, UIMessageDialogButtons.Cancel))
         {
-            this.ShowMask(action: DeleteACTION, text: "正在清除文件.... \n请稍后。。。");
+            this.ShowMask(action: DeleteQRFiles, text: "正在清除文件.... \n请稍后。。。");
         }
     }
 
@@ -88,7 +88,7 @@ public partial class QRMPage : UIPage
         this.ShowMask(action: () => { }, text: "正在生成文件.... \n请稍后。。。");
     }
 
-    private void DeleteACTION()
+    private void DeleteQRFiles()
     {
         // If the QR folder is missing it is created instead, so after this method the path always
         // exists and is empty or new.
