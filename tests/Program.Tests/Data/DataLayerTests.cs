@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Program.Tests.Data
 {
-    /// <summary>The 003_ElroTo services on a SQLite file that DatabaseInitializer creates in a temporary folder.</summary>
+    /// <summary>The ElroTo services on a SQLite file that DatabaseInitializer creates in a temporary folder.</summary>
     public class DataLayerTests
     {
         private readonly string dir = Directory.CreateTempSubdirectory("dnc").FullName;
