@@ -1,4 +1,4 @@
-// Stand-in for the SqlSugar ORM (not obtainable here), written from the calls in MiteRa and 004_DraraLin.
+// Stand-in for the SqlSugar ORM (not obtainable here), written from the calls in MiteRa and DraraLin.
 // It stores in a SQLite file through Microsoft.Data.Sqlite: queries read the table's rows and evaluate the
 // compiled expressions in memory; every write is parameterised SQL. Table = class name, column = property name.
 using System.Globalization;
