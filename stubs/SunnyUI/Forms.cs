@@ -1,4 +1,4 @@
-// Stand-in for the SunnyUI control library (not obtainable here), written from the calls in 006_EVVEZO:
+// Stand-in for the SunnyUI control library (not obtainable here), written from the calls in EVVEZO:
 // forms, pages, the edit dialog base and the form service, on plain Windows Forms.
 namespace Sunny.UI
 {

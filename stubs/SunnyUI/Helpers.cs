@@ -1,4 +1,4 @@
-// Stand-in for the SunnyUI control library (not obtainable here), written from the calls in 006_EVVEZO:
+// Stand-in for the SunnyUI control library (not obtainable here), written from the calls in EVVEZO:
 // message dialogs and self-closing tips, the input dialog, file and folder pickers, colours and enums.
 namespace Sunny.UI
 {
