@@ -164,19 +164,19 @@ public class DEditPage : UIEditForm
             // appended only when missing. For example, with brand 4 or 5 a path typed without a
             // trailing directory separator gets one added. Brand 3 and the empty brand are left
             // unchanged.
-            if (controllerBrand == string.Empty + 2.ToString() && !filePath.EndsWith(StringTable.GetString122()))
+            if (controllerBrand == ((int)ControllerBrandEnum.三菱).ToString() && !filePath.EndsWith(StringTable.GetString122()))
             {
                 filePath = filePath + StringTable.GetString122();
             }
-            else if (controllerBrand == string.Empty + 1.ToString() && filePath != StringTable.GetString5() && !filePath.EndsWith(StringTable.GetString57()))
+            else if (controllerBrand == ((int)ControllerBrandEnum.发那科).ToString() && filePath != StringTable.GetString5() && !filePath.EndsWith(StringTable.GetString57()))
             {
                 filePath = filePath + StringTable.GetString57();
             }
-            else if ((controllerBrand == string.Empty + 4.ToString() || controllerBrand == string.Empty + 5.ToString()) && !filePath.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
+            else if ((controllerBrand == ((int)ControllerBrandEnum.马扎克).ToString() || controllerBrand == ((int)ControllerBrandEnum.大隈).ToString()) && !filePath.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
             {
                 filePath = filePath + System.IO.Path.DirectorySeparatorChar;
             }
-            else if (controllerBrand == string.Empty + 6.ToString() && !filePath.EndsWith(StringTable.GetString122()))
+            else if (controllerBrand == ((int)ControllerBrandEnum.海德汉).ToString() && !filePath.EndsWith(StringTable.GetString122()))
             {
                 filePath = filePath + StringTable.GetString122();
             }
@@ -251,27 +251,27 @@ public class DEditPage : UIEditForm
     private string GetDefaultPort(string value)
     {
         string result = StringTable.GetString5();
-        if (value == string.Empty + 1.ToString())
+        if (value == ((int)ControllerBrandEnum.发那科).ToString())
         {
             result = StringTable.GetString123();
         }
-        else if (value == string.Empty + 2.ToString())
+        else if (value == ((int)ControllerBrandEnum.三菱).ToString())
         {
             result = StringTable.GetString124();
         }
-        else if (value == string.Empty + 3.ToString())
+        else if (value == ((int)ControllerBrandEnum.凯恩帝).ToString())
         {
             result = StringTable.GetString125();
         }
-        else if (value == string.Empty + 4.ToString())
+        else if (value == ((int)ControllerBrandEnum.马扎克).ToString())
         {
             result = StringTable.GetString126();
         }
-        else if (value == string.Empty + 5.ToString())
+        else if (value == ((int)ControllerBrandEnum.大隈).ToString())
         {
             result = StringTable.GetString5();
         }
-        else if (value == string.Empty + 6.ToString())
+        else if (value == ((int)ControllerBrandEnum.海德汉).ToString())
         {
             result = StringTable.GetString127();
         }
@@ -352,7 +352,7 @@ public class DEditPage : UIEditForm
 
             var controllerBrand = string.Concat(string.Empty, (opControllerBrand.SelectedValue)?.ToString());
             var destPath = string.Concat(string.Empty, opFilePath.Text.Trim());
-            if (controllerBrand == string.Concat(string.Empty, 1.ToString()))
+            if (controllerBrand == ((int)ControllerBrandEnum.发那科).ToString())
             {
                 if (string.Concat(string.Empty, (opControllerType.SelectedValue)?.ToString()) == StringTable.GetString5())
                 {
@@ -374,7 +374,7 @@ public class DEditPage : UIEditForm
                     return;
                 }
             }
-            else if (controllerBrand == string.Concat(string.Empty, 2.ToString()))
+            else if (controllerBrand == ((int)ControllerBrandEnum.三菱).ToString())
             {
                 if (string.Concat(string.Empty, (opControllerType.SelectedValue)?.ToString()) == StringTable.GetString5())
                 {
@@ -393,7 +393,7 @@ public class DEditPage : UIEditForm
                     return;
                 }
             }
-            else if (controllerBrand == string.Concat(string.Empty, 4.ToString()) || controllerBrand == string.Concat(string.Empty, 5.ToString()))
+            else if (controllerBrand == ((int)ControllerBrandEnum.马扎克).ToString() || controllerBrand == ((int)ControllerBrandEnum.大隈).ToString())
             {
                 // For brands 4 and 5 the path must start with the prefix built from the current
                 // IP, and it must go beyond that prefix. opIP_TextChanged keeps that prefix in
@@ -416,7 +416,7 @@ public class DEditPage : UIEditForm
                     return;
                 }
             }
-            else if (controllerBrand == string.Concat(string.Empty, 6.ToString()))
+            else if (controllerBrand == ((int)ControllerBrandEnum.海德汉).ToString())
             {
                 if (destPath == StringTable.GetString5())
                 {
@@ -619,7 +619,7 @@ public class DEditPage : UIEditForm
         // For brand 1 with a type-B controller, the fixed path is forced and the box is locked.
         // This only happens if the user has no remembered path for the brand, or if the remembered
         // path already is that fixed value.
-        if ((string.Concat(string.Empty, (opControllerBrand.SelectedValue)?.ToString()) == string.Concat(string.Empty, 1.ToString())) && (FocasEnum.GetFuncType(string.Concat(string.Empty, (opControllerType.SelectedValue)?.ToString()))) == FuncType.Func3)
+        if ((string.Concat(string.Empty, (opControllerBrand.SelectedValue)?.ToString()) == ((int)ControllerBrandEnum.发那科).ToString()) && (FocasEnum.GetFuncType(string.Concat(string.Empty, (opControllerType.SelectedValue)?.ToString()))) == FuncType.Func3)
         {
             if (!filePathByBrand.Keys.Contains(controllerBrand) || filePathByBrand[controllerBrand] == StringTable.GetString135())
             {
@@ -1175,7 +1175,7 @@ public class DEditPage : UIEditForm
         }
 
 
-        if (controllerBrand == string.Empty + 1.ToString())
+        if (controllerBrand == ((int)ControllerBrandEnum.发那科).ToString())
         {
             opControllerType.Enabled = true;
             //具体的数控系统型号
@@ -1201,7 +1201,7 @@ public class DEditPage : UIEditForm
                 opFilePath.Text = StringTable.GetString135();
             }
         }
-        else if (controllerBrand == string.Empty + 2.ToString())
+        else if (controllerBrand == ((int)ControllerBrandEnum.三菱).ToString())
         {
             opControllerType.Enabled = true;
             BindEnumItems(opControllerType, MeldasModels.MELDAS6x5L, true);
@@ -1219,11 +1219,11 @@ public class DEditPage : UIEditForm
             }
 
         }
-        else if (controllerBrand == string.Empty + 3.ToString())
+        else if (controllerBrand == ((int)ControllerBrandEnum.凯恩帝).ToString())
         {
             opTransProtocal.SelectedValue = StringTable.GetString177();
         }
-        else if (controllerBrand == string.Empty + 4.ToString())
+        else if (controllerBrand == ((int)ControllerBrandEnum.马扎克).ToString())
         {
             opControllerType.Enabled = true;
             BindEnumItems(opControllerType, MAZAKModels.Smooth, true);
@@ -1242,7 +1242,7 @@ public class DEditPage : UIEditForm
             //通讯协议
             opTransProtocal.SelectedValue = StringTable.GetString178();
         }
-        else if (controllerBrand == string.Empty + 5.ToString())
+        else if (controllerBrand == ((int)ControllerBrandEnum.大隈).ToString())
         {
             opControllerType.Enabled = true;
             BindEnumItems(opControllerType, OKUMAModels.P200, true);
@@ -1259,7 +1259,7 @@ public class DEditPage : UIEditForm
             //通讯协议
             opTransProtocal.SelectedValue = StringTable.GetString178();
         }
-        else if (controllerBrand == string.Empty + 6.ToString())
+        else if (controllerBrand == ((int)ControllerBrandEnum.海德汉).ToString())
         {
             opControllerType.Enabled = true;
             BindEnumItems(opControllerType, HEIDENHAINModels.iTNC530, true);

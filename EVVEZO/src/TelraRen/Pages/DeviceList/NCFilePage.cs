@@ -95,15 +95,15 @@ namespace TelraRen.Pages.DeviceList
                 lb_Port.Text = value.Port;
                 lb_DeviceName.Text = value.MachineNumber + "：" + value.DeviceName;
                 var deviceType = value.Brand + "：" + value.DeviceMode;
-                if (value.ControllerBrand == "1")
+                if (value.ControllerBrand == ((int)ControllerBrandEnum.发那科).ToString())
                 {
                     deviceType += "  控制系列：" + value.ControllerType;
                 }
-                else if (value.ControllerBrand == "2")
+                else if (value.ControllerBrand == ((int)ControllerBrandEnum.三菱).ToString())
                 {
                     deviceType += "  控制系列：" + value.ControllerType;
                 }
-                else if (value.ControllerBrand == "3")
+                else if (value.ControllerBrand == ((int)ControllerBrandEnum.凯恩帝).ToString())
                 {
                     if (string.IsNullOrEmpty(value.ControllerType))
                     {
@@ -114,7 +114,7 @@ namespace TelraRen.Pages.DeviceList
                         deviceType += "  控制系列：" + value.ControllerType;
                     }
                 }
-                else if (value.ControllerBrand == "4")
+                else if (value.ControllerBrand == ((int)ControllerBrandEnum.马扎克).ToString())
                 {
                     if (string.IsNullOrEmpty(value.ControllerType))
                     {
@@ -125,7 +125,7 @@ namespace TelraRen.Pages.DeviceList
                         deviceType += "  控制系列：" + value.ControllerType;
                     }
                 }
-                else if (value.ControllerBrand == "5")
+                else if (value.ControllerBrand == ((int)ControllerBrandEnum.大隈).ToString())
                 {
                     if (string.IsNullOrEmpty(value.ControllerType))
                     {
@@ -136,7 +136,7 @@ namespace TelraRen.Pages.DeviceList
                         deviceType += "  控制系列：" + value.ControllerType;
                     }
                 }
-                else if (value.ControllerBrand == "6")
+                else if (value.ControllerBrand == ((int)ControllerBrandEnum.海德汉).ToString())
                 {
                     if (string.IsNullOrEmpty(value.ControllerType))
                     {
@@ -713,7 +713,7 @@ namespace TelraRen.Pages.DeviceList
                 // the device FilePath (PIC2000) or offers one root per drive the machine reports.
                 // Brands "2", "4" and "5" list the configured FilePath. Brand "3" uses a fixed
                 // root label. Brand "6" uses a fixed directory.
-                if (_device.ControllerBrand == "1")
+                if (_device.ControllerBrand == ((int)ControllerBrandEnum.发那科).ToString())
                 {
                     if (FocasEnum.GetFuncType(_device.ControllerType) == FuncType.Func3)
                     {
@@ -747,7 +747,7 @@ namespace TelraRen.Pages.DeviceList
                         }
                     }
                 }
-                else if (_device.ControllerBrand == "2")
+                else if (_device.ControllerBrand == ((int)ControllerBrandEnum.三菱).ToString())
                 {
                     // Brand "2" cannot list anything without a configured FilePath, so the load
                     // stops with an error.
@@ -762,7 +762,7 @@ namespace TelraRen.Pages.DeviceList
                     rootFileData.Children = ret;
                     rootFileData = null;
                 }
-                else if (_device.ControllerBrand == "3")
+                else if (_device.ControllerBrand == ((int)ControllerBrandEnum.凯恩帝).ToString())
                 {
                     _fileNodes.Add(new FileNodeData(string.Empty, StringTable.LoadString714(), null, true, StringTable.GetString5(), StringTable.GetString5(), StringTable.GetString5()));
                     FileNodeData rootFileData = _fileNodes[0];
@@ -770,7 +770,7 @@ namespace TelraRen.Pages.DeviceList
                     rootFileData.Children = ret;
                     rootFileData = null;
                 }
-                else if (_device.ControllerBrand == "4" || _device.ControllerBrand == "5")
+                else if (_device.ControllerBrand == ((int)ControllerBrandEnum.马扎克).ToString() || _device.ControllerBrand == ((int)ControllerBrandEnum.大隈).ToString())
                 {
                     _fileNodes.Add(new FileNodeData(_remoteRootPath, _remoteRootPath, null, true, StringTable.GetString5(), StringTable.GetString5(), StringTable.GetString5()));
                     FileNodeData rootFileData = _fileNodes[0];
@@ -778,7 +778,7 @@ namespace TelraRen.Pages.DeviceList
                     rootFileData.Children = ret;
                     rootFileData = null;
                 }
-                else if (_device.ControllerBrand == "6")
+                else if (_device.ControllerBrand == ((int)ControllerBrandEnum.海德汉).ToString())
                 {
                     var directory = StringTable.LoadString715();
                     _fileNodes.Add(new FileNodeData(directory + StringTable.LoadString716(), directory, null, true, StringTable.GetString5(), StringTable.GetString5(), StringTable.GetString5()));
@@ -1175,7 +1175,7 @@ namespace TelraRen.Pages.DeviceList
                 return;
             }
 
-            if (_device.ControllerBrand == "1")
+            if (_device.ControllerBrand == ((int)ControllerBrandEnum.发那科).ToString())
             {
                 var oNum = string.Empty;
                 // The O number is read from the start of the program. Leading whitespace and '%'
@@ -1301,9 +1301,9 @@ namespace TelraRen.Pages.DeviceList
                     }
                 }
             }
-            else if (_device.ControllerBrand == "4"
-                || _device.ControllerBrand == "5"
-                || _device.ControllerBrand == "6"
+            else if (_device.ControllerBrand == ((int)ControllerBrandEnum.马扎克).ToString()
+                || _device.ControllerBrand == ((int)ControllerBrandEnum.大隈).ToString()
+                || _device.ControllerBrand == ((int)ControllerBrandEnum.海德汉).ToString()
                 )
             {
                 var oNumCmd = txtData.TrimStart().TrimStart('%').TrimStart();
